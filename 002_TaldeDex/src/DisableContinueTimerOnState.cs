@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class DisableContinueTimerOnState : StateMachineBehaviour
+{
+	FloydSelector floydSelector;
+	/// <summary>
+	/// Locks the selection timer on state entry; skipped when no FloydSelector exists.
+	/// </summary>
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		floydSelector = Singleton<FloydSelector>.GetInstance();
+		if (floydSelector != null)
+		{
+			floydSelector.selectionTimer.LockTimer();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using TaldeDex;
+
+namespace TaldeDex.Internal
+{
+	class FirebaseNull : IFirebase
+	{
+        public void SetCustomDimension (string dimension, string value) { }
+        public void SendEvent(string kind, string[] dicc) { }
+    }
+}
