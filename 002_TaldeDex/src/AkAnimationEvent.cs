@@ -17,6 +17,9 @@ public class AkAnimationEvent : MonoBehaviour
     // The name used to trigger the event
     public string[] eventName;
 
+    // Index into eventName of each music event
+    public enum MusicType { MAINSTATE }
+
 
     [System.Serializable]
     public class wwiseSWITCH

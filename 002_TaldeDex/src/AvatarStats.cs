@@ -2,7 +2,7 @@ using TaldeDex;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AvatarSpawner;
+using static AvatarSpawner;
 
 public class AvatarStats : Singleton<AvatarStats>
 {

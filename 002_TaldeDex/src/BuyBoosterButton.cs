@@ -1,5 +1,4 @@
 using TaldeDex;
-using TaldeDex.PlatformServices;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,7 +100,7 @@ public class BuyBoosterButton : MonoBehaviour
 
     private void DialogCallbackExchange(DialogController.ExitState state, string inputString)
     {
-        if ( state == DialogController.ExitState.OK )
+        if ( state == DialogController.ExitState.Ok )
         {
             productBuyer.Buy();
         }

@@ -72,7 +72,7 @@ public class BuyButton : MonoBehaviour {
 	/// </summary>
 	private void DialogCallback(DialogController.ExitState state, string inputString) {
 		switch (state) {
-		case DialogController.ExitState.AcceptExit:
+		case DialogController.ExitState.Ok:
             widgetMaker.MakeShopScreen(1);
         break;
         }

@@ -66,7 +66,7 @@ public class BuyExtraTime : MonoBehaviour {
 	/// Buy stopped before opening the dialog.
 	/// </summary>
 	void AutoBuyPlutoniumCallback (DialogController.ExitState state, string inputString) {
-		if (state == DialogController.ExitState.AcceptExit) {
+		if (state == DialogController.ExitState.Ok) {
 			productBuyer.Buy ();
 			Dissapear ();
 		} else
@@ -95,11 +95,10 @@ public class BuyExtraTime : MonoBehaviour {
 			// GA
 			Services.GetInstance().GetAnalytics().SendEvent("LiquidTime", "LiquidTimePopupClick", "LiquidTimePopupClick:5", productBuyer.gemsGainCount);
 
-			// When a currency exchange is needed, time is paused while the dialog is open and the
-			// price is passed in hundredths, for example 0.99 becomes 99.
+			// When a currency exchange is needed, time is paused while the dialog is open.
 			if (productBuyer.currencyExchangeRequired) {
 				Singleton<TimeScaleHandler>.GetInstance ().StopTime ();
-				Singleton<UIWidgetMaker>.GetInstance ().MakeBuyGemsDialog (AutoBuyPlutoniumCallback, "ExtraTime", (long)(plutoniumPackElem.price * 100), productBuyer.gemsGainCount, productBuyer.monyDisplayPrice);
+				Singleton<UIWidgetMaker>.GetInstance ().MakeBuyGemsDialog (AutoBuyPlutoniumCallback, productBuyer.gemsGainCount, productBuyer.monyDisplayPrice);
 			} else {
 				productBuyer.Buy ();
 				Dissapear ();

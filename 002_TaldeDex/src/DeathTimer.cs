@@ -20,7 +20,7 @@ public class DeathTimer : Singleton<DeathTimer> {
 
 	[SerializeField] private bool addOnCheckpoint;
 
-	private const int CRITICAL_TIME = 3;
+	public const int CRITICAL_TIME = 3;
 
 	private static int stopHash      = Animator.StringToHash("Stop");
 	private static int lastSecondsHash = Animator.StringToHash("LastSeconds");

@@ -268,13 +268,13 @@ public static class EventDispatcher
     #region Game
 
     public static Action<int, bool> onCoinGained = delegate {};
-	public static void CoinGained(int value, bool update)
+	public static void CoinGained(int value, bool update = false)
     {
         onCoinGained(value, update);
     }
 
 	public static Action<int, string, bool> onGemGifted = delegate {};
-	public static void GemGifted(int value, string location, bool update)
+	public static void GemGifted(int value, string location, bool update = false)
     {
         onGemGifted(value, location, update);
     }
@@ -717,4 +717,11 @@ public static class EventDispatcher
 	{
 		onMainTutorialEnded();
 	}
+
+	// Listened to by BuyExtraTime and XpBarVisibilityLogic; no game code raises them.
+	public static Action onNoMoreDeathTimerCritical = delegate{};
+	public static Action onShowingPromo = delegate{}, onClosingPromo = delegate{};
+	public static Action onShowingMap = delegate{}, onClosingMap = delegate{};
+	public static Action onShowingDailyReward = delegate{}, onClosingDailyReward = delegate{};
+	public static Action onShowingViral = delegate{}, onClosingViral = delegate{};
 }

@@ -118,7 +118,7 @@ public class FreeCoinsButton : MonoBehaviour
             Vector3 destination = UIWidgetMaker.GetInstance().transform.position;
 
             CoinBag.CurrentCoinBag.ShowCoinsMinusQuantity(quantity);
-            UIWidgetMaker.GetInstance().MakeCurrencyItemsFromUI( quantity, destination, UiCurrencyItemsController.CurrencyType.Coins);
+            UIWidgetMaker.GetInstance().MakeCurrencyItemsFromUI( quantity, destination, UiCurrencyItemsController.CurrencyType.Coins, 0);
 
 
             // An open shop is checked first, then any spawned avatar, and otherwise the location

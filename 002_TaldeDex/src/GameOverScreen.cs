@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using TaldeDex;
 
 /// <summary>
 /// Game-over screen variant where the Everyplay recording and the ad start only when

@@ -49,7 +49,7 @@ public class GenericPromoScreen : PromotionScreen
     protected override void Start()
     {
         SpecialOfferButton.HidePromoButtons();
-        Singleton<StoreButton>.GetInstance().Lock();
+        Singleton<StoreButton>.GetInstance().Lock(true);
         base.Start();
     }
 

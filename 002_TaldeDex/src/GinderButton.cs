@@ -103,7 +103,7 @@ public class GinderButton : MonoBehaviour, ISituationListener
     {
         if (Singleton<TutorialManager>.GetInstance().WasItReachedCheckpoint(COMPLETED_CHECKPOINT) && CheckForStickers())
         {
-            Singleton<UIWidgetMaker>.GetInstance().LockScreen();
+            Singleton<UIWidgetMaker>.GetInstance().LockScreen(true);
             yield return new WaitForSecondsRealtime(1.0f);
             Singleton<TutorialManager>.GetInstance().SetTrigger(stickerGrinderReadyHash);
             yield return new WaitForSecondsRealtime(0.5f);

@@ -16,6 +16,7 @@ public class LevelInfo : Singleton<LevelInfo>
     public const int BOSS_LEVEL_TYPE = 6;
     public const int HELL_LEVEL_TYPE = 5;
     public const int LEVEL_TYPE_DURATION = 3;
+    public static class LevelType { public const int DIRTY_FLOOR = 0, METALLIC_LAB = 1, CHARHOLES = 2, ABANDONED_BLOCKS = 3, CORRUPT_INDUSTRIES = 4, HELL = HELL_LEVEL_TYPE, BOSS = BOSS_LEVEL_TYPE; }
     private const int REWARD_TO_ENDOFLEVEL_DISTANCE = 8;
     private const string FORCED_LEVELS_SEED_KEY = "_ForcedLevelsSeed";
 

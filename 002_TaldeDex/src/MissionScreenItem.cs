@@ -348,7 +348,7 @@ public class MissionScreenItem : MonoBehaviour
         missionScreen.store.StartPurchase(currentSku);
 
         //Manage timer
-        FloydSelector fs = TaldeDex.Singleton<FloydSelector>.GetInstance();
+        FloydSelector fs = Singleton<FloydSelector>.GetInstance();
         if (fs != null)
             fs.selectionTimer.UnlockTimer();
     }
@@ -359,19 +359,19 @@ public class MissionScreenItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Positive either buys gems then exchanges, or exchanges directly. Any other answer opens the
+    /// Ok either buys gems then exchanges, or exchanges directly. Any other answer opens the
     /// shop.
     /// </summary>
     private void DialogCallbackExchange(DialogController.ExitState state, string inputString)
     {
-        if (state == DialogController.ExitState.Positive)
+        if (state == DialogController.ExitState.Ok)
         {
             widgetMaker.MakeWaitingScreen();
 
             if (amountOfPlutoNeeded > 0)
             {
                 //Manage timer
-                FloydSelector fs = TaldeDex.Singleton<FloydSelector>.GetInstance();
+                FloydSelector fs = Singleton<FloydSelector>.GetInstance();
                 // The selection timer stays locked while gems are bought and is unlocked in
                 // subBuySuccess.
                 if (fs != null)

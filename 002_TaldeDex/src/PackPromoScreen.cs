@@ -51,7 +51,7 @@ public class PackPromoScreen : GenericPromoScreen
         {
             // Fills the pack with every sticker of the fixed set.
             StickerPack stickerpack = srickerPack.stickerpack.Populate(srickerPack.stickerpack.stickers.Length, "promo");
-            Singleton<StickerManager>.GetInstance().GetStickerPackGoodies(stickerpack, checkDups: false);
+            Singleton<StickerManager>.GetInstance().GetStickerPackGoodies(stickerpack);
             // Hides the promo screen while the pack screen plays.
             animator.SetBool(hiddenHash, true);
             StartCoroutine(ShowStickerScreen(stickerpack));
@@ -64,7 +64,7 @@ public class PackPromoScreen : GenericPromoScreen
         {
             stickerpack
         };
-        GameObject openPacksScreen = Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen(packs, hasCloseButton: false, visibleByDefault: false);
+        GameObject openPacksScreen = Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen(packs, true);
         // Unity's == null turns true once the pack screen's GameObject is destroyed; the loop
         // polls once per frame.
         while (openPacksScreen != null)

@@ -93,7 +93,7 @@ public class PauseScreen : MonoBehaviour
     public void PressButton()
     {
         // Asks for confirmation; only Ok in DialogCallback leaves for the home screen.
-        widgetMaker.MakeDialog(dialogText, DialogCallback, showCallback: false);
+        widgetMaker.MakeDialog(dialogText, DialogCallback, uiCameraTransform: false);
     }
 
     private void DialogCallback(DialogController.ExitState state, string inputString)

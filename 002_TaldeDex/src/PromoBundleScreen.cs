@@ -261,7 +261,7 @@ public class PromoBundleScreen : GenericPromoScreen
 
   private IEnumerator ShowStickerPacksScreen(StickerPack[] packs)
   {
-    GameObject screen = Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen(packs);
+    GameObject screen = Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen(packs, true);
     // A destroyed object compares equal to null in Unity, so this ends when the screen closes.
     while (screen != null)
     {
@@ -271,7 +271,7 @@ public class PromoBundleScreen : GenericPromoScreen
 
   private IEnumerator ShowOpenPackScreen(GameObject prefab, StickerPack.PackType packType)
   {
-    GameObject screen = Singleton<UIWidgetMaker>.GetInstance().MakeBuyPacksScreen(null, prefab, packType);
+    GameObject screen = Singleton<UIWidgetMaker>.GetInstance().MakeBuyPacksScreen(null, prefab, packType, null);
     while (screen != null)
     {
       yield return null;

@@ -71,7 +71,10 @@ public abstract class Promotion : ScriptableObject
 	/// CanBeActivated gates a new showing and defaults to true. CanStillBeActive decides whether an
 	/// already active promotion is kept.
 	/// </summary>
-	public abstract bool CanStillBeActive();
+	public virtual bool CanStillBeActive()
+	{
+		return true;
+	}
 	public virtual bool CanBeActivated()
 	{
 		return true;

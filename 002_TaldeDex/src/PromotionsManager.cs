@@ -57,7 +57,7 @@ public class PromotionsManager : Singleton<PromotionsManager>, ISituationListene
 		IPersistentStorage persistentStorage = Services.GetInstance().GetPersistentStorage();
         if (persistentStorage.HasKey(SAVE_KEY) && persistentStorage.GetKeyVersion(SAVE_KEY) == SAVE_VERSION)
         {
-			_memento = persistentStorage.Load<Memento>(SAVE_KEY, silent: false);
+			_memento = persistentStorage.Load<Memento>(SAVE_KEY, localOnly: false);
         } else
         {
 			_memento = new Memento();
@@ -70,7 +70,7 @@ public class PromotionsManager : Singleton<PromotionsManager>, ISituationListene
 				}
             }
 
-			persistentStorage.Register<Memento>(SAVE_KEY, _memento, version: SAVE_VERSION, silent: false);
+			persistentStorage.Register<Memento>(SAVE_KEY, _memento, version: SAVE_VERSION, localOnly: false);
         }
     }
 

@@ -23,7 +23,7 @@ public class SeedDialogButton : MonoBehaviour {
 	/// accepted code reaches the level generator, and a rejected one shows the error dialog.
 	/// </summary>
 	public void ProcessDialog(DialogController.ExitState state, string inputString) {
-		if (state == DialogController.ExitState.ACCEPT) {
+		if (state == DialogController.ExitState.Ok) {
 			RandomGenerator baseRandom = new RandomGenerator(1, 1);
 			if (baseRandom.SetSeedCode(inputString)) {
 				this.generator.GenerateWithSeed(inputString);

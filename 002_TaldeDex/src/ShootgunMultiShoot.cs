@@ -22,7 +22,7 @@ public class ShootgunMultiShoot : MonoBehaviour, IBackpackUser, IPoolable
 		var inEndArea = EndBallSwitch.Pressed && InEndballArea();
         // backpack must be set before PoolStart, because it is dereferenced here without a null
         // check.
-        if(backpack.avatar != null && backpack.avatar.isPlayerControlled) Singleton<CameraManager>.GetInstance().LightShake();
+        if(backpack.avatar != null && backpack.avatar.isPlayerControlled) Singleton<CameraManager>.GetInstance().LightShake(false);
 		for( int i = 0; i < numberOfPellets; i++ )
 		{
 			var newpellet = Pool.Instantiate( pellet, transform.position, Quaternion.identity );

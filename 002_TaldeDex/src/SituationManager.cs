@@ -45,6 +45,7 @@ public class SituationManager : Singleton<SituationManager>
     // Init
     public enum Situations
     {
+        None = -1,
         MainMenu,
         Album,
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using TaldeDex;
 
 public interface ISpawnerLogic
 {
@@ -8,6 +9,8 @@ public interface ISpawnerLogic
     void DisableSpawner();
 
     void Clear();
+
+    void SetSpawnCallback(Spawner.SpawnCallback callback);
 }
 
 public interface ISpawnerAnimator
@@ -15,6 +18,8 @@ public interface ISpawnerAnimator
     void Clear();
 
     void Deactivate();
+
+    void Activate();
 }
 
 /// <summary>

@@ -326,7 +326,7 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		screenAnimator.SetTrigger(open_triggerHash);
 		// Level-ups stay off during the reward drops and are turned back on in NextPack's exit
 		// paths.
-		Singleton<PlayerExp>.GetInstance().EnableLevelUp(isEnabled: false);
+		Singleton<PlayerExp>.GetInstance().EnableLevelUp(value: false);
 		StartCoroutine(DropSequence());
 	}
 
@@ -356,7 +356,7 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		if (dropXpItems)
 		{
 			SpawnFlareFx(xpFlareSettings, base.transform.position);
-			yield return new WaitForSecondsRealtime(Singleton<UIWidgetMaker>.GetInstance().MakeXpItemsFromUI(currentStickerPackArt.stickersPack.GetXP(), base.transform.position + xpItemsOffset, UiXpItemsController.XpRewardType.Packs, toShop: false));
+			yield return new WaitForSecondsRealtime(Singleton<UIWidgetMaker>.GetInstance().MakeXpItemsFromUI(currentStickerPackArt.stickersPack.GetXP(), base.transform.position + xpItemsOffset, UiXpItemsController.XpRewardType.Packs, skipAnikmation: false));
 		}
 		if (currentStickerPackArt.stickersPack.GetGems() > 0)
 		{
@@ -468,10 +468,10 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 					Singleton<UIWidgetMaker>.GetInstance().SwitchUICamera(active: false);
 				}
 				yield return new WaitForSecondsRealtime(0.6f);
-				Singleton<PlayerExp>.GetInstance().EnableLevelUp(isEnabled: true);
+				Singleton<PlayerExp>.GetInstance().EnableLevelUp(value: true);
 				Singleton<TimeScaleHandler>.GetInstance().StartTime();
 				Singleton<PlayerExp>.GetInstance().RestoreVisibility();
-				Singleton<StoreButton>.GetInstance().Lock(inLock: false);
+				Singleton<StoreButton>.GetInstance().Lock(locked: false);
 				Pool.Destroy(base.gameObject);
 				executingNextPack = false;
 				yield break;
@@ -486,12 +486,12 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 					Singleton<UIWidgetMaker>.GetInstance().SwitchUICamera(active: false);
 				}
 				yield return new WaitForSecondsRealtime(1f);
-				Singleton<PlayerExp>.GetInstance().EnableLevelUp(isEnabled: true);
+				Singleton<PlayerExp>.GetInstance().EnableLevelUp(value: true);
 				// Pending level-ups finish before game time resumes.
 				yield return StartCoroutine(WaitForLevelUp());
 				Singleton<TimeScaleHandler>.GetInstance().StartTime();
 				Singleton<PlayerExp>.GetInstance().RestoreVisibility();
-				Singleton<StoreButton>.GetInstance().Lock(inLock: false);
+				Singleton<StoreButton>.GetInstance().Lock(locked: false);
 				Singleton<TutorialManager>.GetInstance().SetTrigger(tutorialStickersCollectedHash);
 				awesomeButton.SetActive(value: false);
 			}
@@ -514,11 +514,11 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 					Singleton<UIWidgetMaker>.GetInstance().SwitchUICamera(active: false);
 				}
 				yield return new WaitForSecondsRealtime(1f);
-				Singleton<PlayerExp>.GetInstance().EnableLevelUp(isEnabled: true);
+				Singleton<PlayerExp>.GetInstance().EnableLevelUp(value: true);
 				yield return StartCoroutine(WaitForLevelUp());
 				Singleton<TimeScaleHandler>.GetInstance().StartTime();
 				Singleton<PlayerExp>.GetInstance().RestoreVisibility();
-				Singleton<StoreButton>.GetInstance().Lock(inLock: false);
+				Singleton<StoreButton>.GetInstance().Lock(locked: false);
 				EventDispatcher.PackScreenClose();
 				Pool.Destroy(base.gameObject);
 			}

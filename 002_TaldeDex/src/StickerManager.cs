@@ -986,13 +986,13 @@ public class StickerManager : Singleton<StickerManager>
         return retVal.ToArray();
     }
 
-    List<Sticker> GetNotOwnedStickersOfTypeList(Sticker.Type type)
+    public List<Sticker> GetNotOwnedStickersOfTypeList(Sticker.Type type, bool useDependency = true)
     {
         List<Sticker> retVal = new List<Sticker>();
         for (int i = 0; i < stickerConfig.Length; i++)
         {
             if (stickerConfig[i].GetStickerType() == type
-                && useDependency && this.IsDependenciesMet(stickerConfig[i])
+                && (!useDependency || this.IsDependenciesMet(stickerConfig[i]))
                 && !IsOwned(stickerConfig[i]))
             {
                 retVal.Add(stickerConfig[i]);

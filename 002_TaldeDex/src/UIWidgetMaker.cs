@@ -82,6 +82,8 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker>
     [SerializeField] WidgetUI shareGameScreen;
     [SerializeField] WidgetUI viralPackScreen;
     [SerializeField] WidgetUI invitedViralPackScreen;
+    [SerializeField] WidgetUI newGameScreen;
+    [SerializeField] WidgetUI subscriptionRewardScreen;
 
     /// <summary>
     /// Indexed by (int)Order. A missing slot throws IndexOutOfRangeException when that screen is
@@ -320,6 +322,21 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker>
     {
         GameObject go = InstantiateInUI(dailyGiftScreen.prefab, groups[(int)dailyGiftScreen.order]);
         go.GetComponent<DailyGiftController>().ShowScreen(automaticPopUp, callback);
+    }
+
+    /// <summary>
+    /// The screen is a plain ScreenController (with NewGameBtn); nothing on it reads automaticPopUp.
+    /// </summary>
+    public void MakeNewGameScreen(bool automaticPopUp, System.Action callback)
+    {
+        GameObject go = InstantiateInUI(newGameScreen.prefab, groups[(int)newGameScreen.order]);
+        go.GetComponent<ScreenController>().SetDestroyCallback(callback);
+    }
+
+    public void MakeSubscriptionRewardScreen(IGameDaily daily, System.Action callback)
+    {
+        GameObject go = InstantiateInUI(subscriptionRewardScreen.prefab, groups[(int)subscriptionRewardScreen.order]);
+        go.GetComponent<SubscriptionDailyGiftScreen>().Setup(daily, callback);
     }
 
     public GameObject MakeWaitingScreen(bool uiCameraTransform = false)
@@ -845,6 +862,14 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker>
     public Camera GetCurrentCamera()
     {
         return currentCamera;
+    }
+
+    /// <summary>
+    /// Group numbers for GetGroup; description bubbles go to the Last group, GetGroup's own fallback.
+    /// </summary>
+    public static class UI_GROUP
+    {
+        public const int DIALOGUE = (int)Order.Last;
     }
 
     public Transform GetGroup(int order)

@@ -78,7 +78,7 @@ public class UiCurrencyItem : MonoBehaviour, IPoolable
 		{
 			WwiseEventManager.SendSFXEvent("ui_coin_spawn", base.gameObject, false);
 		}
-		else if (type == UiCurrencyItemsController.CurrencyType.Plutonium)
+		else if (type == UiCurrencyItemsController.CurrencyType.Gems)
 		{
 			WwiseEventManager.SendSFXEvent("ui_plutonium_spawn", base.gameObject, false);
 		}
@@ -107,7 +107,7 @@ public class UiCurrencyItem : MonoBehaviour, IPoolable
 		{
 			WwiseEventManager.SendSFXEvent("ui_coin_sum", base.gameObject, false);
 		}
-		else if (type == UiCurrencyItemsController.CurrencyType.Plutonium)
+		else if (type == UiCurrencyItemsController.CurrencyType.Gems)
 		{
 			WwiseEventManager.SendSFXEvent("ui_plutonium_sum", base.gameObject, false);
 		}

@@ -306,7 +306,7 @@ public class UnlockFloydSlotsScreen : ScreenController
 		ProductListing listing = store.GetProductListing(sku);
 
 
-		long price = listing.price;
+		long price = (long)listing.price;
 		Services.GetInstance().GetAnalytics().SendEvent("Promo", "PromoBuy:" + PROMO_SOURCE, "PromoBuy:" + PROMO_ID, price);
 	}
 	private void Buy(string sku)

@@ -174,7 +174,7 @@ public class UnlockFreePackScreen : ScreenController
 	{
 		IStore store = Services.GetInstance().GetStore();
 		ProductListing listing = store.GetProductListing(sku);
-		long price = listing.price;
+		long price = (long)listing.price;
 		Services.GetInstance().GetAnalytics().SendEvent("Promo", "PromoBuy:" + promoSource, "PromoBuy:" + promoId, price);
 	}
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TaldeDex;
-using TaldeDex.PlatformServices;
 
 /// <summary>
 /// One upgrade row for a single stat. Only one row across the screen can run a purchase at a time,
@@ -98,7 +97,7 @@ public class UpgradeStatElement : MonoBehaviour
         if (statLvl < maxLvl)
         {
             //SEND ANALYTICS EVENTs
-            int spent = Mathf.RoundToInt(AvatarStats.GetInstance().GetPrice(stat, floydKind));
+            int spent = Mathf.RoundToInt((float)AvatarStats.GetInstance().GetPrice(stat, floydKind));
             string floydIdLower = FloydSelector.GetInstance().currentSelected.id;
             // Capitalises the first letter, so "abc" becomes "Abc". An empty id throws here.
             floydIdLower = char.ToUpper(floydIdLower[0]) + floydIdLower.Substring(1);
@@ -262,8 +261,8 @@ public class UpgradeStatElement : MonoBehaviour
 
     void DialogCallbackExchange(DialogController.ExitState state, string inputString)
     {
-        // Only the Default exit confirms. Any other exit drops both guards and opens the shop.
-        if (state == DialogController.ExitState.Default)
+        // Only the Ok exit confirms. Any other exit drops both guards and opens the shop.
+        if (state == DialogController.ExitState.Ok)
         {
             productBuyer.Buy();
         }

@@ -300,7 +300,7 @@ public class WorldSelectorScreen : ScreenController
 
 	void DialogCallbackExchange(DialogController.ExitState state, string inputString)
 	{
-		if(state == DialogController.ExitState.Confirm)
+		if(state == DialogController.ExitState.Ok)
 		{
 			productBuyer.Buy();
 		}

@@ -51,7 +51,7 @@ public class WwiseEventManager : MonoBehaviour
         }
     }
 
-    public static void StopAllSounds( GameObject go )
+    public static void StopAllSounds( GameObject go = null )
     {
         AkSoundEngine.PostEvent(STOP_ALL_EVENT, go);
     }

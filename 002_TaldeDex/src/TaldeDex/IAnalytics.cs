@@ -17,10 +17,12 @@ namespace TaldeDex
 		void LevelFailed(int level, int score);
 
 		// Generic events
-		void SendEvent(string category, string action, string label, long value);
+		void SendEvent(string category, string action, string label, long value = 0);
 
 		void SetLeftHanded(bool active);
 
 		void SendQualityEvent(string eventName);
+
+		void SendCustomDimension(int index, string name, string value);
 	}
 }

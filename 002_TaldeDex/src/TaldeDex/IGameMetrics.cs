@@ -26,5 +26,17 @@ namespace TaldeDex
 		void SetPastedStickers(int amount);
 
 		void SetRepeatedStickers(int amount);
+
+		int GetFacebookFriends();
+
+		bool AreNotificationsActive();
+
+		string GetFeaturesUnlocked();
+
+		bool IsFacebookLogin();
+
+		bool IsFirstPlay();
+
+		int GetIntVariable(string name);
 	}
 }

@@ -22,5 +22,7 @@ namespace TaldeDex
 		void DeleteKey(string key);
 
 		void GameCenterSaveComplete();
+
+		int GetSavedABVersion();
 	}
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// An action that can be run.
+/// </summary>
+public interface IExecutable
+{
+	void Execute();
+}

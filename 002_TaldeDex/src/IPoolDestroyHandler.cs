@@ -1,0 +1,7 @@
+/// <summary>
+/// Told by Pool.Destroy before the object is pooled or destroyed.
+/// </summary>
+public interface IPoolDestroyHandler
+{
+	void HandleDestroy();
+}

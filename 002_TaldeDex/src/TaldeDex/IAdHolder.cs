@@ -1,0 +1,9 @@
+namespace TaldeDex
+{
+	public interface IAdHolder
+	{
+		bool WillShow();
+
+		void Show();
+	}
+}

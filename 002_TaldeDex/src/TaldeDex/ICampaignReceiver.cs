@@ -1,0 +1,10 @@
+namespace TaldeDex
+{
+	/// <summary>
+	/// Source of the attribution campaigns that brought this install.
+	/// </summary>
+	public interface ICampaignReceiver
+	{
+		Campaign[] GetCampaigns();
+	}
+}

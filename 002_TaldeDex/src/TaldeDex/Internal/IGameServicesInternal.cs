@@ -1,0 +1,16 @@
+using System;
+
+namespace TaldeDex.Internal
+{
+	/// <summary>
+	/// The framework's side of game services: cloud game state and event counters.
+	/// </summary>
+	public interface IGameServicesInternal
+	{
+		IGameServices GetPublicInterface();
+		void SaveGameState(TimeSpan playTime, string data);
+		void LoadGameStateAsync();
+		void DeleteGameState();
+		void EventIncrement(string id, int count);
+	}
+}

@@ -1,0 +1,14 @@
+namespace TaldeDex.Internal
+{
+	/// <summary>
+	/// Remote configuration container; GetString returns "" when it holds no value.
+	/// </summary>
+	public interface IGoogleTagManager
+	{
+		void Init(string containerId);
+		string GetString(string key);
+		void PushVariable(string key, string value);
+		void PushVariable(string key, int value);
+		void PushVariable(string key, float value);
+	}
+}

@@ -1,0 +1,110 @@
+// The start's scene builders: "Loading", "Main" and "album", in their plainest form (see Wiring).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scenes
+{
+	public const string First = "Loading";
+
+	// UIWidgetMaker's screen prefabs: field -> the screen's components.
+	static readonly Dictionary<string, Type[]> screens = new Dictionary<string, Type[]> {
+		{ "dialogScreen", new[] { typeof(DialogController) } },
+		{ "inputDialog", new[] { typeof(DialogController) } },
+		{ "dailyGiftScreen", new[] { typeof(DailyGiftController) } },
+		{ "newGameScreen", new[] { typeof(ScreenController) } },
+		{ "subscriptionRewardScreen", new[] { typeof(SubscriptionDailyGiftScreen) } },
+		{ "waitingScreen", new Type[0] },
+		{ "gameoverScreen", new[] { typeof(GameOverScreen) } },
+		{ "pauseScreen", new[] { typeof(PauseScreen) } },
+		{ "resolveCloudConflictScreen", new[] { typeof(ResolveConflictScreen) } },
+		{ "shopScreen", new[] { typeof(ShopScreen) } },
+		{ "settingsScreen", new[] { typeof(SettingsScreen) } },
+		{ "rewardScreen", new[] { typeof(RewardScreen) } },
+		{ "leaderboardScreen", new[] { typeof(LeaderboardScreen) } },
+		{ "lvlTransitionScreen", new Type[0] },
+		{ "lockingPanel", new Type[0] },
+		{ "scoreList", new[] { typeof(ScoreList) } },
+		{ "progressBar", new[] { typeof(ProgressBarToBoss) } },
+		{ "bossBeated", new Type[0] },
+		{ "shareScreen", new[] { typeof(ShareScreen) } },
+		{ "ginderScreen", new[] { typeof(GinderScreenLogic) } },
+		{ "missionsScreen", new[] { typeof(MissionsScreen) } },
+		{ "openPacksScreen", new[] { typeof(StickerEyeCandyOpenerScreen), typeof(StickerBuyScreen) } },
+		{ "groupCompletedScreen", new[] { typeof(GroupCompletedScreenLogic) } },
+		{ "newStickerScreen", new[] { typeof(NewStickerScreenLogic) } },
+		{ "xpItems", new[] { typeof(UiXpItemsController) } },
+		{ "currencyUiItem", new[] { typeof(UiCurrencyItemsController) } },
+		{ "levelUpScreen", new[] { typeof(LevelUpScreen) } },
+		{ "openedPacksScreen", new[] { typeof(OpenPacksScreen) } },
+		{ "sceneTransitionPrevScreen", new[] { typeof(PreSceneTransitionScreen) } },
+		{ "sceneTransitionScreen", new[] { typeof(SceneTransitionLoading) } },
+		{ "sceneTransitionPostScreen", new Type[0] },
+		{ "bundleBlobPromotionScreen", new[] { typeof(BlobBossPromotionScreen) } },
+		{ "bundleAPromotionScreen", new[] { typeof(PromoBundleScreen) } },
+		{ "bundleBPromotionScreen", new[] { typeof(PromoBundleScreen) } },
+		{ "unlockFloydSlotsScreen", new[] { typeof(UnlockFloydSlotsScreen) } },
+		{ "unlockFreePackScreen", new[] { typeof(UnlockFreePackScreen) } },
+		{ "worldSelectorScreen", new[] { typeof(WorldSelectorScreen) } },
+		{ "worldProgressionScreen", new[] { typeof(WorldProgressionScreen) } },
+		{ "upgradeScreen", new[] { typeof(UpgradeScreen), typeof(AnalyticsScreen) } },
+		{ "shareGameScreen", new[] { typeof(ShareGameScreen) } },
+		{ "viralPackScreen", new[] { typeof(ViralPackScreen) } },
+		{ "invitedViralPackScreen", new[] { typeof(ViralPackScreen) } },
+	};
+
+	public static bool IsScreen(string cloneName)
+	{
+		return screens.ContainsKey(cloneName.Substring(0, cloneName.Length - "(Clone)".Length));
+	}
+
+	// The engine's scene builder.
+	public static void Build(string scene)
+	{
+		Wiring.BeginScene();
+		switch (scene) {
+		case "Loading":
+			Activate(Services(), Canvas(), Wiring.Root("Loading", typeof(Loading)));
+			break;
+		default:
+			Debug.LogError("No scene named " + scene);
+			break;
+		}
+	}
+
+	static void Activate(params GameObject[] roots)
+	{
+		Wiring.Activate(roots);
+	}
+
+	// The services object every scene holds; a second copy removes itself on Awake.
+	static GameObject Services()
+	{
+		return Wiring.Root("PlatformServices", typeof(QualitySelector), typeof(TaldeDex.PlatformServices), typeof(LocalOverrideParams));
+	}
+
+	// The UI canvas: UIWidgetMaker with its groups (one per Order) and its screen prefabs.
+	static GameObject Canvas()
+	{
+		GameObject canvas = Wiring.Root("Canvas", typeof(Canvas), typeof(UIWidgetMaker));
+		UIWidgetMaker maker = canvas.GetComponent<UIWidgetMaker>();
+		Type widget = typeof(UIWidgetMaker).GetNestedType("WidgetUI");
+		foreach (FieldInfo f in typeof(UIWidgetMaker).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
+			if (f.FieldType == widget) {
+				object w = f.GetValue(maker);
+				widget.GetField("prefab").SetValue(w, Wiring.UiPrefab(f.Name, screens[f.Name]));
+				f.SetValue(maker, w);
+			}
+		}
+		int count = Enum.GetValues(typeof(UIWidgetMaker.Order)).Length;
+		Transform[] groups = new Transform[count];
+		for (int i = 0; i < count; i++) {
+			GameObject g = new GameObject(((UIWidgetMaker.Order)i).ToString(), typeof(RectTransform));
+			g.transform.SetParent(canvas.transform, false);
+			groups[i] = g.transform;
+		}
+		typeof(UIWidgetMaker).GetField("groups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(maker, groups);
+		return canvas;
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the Unity engine: UnityEngine.AnimatorControllerParameter.
+namespace UnityEngine
+{
+	public class AnimatorControllerParameter
+	{
+		public string name { get; set; }
+		public int nameHash { get { return Animator.StringToHash(name); } }
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the Unity engine: UnityEngine.EventSystems.MoveDirection.
+namespace UnityEngine.EventSystems
+{
+	public enum MoveDirection
+	{
+		Left = 0,
+		Up = 1,
+		Right = 2,
+		Down = 3,
+		None = 4
+	}
+}

@@ -1,0 +1,43 @@
+// Stands in for the Unity engine: UnityEngine.Events.UnityEvent.
+using System;
+
+namespace UnityEngine.Events
+{
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { AddCall(call); }
+
+		public void RemoveListener(UnityAction call) { RemoveCall(call); }
+
+		// What the Inspector wiring does (internal in Unity; public here for the host and tests).
+		public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
+
+		public void Invoke()
+		{
+			foreach (Delegate call in PrepareInvoke())
+			{
+				((UnityAction)call)();
+			}
+		}
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { AddCall(call); }
+
+		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
+
+		// What the Inspector wiring does (internal in Unity; public here for the host and tests).
+		public void AddPersistentListener(UnityAction<T0> call) { AddPersistentCall(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate call in PrepareInvoke())
+			{
+				((UnityAction<T0>)call)(arg0);
+			}
+		}
+	}
+}

@@ -1,0 +1,98 @@
+// Stands in for the Unity engine: UnityEngine.Mathf with Unity's formulas (Sign(0) is 1, Round
+// rounds halves to even, Lerp clamps t).
+using System;
+
+namespace UnityEngine
+{
+	public struct Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float NegativeInfinity = float.NegativeInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 1f / Deg2Rad;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int value) { return Math.Abs(value); }
+
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+
+		public static float Min(params float[] values)
+		{
+			int len = values.Length;
+			if (len == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < len; i++)
+			{
+				if (values[i] < m) m = values[i];
+			}
+			return m;
+		}
+
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+		public static float Clamp(float value, float min, float max)
+		{
+			if (value < min) value = min;
+			else if (value > max) value = max;
+			return value;
+		}
+
+		public static int Clamp(int value, int min, int max)
+		{
+			if (value < min) value = min;
+			else if (value > max) value = max;
+			return value;
+		}
+
+		public static float Clamp01(float value)
+		{
+			if (value < 0f) return 0f;
+			if (value > 1f) return 1f;
+			return value;
+		}
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f) delta -= 360f;
+			return a + delta * Clamp01(t);
+		}
+
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			t = -2f * t * t * t + 3f * t * t;
+			return to * t + from * (1f - t);
+		}
+
+		public static float PingPong(float t, float length)
+		{
+			t = Repeat(t, length * 2f);
+			return length - Abs(t - length);
+		}
+
+		internal static float Repeat(float t, float length)
+		{
+			return Clamp(t - Floor(t / length) * length, 0f, length);
+		}
+	}
+}

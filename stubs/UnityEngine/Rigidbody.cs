@@ -1,0 +1,21 @@
+// Stands in for the Unity engine: UnityEngine.Rigidbody (no physics is simulated).
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		[SerializeField] private bool m_IsKinematic;
+		[SerializeField] private bool m_UseGravity = true;
+
+		public bool isKinematic
+		{
+			get { return m_IsKinematic; }
+			set { m_IsKinematic = value; }
+		}
+
+		public bool useGravity
+		{
+			get { return m_UseGravity; }
+			set { m_UseGravity = value; }
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.SkinnedMeshRenderer.
+namespace UnityEngine
+{
+	public class SkinnedMeshRenderer : Renderer
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.WrapMode (what a curve does past its last key).
+namespace UnityEngine
+{
+	public enum WrapMode
+	{
+		Default = 0,
+		Loop = 2,
+		ClampForever = 8
+	}
+}
