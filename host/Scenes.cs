@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public const string First = "Loading";
 
@@ -67,11 +67,21 @@ public static class Scenes
 		case "Loading":
 			Activate(Services(), Canvas(), Wiring.Root("Loading", typeof(Loading)));
 			break;
+		case "Main":
+			Main();
+			break;
+		case "album":
+			Album();
+			break;
 		default:
 			Debug.LogError("No scene named " + scene);
 			break;
 		}
 	}
+
+	// Scenes.Main.cs and Scenes.Album.cs.
+	static partial void Main();
+	static partial void Album();
 
 	static void Activate(params GameObject[] roots)
 	{

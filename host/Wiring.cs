@@ -20,7 +20,7 @@ public static class Wiring
 	static readonly Dictionary<Type, Component> sceneObjects = new Dictionary<Type, Component>();
 
 	// Field-specific choices a scene makes: (owner type, field name) -> what to put there.
-	static readonly Dictionary<string, Func<Object>> overrides = new Dictionary<string, Func<Object>>();
+	static readonly Dictionary<string, Func<object>> overrides = new Dictionary<string, Func<object>>();
 
 	public static void BeginScene()
 	{
@@ -33,8 +33,8 @@ public static class Wiring
 		}
 	}
 
-	// Puts value into every owner.field that the fill reaches.
-	public static void Set(Type owner, string field, Func<Object> value)
+	// Puts value into every owner.field (any serialized field) that the fill reaches.
+	public static void Set(Type owner, string field, Func<object> value)
 	{
 		overrides[owner.Name + "." + field] = value;
 	}
@@ -127,7 +127,7 @@ public static class Wiring
 				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) {
 					continue;
 				}
-				Func<Object> chosen;
+				Func<object> chosen;
 				if (overrides.TryGetValue(t.Name + "." + f.Name, out chosen)) {
 					f.SetValue(owner, chosen());
 					continue;

@@ -40,7 +40,12 @@ public class Avatar : MonoBehaviour, IWakeable, IDamageReceptor
 	private static List<Avatar> avatars = new List<Avatar>();
 
 	[SerializeField]
-	private ShootKind shootKind = ShootKind.Continuous;
+	private ShootKind shootKind = ShootKind.Single;
+	/// <summary>
+	/// Handed to the mover: units per second of a move.
+	/// </summary>
+	[SerializeField]
+	private float moveSpeed = 20f;
 	[SerializeField]
 	private float suckedSpeed = 20f;
 	[SerializeField]
@@ -102,11 +107,11 @@ public class Avatar : MonoBehaviour, IWakeable, IDamageReceptor
 	}
 
 	/// <summary>
-	/// Analytics label of the floyd.
+	/// Analytics label of the floyd, lower case as GamePlayAnalytics counts them ("base", "tank"...).
 	/// </summary>
 	public string FloydType
 	{
-		get { return floydKind.ToString(); }
+		get { return floydKind.ToString().ToLower(); }
 	}
 
 	#region Statics
@@ -140,6 +145,7 @@ public class Avatar : MonoBehaviour, IWakeable, IDamageReceptor
 	{
 		avatars.Add(this);
 		mover = GetComponent<AvatarMover>();
+		mover.moveSpeed = moveSpeed;
 
 		// The move state itself comes from the mover's Start through SetMoveState.
 		moveIdleState = new AvatarMoveIdleState(this);
@@ -171,14 +177,14 @@ public class Avatar : MonoBehaviour, IWakeable, IDamageReceptor
 	{
 		switch (shootKind)
 		{
-		case ShootKind.Single:
-			return new AvatarSingleShootState(this);
 		case ShootKind.Multi:
 			return new AvatarMultiShootState(this);
+		case ShootKind.Continuous:
+			return new AvatarContinuousShootState(this);
 		case ShootKind.MultiWithReload:
 			return new AvatarMultiShootWithReloadState(this);
 		default:
-			return new AvatarContinuousShootState(this);
+			return new AvatarSingleShootState(this);
 		}
 	}
 

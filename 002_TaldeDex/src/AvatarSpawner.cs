@@ -9,8 +9,8 @@ using TaldeDex;
 public class AvatarSpawner : Singleton<AvatarSpawner>
 {
 	/// <summary>
-	/// The values index the per-floyd data arrays (avatarPrefabs, the AvatarStats datas), so they
-	/// must stay 0 to 9 in that order.
+	/// The ten floyds, in the order StoreParams lists their timers. The values index the per-floyd
+	/// data arrays (avatarPrefabs, the AvatarStats datas), so they must stay 0 to 9 in that order.
 	/// </summary>
 	public enum FloydKind
 	{
@@ -18,12 +18,12 @@ public class AvatarSpawner : Singleton<AvatarSpawner>
 		Bomber,
 		Shotgun,
 		Flame,
-		Gunner,
+		Amoeba,
 		Bubbler,
-		Floyd6,
-		Floyd7,
-		Floyd8,
-		Floyd9
+		Gunner,
+		TimePlanter,
+		Portal,
+		Tank
 	}
 
 	/// <summary>
