@@ -63,6 +63,11 @@ public static partial class Scenes
 	public static void Build(string scene)
 	{
 		Wiring.BeginScene();
+		MenuWiring();
+		RunWiring();
+		AlbumWiring();
+		EconomyWiring();
+		MetaWiring();
 		switch (scene) {
 		case "Loading":
 			Activate(Services(), Canvas(), Wiring.Root("Loading", typeof(Loading)));
@@ -82,6 +87,14 @@ public static partial class Scenes
 	// Scenes.Main.cs and Scenes.Album.cs.
 	static partial void Main();
 	static partial void Album();
+
+	// Each part's field choices (Wiring.Set), registered before any object of any scene is made,
+	// screens included.
+	static partial void MenuWiring();
+	static partial void RunWiring();
+	static partial void AlbumWiring();
+	static partial void EconomyWiring();
+	static partial void MetaWiring();
 
 	static void Activate(params GameObject[] roots)
 	{
