@@ -10,29 +10,29 @@ public static partial class Scenes
 
 	// UIWidgetMaker's screen prefabs: field -> the screen's components.
 	static readonly Dictionary<string, Type[]> screens = new Dictionary<string, Type[]> {
-		{ "dialogScreen", new[] { typeof(DialogController) } },
+		{ "dialogScreen", new[] { typeof(DialogController), typeof(ScreenController) } },
 		{ "inputDialog", new[] { typeof(DialogController) } },
-		{ "dailyGiftScreen", new[] { typeof(DailyGiftController) } },
+		{ "dailyGiftScreen", new[] { typeof(DailyGiftController), typeof(ScreenController) } },
 		{ "newGameScreen", new[] { typeof(ScreenController) } },
 		{ "subscriptionRewardScreen", new[] { typeof(SubscriptionDailyGiftScreen) } },
 		{ "waitingScreen", new Type[0] },
 		{ "gameoverScreen", new[] { typeof(GameOverScreen) } },
 		{ "pauseScreen", new[] { typeof(PauseScreen) } },
-		{ "resolveCloudConflictScreen", new[] { typeof(ResolveConflictScreen) } },
-		{ "shopScreen", new[] { typeof(ShopScreen) } },
-		{ "settingsScreen", new[] { typeof(SettingsScreen) } },
+		{ "resolveCloudConflictScreen", new[] { typeof(ResolveConflictScreen), typeof(ScreenController) } },
+		{ "shopScreen", new[] { typeof(ShopScreen), typeof(ScreenController), typeof(Animator) } },
+		{ "settingsScreen", new[] { typeof(SettingsScreen), typeof(SfxCheckbox) } },
 		{ "rewardScreen", new[] { typeof(RewardScreen) } },
 		{ "leaderboardScreen", new[] { typeof(LeaderboardScreen) } },
-		{ "lvlTransitionScreen", new Type[0] },
+		{ "lvlTransitionScreen", new[] { typeof(Animator), typeof(EndLevelTransition) } },
 		{ "lockingPanel", new Type[0] },
 		{ "scoreList", new[] { typeof(ScoreList) } },
 		{ "progressBar", new[] { typeof(ProgressBarToBoss) } },
 		{ "bossBeated", new Type[0] },
-		{ "shareScreen", new[] { typeof(ShareScreen) } },
-		{ "ginderScreen", new[] { typeof(GinderScreenLogic) } },
-		{ "missionsScreen", new[] { typeof(MissionsScreen) } },
-		{ "openPacksScreen", new[] { typeof(StickerEyeCandyOpenerScreen), typeof(StickerBuyScreen) } },
-		{ "groupCompletedScreen", new[] { typeof(GroupCompletedScreenLogic) } },
+		{ "shareScreen", new[] { typeof(Animator), typeof(ShareScreen), typeof(ScreenController) } },
+		{ "ginderScreen", new[] { typeof(GinderScreenLogic), typeof(ScreenController) } },
+		{ "missionsScreen", new[] { typeof(MissionsScreen), typeof(ScreenController) } },
+		{ "openPacksScreen", new[] { typeof(Animator), typeof(StickerEyeCandyOpenerScreen), typeof(StickerBuyScreen) } },
+		{ "groupCompletedScreen", new[] { typeof(GroupCompletedScreenLogic), typeof(ScreenController) } },
 		{ "newStickerScreen", new[] { typeof(NewStickerScreenLogic) } },
 		{ "xpItems", new[] { typeof(UiXpItemsController) } },
 		{ "currencyUiItem", new[] { typeof(UiCurrencyItemsController) } },
@@ -40,10 +40,10 @@ public static partial class Scenes
 		{ "openedPacksScreen", new[] { typeof(OpenPacksScreen) } },
 		{ "sceneTransitionPrevScreen", new[] { typeof(PreSceneTransitionScreen) } },
 		{ "sceneTransitionScreen", new[] { typeof(SceneTransitionLoading) } },
-		{ "sceneTransitionPostScreen", new Type[0] },
+		{ "sceneTransitionPostScreen", new[] { typeof(LifeTime) } },
 		{ "bundleBlobPromotionScreen", new[] { typeof(BlobBossPromotionScreen) } },
-		{ "bundleAPromotionScreen", new[] { typeof(PromoBundleScreen) } },
-		{ "bundleBPromotionScreen", new[] { typeof(PromoBundleScreen) } },
+		{ "bundleAPromotionScreen", new[] { typeof(PromoBundleScreen), typeof(Animator) } },
+		{ "bundleBPromotionScreen", new[] { typeof(PromoBundleScreen), typeof(Animator) } },
 		{ "unlockFloydSlotsScreen", new[] { typeof(UnlockFloydSlotsScreen) } },
 		{ "unlockFreePackScreen", new[] { typeof(UnlockFreePackScreen) } },
 		{ "worldSelectorScreen", new[] { typeof(WorldSelectorScreen) } },
@@ -70,10 +70,10 @@ public static partial class Scenes
 		MetaWiring();
 		switch (scene) {
 		case "Loading":
-			Activate(Services(), Canvas(), Wiring.Root("Loading", typeof(Loading)));
+			Activate(Services(), Canvas(), Wiring.Root("Loading", typeof(Loading)), Wiring.Root("SaveDataConflictHandler", typeof(SaveDataConflictHandler)));
 			break;
 		case "Main":
-			Main();
+			MainScene();
 			break;
 		case "album":
 			Album();
@@ -84,8 +84,8 @@ public static partial class Scenes
 		}
 	}
 
-	// Scenes.Main.cs and Scenes.Album.cs.
-	static partial void Main();
+	// Scenes.Main.cs and Scenes.Album.cs. (Not "Main": a static void Main() is a program entry point.)
+	static partial void MainScene();
 	static partial void Album();
 
 	// Each part's field choices (Wiring.Set), registered before any object of any scene is made,
@@ -101,16 +101,19 @@ public static partial class Scenes
 		Wiring.Activate(roots);
 	}
 
-	// The services object every scene holds; a second copy removes itself on Awake.
+	// The services object every scene holds; a second copy removes itself on Awake. The first stays
+	// for good, and with it the engine's animation events (see AnimationEvents).
 	static GameObject Services()
 	{
-		return Wiring.Root("PlatformServices", typeof(QualitySelector), typeof(TaldeDex.PlatformServices), typeof(LocalOverrideParams));
+		return Wiring.Root("PlatformServices", typeof(QualitySelector), typeof(TaldeDex.PlatformServices), typeof(LocalOverrideParams), typeof(AnimationEvents));
 	}
 
 	// The UI canvas: UIWidgetMaker with its groups (one per Order) and its screen prefabs.
 	static GameObject Canvas()
 	{
-		GameObject canvas = Wiring.Root("Canvas", typeof(Canvas), typeof(UIWidgetMaker));
+		// The UI camera renders the canvas; off until UIWidgetMaker.SwitchUICamera turns it on.
+		GameObject canvas = Wiring.Root("Canvas", typeof(Camera), typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(UIWidgetMaker));
+		canvas.GetComponent<Camera>().enabled = false;
 		UIWidgetMaker maker = canvas.GetComponent<UIWidgetMaker>();
 		Type widget = typeof(UIWidgetMaker).GetNestedType("WidgetUI");
 		foreach (FieldInfo f in typeof(UIWidgetMaker).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {

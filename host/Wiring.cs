@@ -22,21 +22,40 @@ public static class Wiring
 	// Field-specific choices a scene makes: (owner type, field name) -> what to put there.
 	static readonly Dictionary<string, Func<object>> overrides = new Dictionary<string, Func<object>>();
 
+	// The same, for values made from the object that holds the field (children of it).
+	static readonly Dictionary<string, Func<Component, object>> ownedOverrides = new Dictionary<string, Func<Component, object>>();
+
 	public static void BeginScene()
 	{
 		sceneObjects.Clear();
 		overrides.Clear();
+		ownedOverrides.Clear();
 		if (prefabRoot == null) {
 			prefabRoot = new GameObject("[prefabs]");
 			prefabRoot.SetActive(false);
 			Object.DontDestroyOnLoad(prefabRoot);
+			UnityStandIn.Engine.HoldAssets(prefabRoot);
 		}
 	}
 
-	// Puts value into every owner.field (any serialized field) that the fill reaches.
+	// Puts value into every owner.field (any serialized field) that the fill reaches; owner may be
+	// the field's declaring type or a subclass (the subclass's choice wins).
 	public static void Set(Type owner, string field, Func<object> value)
 	{
 		overrides[owner.Name + "." + field] = value;
+	}
+
+	// A Set value: a child of the owner carrying these components (the field gets the child's
+	// GameObject, transform or component of the field's type).
+	public static Func<object> Child(params Type[] components)
+	{
+		return () => components;
+	}
+
+	// Puts value(the component holding the field) into every owner.field that the fill reaches.
+	public static void Set(Type owner, string field, Func<Component, object> value)
+	{
+		ownedOverrides[owner.Name + "." + field] = value;
 	}
 
 	// A scene object: an inactive GameObject carrying the components, filled; Activate wakes it.
@@ -81,7 +100,8 @@ public static class Wiring
 		foreach (Type t in components) {
 			Component c = Find(go, t) ?? go.AddComponent(t);
 			added.Add(c);
-			if (depth == 0 || IsSingleton(t)) {
+			// An Animator animates its own object: never shared with other objects' fields.
+			if ((depth == 0 && t != typeof(Animator)) || IsSingleton(t)) {
 				sceneObjects[t] = c;
 			}
 		}
@@ -128,11 +148,23 @@ public static class Wiring
 					continue;
 				}
 				Func<object> chosen;
-				if (overrides.TryGetValue(t.Name + "." + f.Name, out chosen)) {
-					f.SetValue(owner, chosen());
+				if (overrides.TryGetValue(owner.GetType().Name + "." + f.Name, out chosen) || overrides.TryGetValue(t.Name + "." + f.Name, out chosen)) {
+					object choice = chosen();
+					Type[] child = choice as Type[];
+					if (child != null) {
+						GameObject go = NewObject(f.Name, component.transform, child, depth + 1, false);
+						choice = f.FieldType == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(f.FieldType) ? go.transform : (object)Find(go, f.FieldType);
+					}
+					f.SetValue(owner, choice);
 					continue;
 				}
-				if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(owner) as Object != null) {
+				Func<Component, object> owned;
+				if (component != null && ownedOverrides.TryGetValue(t.Name + "." + f.Name, out owned)) {
+					f.SetValue(owner, owned(component));
+					continue;
+				}
+				// A field hidden in the inspector is never wired in the editor: it stays empty.
+				if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(owner) as Object != null || f.GetCustomAttribute<HideInInspector>() != null) {
 					continue;
 				}
 				Object value = Make(f.FieldType, f.Name, component, depth);

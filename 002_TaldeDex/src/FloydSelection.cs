@@ -206,7 +206,8 @@ public class FloydSelection : MonoBehaviour
             CheckForFeature();
         }
 
-        avatarRank.GetComponentInChildren<Text>().text = Singleton<AvatarStats>.GetInstance().GetCurrentRank(floyd).ToString();
+        // The upgrade screen's copy of a bubble hides its rank before this runs.
+        avatarRank.GetComponentInChildren<Text>(true).text = Singleton<AvatarStats>.GetInstance().GetCurrentRank(floyd).ToString();
     }
 
     int lastSeconds;

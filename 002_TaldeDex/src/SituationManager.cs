@@ -45,13 +45,16 @@ public class SituationManager : Singleton<SituationManager>
     // Init
     public enum Situations
     {
-        None = -1,
         MainMenu,
         Album,
         /// <summary>
         /// Length is a count, not a situation; it sizes the listener array.
         /// </summary>
-        Length
+        Length,
+        /// <summary>
+        /// The main menu, under the name PromotionsManager uses for it.
+        /// </summary>
+        None = MainMenu
     }
     private void Init()
     {

@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.Animator as a parameter store. No controller asset is
 // loaded here, so no state machine runs: Play records the state asked for, and the current state of a
-// layer reports that state with length 0 and normalizedTime 1 (finished), so code waiting on an
+// layer reports that state with length 0, finished: normalizedTime 1 when first asked, then past 1 as
+// unscaled time runs (as a finished clip's time keeps counting in Unity), so code waiting on an
 // animation goes on. StateMachineBehaviours are not fired; the host or a test calls them as the
 // engine would.
 using System;
@@ -21,6 +22,8 @@ namespace UnityEngine
 		[NonSerialized] private readonly HashSet<int> triggers = new HashSet<int>();
 		[NonSerialized] private readonly Dictionary<int, int> layerStates = new Dictionary<int, int>();
 		[NonSerialized] private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+		// When each layer's current state was entered (first asked for, or played), in unscaled time.
+		[NonSerialized] private readonly Dictionary<int, float> layerSince = new Dictionary<int, float>();
 		[NonSerialized] private float m_Speed = 1f;
 
 		public RuntimeAnimatorController runtimeAnimatorController
@@ -107,6 +110,7 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			layerStates[layer < 0 ? 0 : layer] = stateNameHash;
+			layerSince[layer < 0 ? 0 : layer] = Time.unscaledTime;
 		}
 
 		// No controller asset here has states.
@@ -119,7 +123,12 @@ namespace UnityEngine
 		{
 			int hash;
 			layerStates.TryGetValue(layerIndex, out hash);
-			return new AnimatorStateInfo(hash, 0f, 1f);
+			float since;
+			if (!layerSince.TryGetValue(layerIndex, out since))
+			{
+				since = layerSince[layerIndex] = Time.unscaledTime;
+			}
+			return new AnimatorStateInfo(hash, 0f, 1f + (Time.unscaledTime - since));
 		}
 
 		// No controller asset here has layers by name.

@@ -218,6 +218,14 @@ namespace UnityStandIn
 
 		// ---- objects and lifecycle ----
 
+		// Makes an inactive object the holder of the program's assets (prefabs): objects under it
+		// stay out of the scene (no messages, not found by FindObjectsOfType), but answer component
+		// lookups (GetComponent(s)InChildren/InParent) by their own activeSelf, as prefab assets do.
+		public static void HoldAssets(GameObject holder)
+		{
+			holder.m_AssetHolder = true;
+		}
+
 		internal static void RegisterGameObject(GameObject go)
 		{
 			Roots.Add(go.m_Transform);
@@ -239,7 +247,8 @@ namespace UnityStandIn
 			foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				Type needed = require.m_Type0;
-				if (needed == null)
+				// An interface or abstract type can't be added: it is only a requirement.
+				if (needed == null || needed.IsAbstract)
 					continue;
 				bool present = false;
 				foreach (Component c in go.m_Components)

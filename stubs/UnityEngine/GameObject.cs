@@ -17,6 +17,8 @@ namespace UnityEngine
 		internal bool m_DontDestroy;
 		// Set while Instantiate builds a copy: no messages are sent until it is whole.
 		internal bool m_UnderConstruction;
+		// An inactive holder of assets (prefabs): see Engine.HoldAssets.
+		internal bool m_AssetHolder;
 		private string m_GOName = "";
 
 		public GameObject(string name)
@@ -109,6 +111,25 @@ namespace UnityEngine
 			}
 		}
 
+		// Active as far as component lookups go: an asset (an object under an asset holder) answers
+		// them as its own activeSelf chain says, as a prefab asset does in Unity.
+		internal bool IsActiveForLookup
+		{
+			get
+			{
+				if (m_UnderConstruction)
+					return false;
+				for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
+				{
+					if (t.m_GameObject.m_AssetHolder)
+						return true;
+					if (!t.m_GameObject.m_ActiveSelf)
+						return false;
+				}
+				return true;
+			}
+		}
+
 		public void SetActive(bool value)
 		{
 			EnsureAlive();
@@ -163,7 +184,7 @@ namespace UnityEngine
 
 		private static T FindInChildren<T>(GameObject go, bool includeInactive)
 		{
-			if (!includeInactive && !go.IsActiveInHierarchy)
+			if (!includeInactive && !go.IsActiveForLookup)
 				return default(T);
 			foreach (Component c in go.m_Components)
 				if (c is T)
@@ -192,7 +213,7 @@ namespace UnityEngine
 
 		private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> result)
 		{
-			if (!includeInactive && !go.IsActiveInHierarchy)
+			if (!includeInactive && !go.IsActiveForLookup)
 				return;
 			foreach (Component c in go.m_Components)
 				if (c is T)
@@ -207,7 +228,7 @@ namespace UnityEngine
 			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
 			{
 				GameObject go = t.m_GameObject;
-				if (!go.IsActiveInHierarchy)
+				if (!go.IsActiveForLookup)
 					continue;
 				foreach (Component c in go.m_Components)
 					if (c is T)

@@ -120,6 +120,8 @@ namespace TaldeDex
 
 			analytics = new Analytics(googleAnalytics, gameAnalytics, firebase, appsFlyer, facebook, gameServices, gameMetrics);
 			platformServices.SetAnalytics(analytics);
+			// The game's custom dimensions (Telemetry) register with analytics when first asked for.
+			Telemetry.GetInstance();
 
 			Dictionary<string, object> config = LoadConfig();
 

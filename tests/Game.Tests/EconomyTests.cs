@@ -1,0 +1,355 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TaldeDex;
+using TaldeDex.Internal;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class EconomyTests
+{
+	// J23: the store button opens the shop. A sticker pack the player can't afford is bought through
+	// the exchanges (coins for plutonium, plutonium for money): the money part waits until the
+	// platform confirms it. The shop's coin pack sells coins for plutonium.
+	[Fact]
+	public void J23_ShopSellsCoinsForPlutoniumAndPlutoniumForMoney()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			List<string> paid = new List<string>();
+			PlatformServices.OnPurchaseSuccess += paid.Add;
+			Listing("floyds.inapp.gems2");
+			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
+			Play.Frames(2);
+			ShopScreen shop = UIWidgetMaker.GetInstance().GetCurrentShop();
+			Assert.NotNull(shop);
+
+			string bought = null;
+			new BuyProductHandler("inventory.ingame.packs1", sku => bought = sku, sku => bought = "failed " + sku).Buy();
+			Play.Frames(2);
+			Assert.Empty(paid);
+			Assert.Equal(0, store.GetVCCount("gems"));
+			Pay("floyds.inapp.gems2");
+			Assert.Equal("inventory.ingame.packs1", bought);
+			Assert.Equal(new[] { "floyds.inapp.gems2", "ingame.coins1", "ingame.coins1", "inventory.ingame.packs1" }, paid);
+			Assert.Equal(1, store.CountInventory("inventory.ingame.packs1"));
+			Assert.Equal(0, store.GetVCCount("coins"));
+			Assert.Equal(400, store.GetVCCount("gems"));
+
+			shop.GetComponentInChildren<BuyCurrencyButton>().Buy();
+			Assert.Equal("ingame.coins1", paid.Last());
+			Assert.Equal(1000, store.GetVCCount("coins"));
+			Assert.Equal(300, store.GetVCCount("gems"));
+			Play.Frames(2);
+		}));
+	}
+
+	// J24: boosters bought with plutonium (double coins, then coins picked up in a run count
+	// double; double time) and a feature bought with money once the platform confirms it.
+	[Fact]
+	public void J24_BoostersAndFeaturesTurnOn()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			store.AddVC("gems", 200, "test");
+			Object.FindObjectOfType<BuyDoubleCoinsBoosterButton>().Buy();
+			Object.FindObjectOfType<BuyDoubleTimeBoosterButton>().Buy();
+			Assert.True(GamePlayBoosters.IsDoubleCoinsActive());
+			Assert.True(GamePlayBoosters.IsDoubleTimeActive());
+			Assert.Equal(0, store.GetVCCount("gems"));
+
+			Play.Until(() => Player.StartRun(AvatarSpawner.FloydKind.Base));
+			Play.Frames(2);
+			Assert.Equal(1, AvatarSpawner.GetInstance().spawnedAvatars);
+			int coins = CoinBag.CurrentCoinBag.GetCoins();
+			EventDispatcher.CoinGained(5, true);
+			Assert.Equal(coins + 10, CoinBag.CurrentCoinBag.GetCoins());
+
+			Object.FindObjectOfType<BuyDisableTimersFeatureButton>().BuyFeature();
+			Assert.False(store.IsFeatureActive("disable_timers"));
+			Pay("floyds.inapp.disable_timers");
+			Assert.True(store.IsFeatureActive("disable_timers"));
+			Play.Frames(2);
+		}));
+	}
+
+	// J25: past the tutorial, with the store's products listed, the main menu's promotions manager
+	// activates a bundle and shows its screen; buying it waits for the platform, then the bundle's
+	// coins are given, the screen closes, the menu goes on, and the manager's state is saved.
+	[Fact]
+	public void J25_PromotionIsActivatedAndBought()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			List<Promotion> activated = new List<Promotion>();
+			List<Promotion> bought = new List<Promotion>();
+			EventDispatcher.onPromoActivated += activated.Add;
+			EventDispatcher.onPromoBought += bought.Add;
+			Listing("floyds.inapp.promo_bundle_a");
+			Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
+			bool done = false;
+			Singleton<PromotionsManager>.GetInstance().Run(SituationManager.Situations.MainMenu, (s, l) => done = true);
+			Play.Frames(2);
+			Assert.Equal(Promotion.PromotionType.BundleA, activated.Single().GetPromotionType());
+			PromoBundleScreen screen = Object.FindObjectOfType<PromoBundleScreen>();
+			Assert.NotNull(screen);
+			Assert.NotNull(Object.FindObjectOfType<SpecialOfferButton>());
+
+			int coins = store.GetVCCount("coins");
+			List<int> gained = new List<int>();
+			EventDispatcher.onCoinGained += (count, update) => gained.Add(count);
+			screen.Buy();
+			Play.Frames(2);
+			Assert.Empty(bought);
+			Pay("floyds.inapp.promo_bundle_a");
+			Assert.Same(activated[0], bought.Single());
+			Assert.Contains(5000, gained);
+			Assert.Equal(coins + gained.Sum(), store.GetVCCount("coins"));
+			OpenPacks();
+			Play.Until(() => done);
+
+			UnityStandIn.Engine.SendApplicationQuit();
+			PromotionsManager.Memento saved = Services.GetInstance().GetPersistentStorage().Load<PromotionsManager.Memento>(PromotionsManager.SAVE_KEY);
+			Assert.Equal(1, saved.givenPromotions[Promotion.PromotionType.BundleA]);
+			Assert.Equal(1, saved.boughtPromotions[Promotion.PromotionType.BundleA]);
+		}));
+	}
+
+	// J26: with no receipt nobody is subscribed; subscribing waits on the platform, and a restore
+	// reaches the store, holding the screen locked until the platform answers.
+	[Fact]
+	public void J26_NotSubscribedHereAndRestoreReachesTheStore()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			SubscriptionManager subscriptions = Singleton<SubscriptionManager>.GetInstance();
+			Play.Until(() => subscriptions.isReady);
+			Assert.False(subscriptions.IsSubscribed());
+
+			// The subscription pamphlet: no code opens it, so the test places it as a scene would.
+			GameObject dialog = Wiring.Root("SubscriptionDialog", typeof(SubscriptionDialog));
+			GameObject restore = Wiring.Root("RestorePurchases", typeof(RestorePurchasesInSubscription));
+			Wiring.Activate(dialog, restore);
+			Play.Frames(2);
+			dialog.GetComponent<SubscriptionDialog>().Subscribe();
+			Assert.True(subscriptions.IsWorking());
+			Object.FindObjectOfType<PlatformServices>().SendPurchaseFailed("floyds.subs.weekly");
+			Assert.False(subscriptions.IsWorking());
+			Assert.False(subscriptions.IsSubscribed());
+			Assert.False(UIWidgetMaker.GetInstance().IsScreenLocked());
+
+			restore.GetComponent<RestorePurchasesInSubscription>().Restore();
+			Assert.True(UIWidgetMaker.GetInstance().IsScreenLocked());
+			Native("SendRestorePurchasesFinished");
+			Assert.False(subscriptions.IsSubscribed());
+			Assert.False(restore.activeSelf);
+			Assert.True(dialog.activeSelf);
+			Play.Frames(2);
+		}));
+	}
+
+	// J28: the daily button opens the daily gift; claiming pays the day's coins and moves on to the
+	// next day. The daily reward won in a run (SpaceTimey caught) is redeemed once per period.
+	[Fact]
+	public void J28_DailyGiftAndDailyRewardPayOncePerPeriod()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			int coins = store.GetVCCount("coins");
+			Object.FindObjectOfType<DailyButton>().OpenDaily();
+			Play.Frames(1);
+			DailyGiftController gift = Object.FindObjectOfType<DailyGiftController>();
+			gift.ClaimButton();
+			Assert.Equal(1, (int)gift.memento.rewardsGiven);
+			Assert.False(store.GetDaily("gift").HaveReward());
+			Assert.Equal(coins + 500, store.GetVCCount("coins"));
+			Play.Until(() => Object.FindObjectOfType<DailyGiftController>() == null);
+
+			EventDispatcher.SpaceTimeyDie(true);
+			Assert.True(Singleton<DailyReward>.GetInstance().GainReward());
+			Assert.False(store.GetDaily("reward").HaveReward());
+			Assert.Equal(coins + 1500, store.GetVCCount("coins"));
+			EventDispatcher.SpaceTimeyDie(true);
+			Assert.False(Singleton<DailyReward>.GetInstance().GainReward());
+			Assert.Equal(coins + 1500, store.GetVCCount("coins"));
+		}));
+	}
+
+	// J35: with no ad network the free-coins button's ad won't show and nothing is paid, and the
+	// interstitials won't show either. A network that has a video (the test plays it) shows the
+	// rewarded ad, and the platform's reward callback pays the coins.
+	[Fact]
+	public void J35_NoAdsShowHereAndTheRewardCallbackPaysTheCoins()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			IAdNetwork ads = Services.GetInstance().GetAdNetwork();
+			foreach (string placement in new[] { "reward_coins", "gameover", "intermission", "death" }) {
+				IAdHolder holder = ads.RequestAd(placement);
+				Assert.False(holder.WillShow());
+				holder.Show();
+			}
+			FreeCoinsButton button = Object.FindObjectOfType<FreeCoinsButton>();
+			int coins = store.GetVCCount("coins");
+			button.GetFreeCoins();
+			Native("SendVideoAdReward", "");
+			Assert.Equal(coins, store.GetVCCount("coins"));
+
+			((AdNetwork)ads).RegisterDriver(new VideoNetwork());
+			button.GetFreeCoins();
+			Native("SendVideoAdReward", "");
+			Assert.Equal(coins + 100, store.GetVCCount("coins"));
+			Assert.Equal(coins + 100, CoinBag.CurrentCoinBag.GetCoins());
+			Play.Frames(2);
+		}));
+	}
+
+	// J36: the notifications manager hands the store its notifications (inactivity, promotions,
+	// floyds, boss, packs); each is due when its timers are full again, and leaving the app
+	// schedules them.
+	[Fact]
+	public void J36_TimerNotificationsReachTheNotifications()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			IStore store = Services.GetInstance().GetStore();
+			List<TimerNotification> notifications = (List<TimerNotification>)typeof(Store)
+				.GetField("pushNotifications", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(store);
+			Assert.Equal(new[] { 432000, 0, 0, 0, 0, 0, 0 }, notifications.Select(n => n.SecondsTillNotification()));
+			store.GetTimer("awake_base").ConsumeRound();
+			store.GetTimer("boss_stack").ConsumeRound();
+			Assert.InRange(notifications[4].SecondsTillNotification(), 29, 30);
+			Assert.InRange(notifications[5].SecondsTillNotification(), 10799, 10800);
+			UnityStandIn.Engine.SendApplicationFocus(false);
+			Play.Frames(2);
+		}));
+	}
+
+	// Not enough plutonium for a booster: the game offers it for money. "No" opens the shop, which
+	// can't be reached while the platform store lists no products; "yes" buys the plutonium, which
+	// waits for the platform's payment, and then the booster.
+	[Fact]
+	public void BoosterShortOfPlutoniumOffersItForMoney()
+	{
+		Isolated.Run((System.Action)(() => {
+			MainMenu();
+			BuyDoubleCoinsBoosterButton button = Object.FindObjectOfType<BuyDoubleCoinsBoosterButton>();
+			button.Buy();
+			Object.FindObjectOfType<DialogController>().CancelDialog();
+			Play.Frames(30);
+			Assert.Null(UIWidgetMaker.GetInstance().GetCurrentShop());
+			Assert.Equal("The store can't be reached right now.", GetDialogText());
+			Assert.True(button.buyBtn.interactable);
+
+			button.Buy();
+			Assert.StartsWith("Buy 100 plutonium", GetDialogText());
+			Object.FindObjectsOfType<DialogController>().Last().OkDialog();
+			Assert.False(GamePlayBoosters.IsDoubleCoinsActive());
+			Pay("floyds.inapp.gems1");
+			Play.Until(GamePlayBoosters.IsDoubleCoinsActive);
+			Assert.Equal(0, Services.GetInstance().GetStore().GetVCCount("gems"));
+		}));
+	}
+
+	// Store rules: an in-game purchase the wallet can't cover fails without charging; a boost's
+	// price climbs with each purchase and falls back when the level ends.
+	[Fact]
+	public void InGamePurchaseFailsWhenShortAndBoostPriceClimbsForALevel()
+	{
+		Isolated.Run((System.Action)(() => {
+			Play.Start();
+			IStore store = Services.GetInstance().GetStore();
+			List<string> failed = new List<string>();
+			PlatformServices.OnPurchaseFailed += failed.Add;
+			Assert.False(store.CanPurchase("ingame.buytimer"));
+			store.StartPurchase("ingame.buytimer");
+			Assert.Equal(new[] { "ingame.buytimer" }, failed);
+
+			store.AddVC("gems", 100, "test");
+			store.StartPurchase("ingame.buytimer");
+			store.StartPurchase("ingame.buytimer");
+			Assert.Equal(70, store.GetVCCount("gems"));
+			Assert.Equal(30, store.GetProductListing("ingame.buytimer").price);
+			store.OnLevelEnded();
+			Assert.Equal(10, store.GetProductListing("ingame.buytimer").price);
+			Assert.Single(failed);
+		}));
+	}
+
+	// ---- helpers ----
+
+	static void MainMenu()
+	{
+		Play.Start();
+		Play.Until(Player.MainMenuReady);
+	}
+
+	// The text of the newest dialog.
+	static string GetDialogText()
+	{
+		DialogController dialog = Object.FindObjectsOfType<DialogController>().Last();
+		return ((Text)typeof(DialogController).GetField("dialogText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).text;
+	}
+
+	// Opens the pack screen's packs as the player does: a swipe over each pack, then claim.
+	static void OpenPacks()
+	{
+		StickerEyeCandyOpenerScreen screen = null;
+		Play.Until(() => (screen = Object.FindObjectOfType<StickerEyeCandyOpenerScreen>()) != null);
+		while (true) {
+			StickerPackArt art = null;
+			Play.Until(() => screen == null || (art = screen.GetComponentInChildren<StickerPackArt>()) != null);
+			if (screen == null) {
+				return;
+			}
+			// The engine enters the pack's idle state when its intro animation ends.
+			ScriptableObject.CreateInstance<StickerPackAnimSwitch>().OnStateEnter(art.animator, new AnimatorStateInfo(), 0);
+			Play.Frames(5);
+			PointerEventData swipe = new PointerEventData(EventSystem.current);
+			screen.OnPointerDown(swipe);
+			swipe.position = new Vector2(Screen.width, 0);
+			screen.OnDrag(swipe);
+			Play.Until(() => art.opened);
+			Play.Frames(60);
+			screen.SaveStickers();
+			Play.Until(() => screen == null || screen.GetComponentInChildren<StickerPackArt>() != art);
+		}
+	}
+
+	// A platform callback, called by name as the native side does.
+	static void Native(string method, params object[] args)
+	{
+		typeof(PlatformServices).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Invoke(Object.FindObjectOfType<PlatformServices>(), args);
+	}
+
+	// The platform store lists a real-money product.
+	static void Listing(string sku)
+	{
+		Native("SendProductListing", "{\"sku\":\"" + sku + "\",\"displayPrice\":\"$4.99\",\"price\":4.99,\"currency\":\"USD\"}");
+	}
+
+	// The platform store completes a real-money purchase.
+	static void Pay(string sku)
+	{
+		Native("SendProductActivation", "{\"sku\":\"" + sku + "\",\"active\":true,\"orderId\":\"1\",\"storeName\":\"test\"}");
+		Native("SendPurchaseSuccess", sku);
+	}
+
+	// An ad network with a video ready for every placement (the native ad SDK's part).
+	class VideoNetwork : IAdNetworkDriver
+	{
+		public string GetName() { return "chartboost"; }
+		public void Init() { }
+		public void InitPlacement(string placement, bool rewarded) { }
+		public bool IsAdReady(string placement, bool rewarded) { return true; }
+		public bool ShowAd(string placement, bool rewarded) { return true; }
+	}
+}

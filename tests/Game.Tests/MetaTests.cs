@@ -1,0 +1,235 @@
+using System.Collections.Generic;
+using System.Linq;
+using TaldeDex;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class MetaTests
+{
+	// J31: the settings screen's sfx checkbox and the music flag flip, and both persist.
+	[Fact]
+	public void J31_SfxAndMusicFlagsFlipAndPersist()
+	{
+		string folder = Play.NewDataFolder();
+		Isolated.Run((System.Action<string>)(f => {
+			StartToMainMenu(f);
+			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Frames(1);
+			Toggle toggle = Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>();
+			Assert.True(toggle.isOn);
+			Click(toggle.gameObject);
+			Assert.False(PersistentSettings.GetSfx());
+			PersistentSettings.SetMusic(false);
+			// The back key closes the screen.
+			PressBack();
+			Play.Until(() => Object.FindObjectOfType<SettingsScreen>() == null);
+			Engine.SendApplicationQuit();
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			StartToMainMenu(f);
+			Assert.False(PersistentSettings.GetMusic());
+			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Frames(1);
+			Assert.False(Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>().isOn);
+		}), folder);
+	}
+
+	// J32: the share screen finds no credits (Branch has none here), sharing makes no link and
+	// closes it, and the viral-pack listener gives no packs.
+	[Fact]
+	public void J32_SharingMakesNoLinkAndGivesNoCreditsOrPacks()
+	{
+		Isolated.Run((System.Action)(() => {
+			StartToMainMenu(null);
+			int coins = Services.GetInstance().GetStore().GetVCCount("coins");
+			new GameObject("ViralButton").AddComponent<ViralButton>().ShowViralShare();
+			Play.Frames(1);
+			ShareGameScreen share = Object.FindObjectOfType<ShareGameScreen>();
+			Assert.Equal("0", share.transform.Find("allInvitedFriendLabel").GetComponent<Text>().text);
+			share.ShareGame();
+			Play.Until(() => Object.FindObjectOfType<ShareGameScreen>() == null);
+			Assert.Equal(coins, Services.GetInstance().GetStore().GetVCCount("coins"));
+
+			Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
+			bool done = false;
+			((ISituationListener)Singleton<ViralPackSituationMng>.GetInstance()).Run(SituationManager.Situations.MainMenu, (s, l) => done = true);
+			Play.Frames(1);
+			Assert.True(done);
+			Assert.Null(Object.FindObjectOfType<ViralPackScreen>());
+		}));
+	}
+
+	// J33: recording, replay and the share screen are unsupported here and their flows end
+	// without error.
+	[Fact]
+	public void J33_ReplayFlowsEndWithoutError()
+	{
+		Isolated.Run((System.Action)(() => {
+			StartToMainMenu(null);
+			EveryplayManager manager = Singleton<EveryplayManager>.GetInstance();
+			EveryplayManager.RecordStart();
+			manager.PauseRecording();
+			manager.ResumeRecording();
+			manager.RecordStop(new EveryplayManager.Metadata());
+			Assert.False(Object.FindObjectOfType<EveryplayThumbnailPool>().takeRandomShots);
+			EveryPlayButtons buttons = new GameObject("EveryPlayButtons").AddComponent<EveryPlayButtons>();
+			buttons.PlayReplay();
+			buttons.ShareReplay();
+			manager.OpenEveryPlay();
+
+			Singleton<UIWidgetMaker>.GetInstance().MakeShareScreen();
+			Play.Frames(1);
+			ShareScreen share = Object.FindObjectOfType<ShareScreen>();
+			share.NextThumb();
+			share.TakeScreenshot();
+			share.ExitScreen();
+			Play.Until(() => Object.FindObjectOfType<ShareScreen>() == null);
+		}));
+	}
+
+	// J34: after three sessions, a sticker pasted in the album (tutorial done) brings the rate
+	// dialog; Ok asks the store for a review; the session count and the next request are saved.
+	[Fact]
+	public void J34_RateDialogAfterThreeSessionsSavesItsCounters()
+	{
+		string folder = Play.NewDataFolder();
+		for (int session = 1; session <= 2; session++) {
+			Isolated.Run((System.Action<string, int>)((f, n) => {
+				StartInAlbum(f);
+				if (n == 2) {
+					// The tutorial is done, and a sticker waits to be pasted in the next session.
+					Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
+					StickerManager stickers = Singleton<StickerManager>.GetInstance();
+					stickers.GainStickers(stickers.GetStickerFromId("dirty_common_1"), 1);
+				}
+				Engine.SendApplicationQuit();
+			}), folder, session);
+		}
+		Isolated.Run((System.Action<string>)(f => {
+			StartInAlbum(f);
+			Play.Until(() => Object.FindObjectOfType<NewStickerScreenLogic>() != null);
+			Object.FindObjectOfType<NewStickerScreenLogic>().FirstButton();
+			Play.Until(() => Object.FindObjectOfType<DialogController>() != null);
+			Assert.True(Singleton<ReviewRequester>.GetInstance().WasShown());
+			Object.FindObjectOfType<DialogController>().OkDialog();
+			Play.Until(() => Object.FindObjectOfType<DialogController>() == null);
+			IPersistentStorage storage = Services.GetInstance().GetPersistentStorage();
+			storage.SaveAll();
+			ReviewRequester.Memento saved = storage.Load<ReviewRequester.Memento>(ReviewRequester.SAVE_KEY);
+			Assert.Equal(3, saved.gameSession);
+			Assert.True(saved.nextRequest > TimeKeeper.Now().AddDays(6).Ticks);
+		}), folder);
+	}
+
+	// J37: screens (a dynamic analytics screen pushed and popped) and game events reach the
+	// analytics drivers, with Telemetry's custom dimensions, and analytics keeps its metrics.
+	[Fact]
+	public void J37_ScreensAndEventsReachTheAnalyticsDrivers()
+	{
+		Isolated.Run((System.Action)(() => {
+			StartToMainMenu(null);
+			RecordingGoogleAnalytics driver = new RecordingGoogleAnalytics();
+			typeof(Analytics).GetField("googleAnalytics", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(Services.GetInstance().GetAnalytics(), driver);
+
+			Singleton<UIWidgetMaker>.GetInstance().MakeUpgradeScreen(null, "UpgradeFloyd");
+			Play.Frames(1);
+			Assert.Equal("UpgradeFloyd", driver.Screens[driver.Screens.Count - 1]);
+			// FeaturesUnlocked (9): the floyd timers GamePlayAnalytics found active, base only.
+			Assert.Contains("9=1:0:0:0:0:0", driver.Dimensions);
+			Object.FindObjectOfType<UpgradeScreen>().Destroy();
+			Play.Until(() => Object.FindObjectOfType<UpgradeScreen>() == null);
+			Assert.Equal("MainMenu", driver.Screens[driver.Screens.Count - 1]);
+
+			EveryplayManager.Metadata score = new EveryplayManager.Metadata();
+			score.level = 4;
+			score.score = 1500;
+			score.zoneNumber = 4;
+			EventDispatcher.ShowScoreDone(score);
+			Assert.Contains("Progress/LevelAchievedName/GameLevel00004/1500", driver.Events);
+			Assert.Contains("2=4", driver.Dimensions);
+			Assert.Equal(1500, Services.GetInstance().GetGameMetrics().GetMaxScoreAchieved());
+		}));
+	}
+
+	// J42: the credits roll makes one line per text line; the link buttons open their addresses.
+	[Fact]
+	public void J42_CreditLinesMadeAndLinksOpened()
+	{
+		Isolated.Run((System.Action)(() => {
+			StartToMainMenu(null);
+			Wiring.Set(typeof(Credits), "creditsText", () => new TextAsset("CREDITS\nAlice\nBob"));
+			Wiring.Set(typeof(CreditsLine), "lifeTime", () => 60f);
+			GameObject credits = Wiring.Root("Credits", typeof(Credits));
+			credits.GetComponentInChildren<CreditsLine>(true).gameObject.AddComponent<Text>();
+			Wiring.Activate(credits);
+			Play.Frames(40);
+			Assert.Equal(new[] { "Alice", "Bob", "CREDITS" },
+				Object.FindObjectsOfType<CreditsLine>().Select(line => line.GetComponent<Text>().text).OrderBy(text => text));
+
+			System.IO.TextWriter console = System.Console.Out;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.Console.SetOut(log);
+			try {
+				GameObject buttons = new GameObject("Links");
+				buttons.AddComponent<FeedbackBtn>().GoToFeedbackWeb();
+				buttons.AddComponent<DiscordBtn>().OnDiscordButton();
+				buttons.AddComponent<MoreGamesBtn>().OnMoreGamesButton();
+			} finally {
+				System.Console.SetOut(console);
+			}
+			Assert.Contains("OpenURL: http://www.studio.example/feedback/", log.ToString());
+			Assert.Contains("OpenURL: https://discordapp.com/invite/example-community", log.ToString());
+			Assert.Contains("OpenURL: market://dev?id=Example%20Studio", log.ToString());
+		}));
+	}
+
+	// ---- helpers ----
+
+	// An analytics driver that keeps what reaches it, in place of the null one.
+	class RecordingGoogleAnalytics : TaldeDex.Internal.IGoogleAnalytics
+	{
+		public readonly List<string> Screens = new List<string>();
+		public readonly List<string> Events = new List<string>();
+		public readonly List<string> Dimensions = new List<string>();
+
+		public void SendScreen(string name) { Screens.Add(name); }
+		public void SendException(string description, bool isFatal) { }
+		public void SetCustomDimension(int index, string value) { Dimensions.Add(index + "=" + value); }
+		public void SendEvent(string category, string action, string label, long value) { Events.Add(category + "/" + action + "/" + label + "/" + value); }
+		public void SendPurchase(string sku, double price, string currency, string category, string orderId, string storeName, string spenderProfile) { }
+		public void SetSampleRate(int sampleRate) { }
+	}
+
+	// Starts the program and goes to the album (Loading's default scene, kept for the next starts).
+	static void StartInAlbum(string folder)
+	{
+		Play.Start(folder);
+		Loading.SetDefaultScene("album");
+		Play.Until(() => SceneManager.GetActiveScene().name == "album");
+		Play.Frames(5);
+	}
+
+	static void StartToMainMenu(string folder)
+	{
+		Play.Start(folder);
+		Play.Until(Player.MainMenuReady);
+	}
+
+	static void Click(GameObject target)
+	{
+		ExecuteEvents.Execute(target, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+	}
+
+	static void PressBack()
+	{
+		InputState.SetKey(KeyCode.Escape, true);
+		Play.Frames(1);
+		InputState.SetKey(KeyCode.Escape, false);
+	}
+}
