@@ -22,7 +22,6 @@ public static partial class Scenes
 			return week;
 		});
 		Wiring.Set(typeof(DailyGiftReward), "coins", () => 500);
-		Wiring.Set(typeof(DailyGiftReward), "overridePack", () => null);
 
 		// The promotions (each on its timer and product), shared by PromotionsManager and
 		// PushNotificationsManager; a bundle gives coins, plutonium and a sticker pack.
