@@ -11,7 +11,7 @@ public static partial class Scenes
 	// UIWidgetMaker's screen prefabs: field -> the screen's components.
 	static readonly Dictionary<string, Type[]> screens = new Dictionary<string, Type[]> {
 		{ "dialogScreen", new[] { typeof(DialogController), typeof(ScreenController) } },
-		{ "inputDialog", new[] { typeof(DialogController) } },
+		{ "inputDialog", new[] { typeof(DialogController), typeof(ScreenController) } },
 		{ "dailyGiftScreen", new[] { typeof(DailyGiftController), typeof(ScreenController) } },
 		{ "newGameScreen", new[] { typeof(ScreenController) } },
 		{ "subscriptionRewardScreen", new[] { typeof(SubscriptionDailyGiftScreen) } },
@@ -22,10 +22,10 @@ public static partial class Scenes
 		{ "shopScreen", new[] { typeof(ShopScreen), typeof(ScreenController), typeof(Animator) } },
 		{ "settingsScreen", new[] { typeof(SettingsScreen), typeof(SfxCheckbox) } },
 		{ "rewardScreen", new[] { typeof(RewardScreen) } },
-		{ "leaderboardScreen", new[] { typeof(LeaderboardScreen) } },
+		{ "leaderboardScreen", new[] { typeof(LeaderboardScreen), typeof(OpenLeaderboardCenter), typeof(OpenAchievements), typeof(SignInGameCenterStates) } },
 		{ "lvlTransitionScreen", new[] { typeof(Animator), typeof(EndLevelTransition) } },
 		{ "lockingPanel", new Type[0] },
-		{ "scoreList", new[] { typeof(ScoreList) } },
+		{ "scoreList", new[] { typeof(ScoreList), typeof(LeaderboardTabGC), typeof(LeaderboardTabFB) } },
 		{ "progressBar", new[] { typeof(ProgressBarToBoss) } },
 		{ "bossBeated", new Type[0] },
 		{ "shareScreen", new[] { typeof(Animator), typeof(ShareScreen), typeof(ScreenController) } },

@@ -260,10 +260,8 @@ public class Chest : MonoBehaviour, IPoolable {
         EventDispatcher.onPackScreenOpen += PackScreenOpen;
         EventDispatcher.onPackScreenClose += PackScreenClose;
 
-        // The pack's own coins and gems are granted here. The pack itself is handed over later, in
-        // DropStickerPack.
-        EventDispatcher.CoinGained(stickersPack.GetCoins(), false);
-        EventDispatcher.GemGifted(stickersPack.GetGems(), "StickerPack");
+        // The pack's stickers, coins and gems are granted here (GetStickerPackGoodies). The pack
+        // itself is handed over later, in DropStickerPack.
         Singleton<StickerManager>.GetInstance().GetStickerPackGoodies(stickersPack);
         
         if (tutoChest) {

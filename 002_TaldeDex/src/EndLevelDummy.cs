@@ -32,6 +32,14 @@ public class EndLevelDummy : MonoBehaviour
 			animator.SetTrigger(finalJumpHash);
 		}
 
+		// A tap can end the transition while the new level is still being generated: its start
+		// floor is known once that is done.
+		LevelInfo levelInfo = Singleton<LevelInfo>.GetInstance();
+		while (levelInfo.IsGeneratingLevel())
+		{
+			yield return null;
+		}
+
 		AvatarSpawner spawner = Singleton<AvatarSpawner>.GetInstance();
 		Vector3 from = transform.position;
 		Vector3 to = spawner.GetNextAvatarPosition();

@@ -519,6 +519,7 @@ public class LevelGenerator : MonoBehaviour
             SetNextBossIndex();
             memento.fixBoss = true;
         }
+        info.ForceSeed(seed);
         StartLevelGeneration();
 	}
 

@@ -313,7 +313,7 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker>
 
     public void MakeInputDialog(string text, DialogController.Callback callback = null)
     {
-        GameObject go = InstantiateInUI(dialogScreen.prefab, groups[(int)dialogScreen.order]);
+        GameObject go = InstantiateInUI(inputDialog.prefab, groups[(int)inputDialog.order]);
 
         go.GetComponent<DialogController>().ShowDialog(text, callback, false);
     }

@@ -22,26 +22,238 @@ public class RunFlowTests
 			EventDispatcher.onLevelQualified += rank => events.Add("rank " + rank);
 			EventDispatcher.onNewLevel += () => events.Add("new level");
 
-			Object.FindObjectOfType<EndBall>().Kill(true);
-			Object.FindObjectOfType<EndBallAnimation>().ThrowAvatar();
-			Play.Until(() => Object.FindObjectOfType<EndLevelTransition>() != null);
-			EndLevelTransition screen = Object.FindObjectOfType<EndLevelTransition>();
-			Play.Frames(1);
-			int timeLeft = Singleton<DeathTimer>.GetInstance().GetTimeLeft();
-			screen.OnShowScores();
-			screen.StartProgressToBossUpdate();
-			Play.Until(() => store.GetVCCount("coins") != coins);
-			screen.OnRankAnimationReady();
-			screen.GenerateLevel();
-			Play.Frames(5);
+			EndLevelTransition screen = EndZone();
 			screen.OnPointerClick(null);
 			Play.Until(() => screen == null && Avatar.GetInputControlledAvatar() != null);
 
 			Assert.Equal(new[] { "endball", "rank S", "new level" }, events);
+			// The bonuses (1000 a second left, 1000 for each of the 4 floyds left, 100 the
+			// multiplier) over 1300, rounded up, and 200 a zone.
+			int timeLeft = Singleton<DeathTimer>.GetInstance().GetTimeLeft();
 			int bonus = (timeLeft * 1000 + 4 * 1000 + 1 * 100 + 1299) / 1300 + Singleton<LevelInfo>.GetInstance().GetZoneNumber() * 200;
 			Assert.Equal(coins + bonus, store.GetVCCount("coins"));
 			Assert.Equal(2, Singleton<LevelInfo>.GetInstance().GetFixedLevelNumber());
+			Assert.Equal(1, AvatarSpawner.lastAvatarSpawned);
 		}));
+	}
+
+	// A boss zone ends the same way. A tap that ends the transition while the next level is still
+	// being generated waits for it: the floyd lands at the start of the next, regular, zone.
+	[Fact]
+	public void AZoneEndedDuringTheNextLevelsGenerationLandsInIt()
+	{
+		Isolated.Run((System.Action)(() => {
+			StartPastTutorial(true);
+			LevelInfo info = Singleton<LevelInfo>.GetInstance();
+			int zone = info.GetZoneNumber();
+			EndLevelTransition screen = EndZone();
+			Assert.True(info.IsGeneratingLevel());
+
+			screen.OnPointerClick(null);
+			Play.Until(() => screen == null && Avatar.GetInputControlledAvatar() != null);
+			Assert.False(info.IsBossLevel());
+			Assert.Equal(zone + 1, info.GetZoneNumber());
+			Assert.Equal(info.GetInitialFloor().transform.position, Avatar.GetInputControlledAvatar().transform.position);
+		}));
+	}
+
+	// J09: on a boss level the player steps into the boss's area: time stops for the boss's
+	// entrance, then the boss comes out and moves; killed, it dies for the level generator, and
+	// the chest behind it spends the boss round and counts the boss beaten.
+	[Fact]
+	public void J09_FightsTheBoss()
+	{
+		Isolated.Run((System.Action)(() => {
+			Avatar avatar = StartPastTutorial(true);
+			LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
+			IGameTimer bossTimer = Services.GetInstance().GetStore().GetTimer("boss_stack");
+			int rounds = bossTimer.RemainingRounds();
+			List<Area> entered = new List<Area>();
+			List<GameObject> died = new List<GameObject>();
+			EventDispatcher.onPlayerEnteredBossArea += entered.Add;
+			EventDispatcher.onBossDie += died.Add;
+			BossHandler handler = Object.FindObjectOfType<BossHandler>();
+
+			Trigger(handler.bossArea, avatar.gameObject);
+			Assert.Equal(new[] { handler.bossArea }, entered);
+			Assert.Equal(0f, Time.timeScale);
+			Play.Until(() => Object.FindObjectOfType<BossLife>() != null);
+			Assert.Equal(1f, Time.timeScale);
+			GameObject boss = Object.FindObjectOfType<BossLife>().gameObject;
+			Vector3 position = boss.transform.position;
+			Play.Frames(10);
+			Assert.NotEqual(position, boss.transform.position);
+			Alive life = boss.GetComponent<Alive>();
+			life.OnDamage(life.GetCurrentLife(), avatar.gameObject);
+			Assert.Equal(new[] { boss }, died);
+
+			Trigger(Object.FindObjectOfType<Chest>(), avatar.gameObject);
+			Assert.Equal(rounds - 1, bossTimer.RemainingRounds());
+			Assert.Equal(new[] { 1 }, generator.GetMemento().bossesNumber);
+			Assert.Equal(2, generator.GetMemento().overallBossNumber);
+			Play.Frames(2);
+		}));
+	}
+
+	// J29: the player walks into the chest after the boss: time stops while it opens, and its
+	// clip hands out the gems, the coins (base and per boss beaten) and a sticker pack with its
+	// own goodies, whose opening screen follows.
+	[Fact]
+	public void J29_OpensAChest()
+	{
+		Isolated.Run((System.Action)(() => {
+			Avatar avatar = StartPastTutorial(true);
+			int gems = GemBag.CurrentGemBag.GetGems();
+			int coins = CoinBag.CurrentCoinBag.GetCoins();
+			List<StickerPack> packs = new List<StickerPack>();
+			EventDispatcher.onStickerPacksGained += (gained, xp) => packs.AddRange(gained);
+			Chest chest = Object.FindObjectOfType<Chest>();
+
+			Trigger(chest, avatar.gameObject);
+			Assert.Equal(0f, Time.timeScale);
+			// It opens after 0.2 real seconds; the clip's events follow.
+			Play.Frames(10);
+			chest.DropPlutonium();
+			chest.GiftCoins();
+			Play.Frames(60);
+			chest.DropStickerPack();
+			Play.Frames(2);
+
+			StickerPack pack = Assert.Single(packs);
+			Assert.Equal(gems + 5 + pack.GetGems(), GemBag.CurrentGemBag.GetGems());
+			Assert.Equal(coins + 200 + pack.GetCoins(), CoinBag.CurrentCoinBag.GetCoins());
+			Assert.NotNull(Object.FindObjectOfType<StickerEyeCandyOpenerScreen>());
+		}));
+	}
+
+	// J10: the player's avatar dies: the floyd spends a round, the run rewinds (the avatar's step
+	// undone) and the selector comes back; the next floyd played starts a replay in which the dead
+	// avatar, now a ghost, goes back to the start and takes its step again.
+	[Fact]
+	public void J10_DiesRewindsAndReplaysTheGhost()
+	{
+		Isolated.Run((System.Action)(() => {
+			Avatar ghost = StartPastTutorial(false);
+			Vector3 start = ghost.transform.position;
+			FloydSelection bubble = AvatarSpawner.lastFloydSelection;
+			int rounds = bubble.timer.RemainingRounds();
+			List<string> events = new List<string>();
+			int died = 0;
+			EventDispatcher.onPlayerDie += () => died++;
+			EventDispatcher.onStartRewind += () => events.Add("rewind");
+			EventDispatcher.onEndRewind += () => events.Add("end rewind");
+			EventDispatcher.onStartReplay += () => events.Add("replay");
+			StepForward(ghost);
+			Assert.Equal(start + new Vector3(0, 0, 4), ghost.transform.position);
+
+			ghost.OnDamage(1f, null);
+			Play.Until(() => events.Contains("end rewind"));
+			Assert.Equal(1, died);
+			Assert.Equal(new[] { "rewind", "end rewind" }, events);
+			Assert.Equal(start, ghost.transform.position);
+			Assert.Equal(rounds - 1, bubble.timer.RemainingRounds());
+
+			Singleton<FloydSelector>.GetInstance().SelectCurrent();
+			Play.Until(() => Avatar.GetInputControlledAvatar() != null);
+			Assert.Equal("replay", events[2]);
+			Assert.True(ghost.isRecorderControlled);
+			Assert.True(ghost.isAlive);
+			Assert.Equal(2, AvatarSpawner.lastAvatarSpawned);
+			Assert.Equal(start, ghost.transform.position);
+			Play.Until(() => ghost.transform.position == start + new Vector3(0, 0, 4));
+		}));
+	}
+
+	// J13: after a death the selection countdown runs out: the game is over, its stats are kept,
+	// the game-over screen shows, and its home button brings back the main menu. A new start
+	// finds the stats saved.
+	[Fact]
+	public void J13_GameOverAndHome()
+	{
+		string folder = Play.NewDataFolder();
+		Isolated.Run((System.Action<string>)(f => {
+			Avatar avatar = StartPastTutorial(false, f);
+			Assert.Equal(2, Singleton<LevelInfo>.GetInstance().GetLevelNbr());
+			int over = 0;
+			EventDispatcher.onGameOver += () => over++;
+			avatar.OnDamage(1f, null);
+			SelectionTimer countdown = Singleton<FloydSelector>.GetInstance().selectionTimer;
+			Play.Until(() => countdown.gameObject.activeInHierarchy);
+			Play.Frames(1);
+			// The countdown's 20 seconds (of the wall clock) pass, 2 at a time.
+			for (int i = 0; i < 10; i++) {
+				countdown.DecreaseSecond();
+			}
+			Play.Frames(1);
+			Assert.Equal(1, over);
+			Play.Until(() => Object.FindObjectOfType<GameOverScreen>() != null);
+
+			Object.FindObjectOfType<GameOverScreen>().GoToHomeScreen();
+			Play.Until(Player.MainMenuReady);
+			Assert.Null(Object.FindObjectOfType<GameOverScreen>());
+			Assert.Null(Avatar.GetInputControlledAvatar());
+			// The menu's new level saves the progress once generated.
+			Play.Until(() => !Singleton<LevelInfo>.GetInstance().IsGeneratingLevel());
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			Play.Start(f);
+			Assert.Equal(2, Services.GetInstance().GetPersistentStorage().Load<GamePlayStats.Memento>(GamePlayStats.SAVE_KEY).maxZoneReached);
+		}), folder);
+	}
+
+	// J14: the pause button stops time and the avatar's input; closing the pause screen lets them
+	// run again. Paused again, the home button quits the run back to the main menu.
+	[Fact]
+	public void J14_PausesAndQuitsARun()
+	{
+		Isolated.Run((System.Action)(() => {
+			Avatar avatar = StartPastTutorial(false);
+			List<string> events = new List<string>();
+			EventDispatcher.onOpenPause += () => events.Add("open");
+			EventDispatcher.onClosePause += () => events.Add("close");
+			PauseButton button = Object.FindObjectOfType<PauseButton>();
+
+			button.Pause();
+			Play.Frames(1);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.False(avatar.GetComponent<PlayerInput>().enabled);
+			Object.FindObjectOfType<PauseScreen>().Destroy();
+			Play.Frames(1);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(avatar.GetComponent<PlayerInput>().enabled);
+			Assert.Null(Object.FindObjectOfType<PauseScreen>());
+
+			button.Pause();
+			Play.Frames(1);
+			List<string> loaded = new List<string>();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+			Object.FindObjectOfType<PauseScreen>().GoToHomeScreen();
+			Play.Until(Player.MainMenuReady);
+			Assert.Equal(new[] { "open", "close", "open" }, events);
+			Assert.Equal(new[] { "Loading", "Main" }, loaded);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Null(Avatar.GetInputControlledAvatar());
+		}));
+	}
+
+	// Kills the end ball and plays the transition screen's clips as the engine would, up to the
+	// wait for the tap: the clip events that show the scores, the progress bar and the rank, and
+	// the one that orders the next level.
+	static EndLevelTransition EndZone()
+	{
+		Object.FindObjectOfType<EndBall>().Kill(true);
+		Object.FindObjectOfType<EndBallAnimation>().ThrowAvatar();
+		Play.Until(() => Object.FindObjectOfType<EndLevelTransition>() != null);
+		EndLevelTransition screen = Object.FindObjectOfType<EndLevelTransition>();
+		Play.Frames(1);
+		screen.OnShowScores();
+		screen.StartProgressToBossUpdate();
+		Play.Until(() => screen.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash("showRank"));
+		screen.OnRankAnimationReady();
+		screen.GenerateLevel();
+		// Then the screen waits for the tap.
+		Play.Until(() => (bool)typeof(EndLevelTransition).GetField("scoreReady", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen));
+		return screen;
 	}
 
 	// Starts the program, plays the centred floyd and taps the tutorial sign away.
@@ -54,5 +266,40 @@ public class RunFlowTests
 		Assert.True(Player.TapTutorialSign());
 		Play.Frames(1);
 		return Avatar.GetInputControlledAvatar();
+	}
+
+	// Starts the program past the tutorial (with the steps to the boss given, the level is the
+	// boss's) and plays the centred floyd.
+	static Avatar StartPastTutorial(bool boss, string folder = null)
+	{
+		Play.Start(folder);
+		Play.Until(Player.MainMenuReady);
+		LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
+		generator.GetMemento().completedFixedLevels = generator.GetFixedLevels().Length;
+		if (boss) {
+			generator.GetMemento().stepsGiven = (ProtectedInt)generator.StepsToBoss();
+		}
+		EventDispatcher.NewLevel();
+		Play.Until(() => !Singleton<LevelInfo>.GetInstance().InTutorial() && !Singleton<LevelInfo>.GetInstance().IsGeneratingLevel());
+		Assert.Equal(boss, Singleton<LevelInfo>.GetInstance().IsBossLevel());
+		Singleton<FloydSelector>.GetInstance().SelectCurrent();
+		Play.Until(() => Avatar.GetInputControlledAvatar() != null);
+		Play.Frames(1);
+		return Avatar.GetInputControlledAvatar();
+	}
+
+	// One step forward, as the move input gives it.
+	static void StepForward(Avatar avatar)
+	{
+		InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 1f);
+		Play.Frames(1);
+		InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 0f);
+		Play.Until(() => avatar.MoveLayerState is AvatarMoveIdleState);
+	}
+
+	// The engine's trigger message for a collider entering the component's trigger.
+	static void Trigger(Component trigger, GameObject other)
+	{
+		trigger.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trigger, new object[] { other.GetComponent<Collider>() });
 	}
 }
