@@ -8,7 +8,7 @@ public class StartTests
 {
 	// J38: what was saved comes back after a restart of the program on the same folder.
 	[Fact]
-	public void SavedStateSurvivesARestart()
+	public void J38_SavedStateSurvivesARestart()
 	{
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
@@ -24,7 +24,7 @@ public class StartTests
 
 	// J41: a local override reaches the store through CommitLocalOverrides.
 	[Fact]
-	public void LocalOverrideChangesTheStoreValue()
+	public void J41_LocalOverrideChangesTheStoreValue()
 	{
 		Isolated.Run((System.Action)(() => {
 			Play.Start();
