@@ -35,7 +35,7 @@ public class Avatar : MonoBehaviour, IWakeable, IDamageReceptor
 	}
 
 	/// <summary>
-	/// Every avatar alive in the scene, in spawn order.
+	/// Every avatar in the scene, ghosts included, in spawn order.
 	/// </summary>
 	private static List<Avatar> avatars = new List<Avatar>();
 

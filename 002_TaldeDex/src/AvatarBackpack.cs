@@ -27,21 +27,12 @@ public class AvatarBackpack : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The object kept under key, or null if there is none or it has been destroyed.
+	/// The object kept under key, or null if there is none.
 	/// </summary>
 	public T GetReference<T>(Key key) where T : class
 	{
 		object value;
-		if (!contents.TryGetValue(key, out value))
-		{
-			return null;
-		}
-
-		Object unityObject = value as Object;
-		if (!ReferenceEquals(unityObject, null) && unityObject == null)
-		{
-			return null;
-		}
+		contents.TryGetValue(key, out value);
 		return value as T;
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaldeDex;
 
 /// <summary>
 /// Button panel under the floyd selector. Each frame it follows the selector's current floyd and
@@ -15,8 +14,6 @@ public class FloydBtnsMng : MonoBehaviour
 	[SerializeField]
 	private GameObject[] stateButtons;
 
-	public IStore store { get; private set; }
-
 	public FloydSelection currentSelection { get; private set; }
 
 	[HideInInspector]
@@ -27,11 +24,6 @@ public class FloydBtnsMng : MonoBehaviour
 	/// </summary>
 	[HideInInspector]
 	public bool isBeingDestroyed;
-
-	private void Awake()
-	{
-		store = Services.GetInstance().GetStore();
-	}
 
 	private void Update()
 	{

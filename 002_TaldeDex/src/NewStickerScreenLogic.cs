@@ -4,8 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Presents one sticker waiting to be pasted, with its place in the queue ("2/5"). The paste button
-/// closes the screen and runs the first action; the second button, shown only when a second action
-/// is given, closes it and runs that one.
+/// closes the screen and runs the first action; no caller gives a second action.
 /// </summary>
 public class NewStickerScreenLogic : MonoBehaviour
 {
@@ -17,19 +16,13 @@ public class NewStickerScreenLogic : MonoBehaviour
 	[SerializeField]
 	private Image stickerImage;
 
-	[SerializeField]
-	private GameObject secondButton;
-
 	private Action action1;
-	private Action action2;
 	private bool closed;
 
 	public void Load(Sticker sticker, int currentStickerToPaste, int totalStickersToPaste, Action action1, Action action2 = null)
 	{
 		this.action1 = action1;
-		this.action2 = action2;
 		counterLabel.text = string.Format(COUNTER_FORMAT, currentStickerToPaste, totalStickersToPaste);
-		secondButton.SetActive(action2 != null);
 		Singleton<StickerManager>.GetInstance().GetHDSpriteFromSticker(sticker, SetStickerSprite);
 	}
 
@@ -39,11 +32,6 @@ public class NewStickerScreenLogic : MonoBehaviour
 	public void FirstButton()
 	{
 		Close(action1);
-	}
-
-	public void SecondButton()
-	{
-		Close(action2);
 	}
 
 	/// <summary>

@@ -16,7 +16,6 @@ namespace AssetBundles
 		public static string[] ActiveVariants
 		{
 			get { return activeVariants; }
-			set { activeVariants = value; }
 		}
 
 		public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)

@@ -8,10 +8,7 @@ public static class Everyplay
 {
 	public enum FaceCamPreviewOrigin
 	{
-		TopLeft = 0,
-		TopRight,
-		BottomLeft,
-		BottomRight
+		TopLeft = 0
 	}
 
 	public delegate void WasClosedDelegate();

@@ -4,7 +4,5 @@ namespace PlayFab.PlayStreamModels
 {
 	public enum AuthenticationProvider
 	{
-		PlayFab,
-		SAML
 	}
 }

@@ -24,10 +24,9 @@ namespace UnityEngine
 		public Keyframe[] keys
 		{
 			get { return (Keyframe[])m_Curve.Clone(); }
-			set { m_Curve = SortedCopy(value); }
 		}
 
-		public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
+		public WrapMode postWrapMode { get { return m_PostInfinity; } }
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public class AnimationEvent
 	{
-		public int intParameter { get; set; }
+		public int intParameter { get; }
 	}
 }

@@ -76,7 +76,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 		public void ResetTrigger(int id) { triggers.Remove(id); }
 
-		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { bools[id] = value; }
 		// As in Unity, also true for a trigger that is set.
 		public bool GetBool(int id)
@@ -85,22 +84,9 @@ namespace UnityEngine
 			return triggers.Contains(id) || (bools.TryGetValue(id, out value) && value);
 		}
 
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { floats[id] = value; }
 
-		public float GetFloat(int id)
-		{
-			float value;
-			return floats.TryGetValue(id, out value) ? value : 0f;
-		}
-
 		public void SetInteger(int id, int value) { integers[id] = value; }
-
-		public int GetInteger(int id)
-		{
-			int value;
-			return integers.TryGetValue(id, out value) ? value : 0;
-		}
 
 		public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
 		public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }

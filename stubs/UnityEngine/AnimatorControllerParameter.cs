@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class AnimatorControllerParameter
 	{
-		public string name { get; set; }
+		public string name { get; }
 		public int nameHash { get { return Animator.StringToHash(name); } }
 	}
 }

@@ -19,46 +19,29 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class SpaceAttribute : Attribute
 	{
-		public readonly float height;
-
-		public SpaceAttribute()
-		{
-			height = 8f;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public class TooltipAttribute : Attribute
 	{
-		public readonly string tooltip;
-
 		public TooltipAttribute(string tooltip)
 		{
-			this.tooltip = tooltip;
 		}
 	}
 
@@ -89,24 +72,14 @@ namespace UnityEngine
 // Only imported by the game: one type each so that the namespaces exist.
 namespace UnityEngine.Serialization
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
-	public class FormerlySerializedAsAttribute : Attribute
+	internal static class Placeholder
 	{
-		public FormerlySerializedAsAttribute(string oldName)
-		{
-			this.oldName = oldName;
-		}
-
-		public string oldName { get; private set; }
 	}
 }
 
 namespace UnityEngine.Assertions
 {
-	public class AssertionException : Exception
+	internal static class Placeholder
 	{
-		public AssertionException(string message, string userMessage) : base(message + " " + userMessage)
-		{
-		}
 	}
 }

@@ -44,13 +44,11 @@ namespace UnityEngine
 		public float nearClipPlane
 		{
 			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
 		}
 
 		public float farClipPlane
 		{
 			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
 		}
 
 		// The screen's width over height unless set.

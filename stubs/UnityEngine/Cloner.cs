@@ -11,7 +11,7 @@ namespace UnityStandIn
 {
 	internal static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -40,25 +40,7 @@ namespace UnityStandIn
 
 			Transform t = root.m_Transform;
 			if ((object)parent != null && !parent.m_Destroyed)
-			{
-				if (worldPositionStays)
-				{
-					Transform sourceT = sourceGo.m_Transform;
-					t.SetLocalPosition(sourceT.WorldPosition);
-					t.LocalRotation = sourceT.WorldRotation;
-					t.LocalScale = sourceT.LossyScale;
-					Engine.Reparent(t, parent);
-					t.WorldRotation = sourceT.WorldRotation;
-					Vector3 parentScale = parent.LossyScale;
-					Vector3 scale = sourceT.LossyScale;
-					t.LocalScale = new Vector3(Divide(scale.x, parentScale.x), Divide(scale.y, parentScale.y), Divide(scale.z, parentScale.z));
-					t.WorldPosition = sourceT.WorldPosition;
-				}
-				else
-				{
-					Engine.Reparent(t, parent);
-				}
-			}
+				Engine.Reparent(t, parent);
 			if (position.HasValue)
 				t.WorldPosition = position.Value;
 			if (rotation.HasValue)
@@ -68,11 +50,6 @@ namespace UnityStandIn
 				go.m_UnderConstruction = false;
 			Engine.RefreshHierarchy(root);
 			return map[original];
-		}
-
-		private static float Divide(float a, float b)
-		{
-			return b == 0f ? 0f : a / b;
 		}
 
 		private static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<GameObject> built)

@@ -32,7 +32,7 @@ namespace UnityStandIn
 		// Set by Application.Quit; the host ends its loop.
 		public static bool QuitRequested { get; internal set; }
 
-		public static RuntimePlatform Platform { get; set; } = DefaultPlatform();
+		public static RuntimePlatform Platform { get; } = DefaultPlatform();
 
 		public static string PersistentDataPath
 		{
@@ -44,14 +44,6 @@ namespace UnityStandIn
 				return s_PersistentDataPath;
 			}
 			set { s_PersistentDataPath = value; }
-		}
-
-		// The screen (or window) the game draws to; Screen.SetResolution changes it too.
-		public static void SetScreen(int width, int height, float dpi)
-		{
-			Screen.s_Width = width;
-			Screen.s_Height = height;
-			Screen.s_Dpi = dpi;
 		}
 
 		private static RuntimePlatform DefaultPlatform()
@@ -104,12 +96,6 @@ namespace UnityStandIn
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_ScriptableObjects.RemoveAll(s => s.m_Destroyed);
 			Coroutines.Compact();
-		}
-
-		public static void Run(int frames, float dt)
-		{
-			for (int i = 0; i < frames; i++)
-				Tick(dt);
 		}
 
 		// Destroys everything (DontDestroyOnLoad objects too) at once and resets time, input,

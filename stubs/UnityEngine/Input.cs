@@ -140,8 +140,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		Escape = 27,
-		Alpha1 = 49,
-		X = 120
+		Alpha1 = 49
 	}
 }
 

@@ -121,13 +121,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z + lhs.w * rhs.w > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }

@@ -15,9 +15,9 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) { m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y; }
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
+		public float x { get { return m_XMin; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public float width { get { return m_Width; } set { m_Width = value; } }
+		public float width { get { return m_Width; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
 
 		public Vector2 size

@@ -22,9 +22,6 @@ namespace UnityEngine
 		internal virtual Vector3 GetLocalPosition() { return m_LocalPosition; }
 		internal virtual void SetLocalPosition(Vector3 value) { m_LocalPosition = value; }
 
-		internal Quaternion LocalRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
-		internal Vector3 LocalScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-
 		// ---- local values ----
 
 		public Vector3 localPosition
@@ -177,7 +174,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { EnsureAlive(); return m_Parent; }
-			set { SetParent(value, true); }
 		}
 
 		public Transform root

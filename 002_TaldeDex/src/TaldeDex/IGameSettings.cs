@@ -5,10 +5,6 @@ namespace TaldeDex
 	/// </summary>
 	public interface IGameSettings
 	{
-		void SetFloat(string key, float v);
-		float GetFloat(string key, float dflt);
-		void SetString(string key, string v);
-		string GetString(string key, string dflt);
 		void SetInt(string key, int v);
 		int GetInt(string key, int dflt);
 		void SetBool(string key, bool v);

@@ -45,11 +45,6 @@ namespace TaldeDex
 			return new ProtectedInt(value);
 		}
 
-		public override string ToString()
-		{
-			return Get().ToString();
-		}
-
 		public XmlSchema GetSchema()
 		{
 			return null;

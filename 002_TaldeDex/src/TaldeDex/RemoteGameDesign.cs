@@ -63,8 +63,7 @@ namespace TaldeDex
 				if (nameOverride != null && !string.IsNullOrEmpty(nameOverride.nameOverride))
 					return nameOverride.nameOverride;
 			}
-			UnityEngine.Object uo = o as UnityEngine.Object;
-			return uo != null ? uo.name : o.GetType().Name;
+			return ((UnityEngine.Object)o).name;
 		}
 
 		static void SetField(FieldInfo field, object o, string key)
@@ -76,7 +75,7 @@ namespace TaldeDex
 		}
 
 		/// <summary>
-		/// Remote values are long, double, bool, string or lists (for vectors).
+		/// Remote values are long, double, bool, string or lists (for Vector2).
 		/// </summary>
 		static object ConvertValue(object value, Type type)
 		{
@@ -86,11 +85,6 @@ namespace TaldeDex
 			{
 				List<object> v = (List<object>)value;
 				return new Vector2(Convert.ToSingle(v[0]), Convert.ToSingle(v[1]));
-			}
-			if (type == typeof(Vector3))
-			{
-				List<object> v = (List<object>)value;
-				return new Vector3(Convert.ToSingle(v[0]), Convert.ToSingle(v[1]), Convert.ToSingle(v[2]));
 			}
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}

@@ -7,6 +7,6 @@ namespace UnityEngine.EventSystems
 		{
 		}
 
-		public MoveDirection moveDir { get; set; }
+		public MoveDirection moveDir { get; }
 	}
 }

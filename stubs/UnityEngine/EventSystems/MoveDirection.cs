@@ -6,7 +6,6 @@ namespace UnityEngine.EventSystems
 		Left = 0,
 		Up = 1,
 		Right = 2,
-		Down = 3,
-		None = 4
+		Down = 3
 	}
 }

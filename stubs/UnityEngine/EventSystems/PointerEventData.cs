@@ -11,6 +11,6 @@ namespace UnityEngine.EventSystems
 		public Vector2 position { get; set; }
 
 		// Screen movement since the last event.
-		public Vector2 delta { get; set; }
+		public Vector2 delta { get; }
 	}
 }

@@ -3,6 +3,6 @@ namespace UnityEngine.EventSystems
 {
 	public struct RaycastResult
 	{
-		public GameObject gameObject { get; set; }
+		public GameObject gameObject { get; }
 	}
 }

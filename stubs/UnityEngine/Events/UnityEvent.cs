@@ -6,13 +6,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { AddCall(call); }
-
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
-
-		// What the Inspector wiring does (internal in Unity; public here for the host and tests).
-		public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
-
 		public void Invoke()
 		{
 			foreach (Delegate call in PrepareInvoke())
@@ -28,9 +21,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
 
 		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-
-		// What the Inspector wiring does (internal in Unity; public here for the host and tests).
-		public void AddPersistentListener(UnityAction<T0> call) { AddPersistentCall(call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 		public Vector2 referenceResolution
 		{
 			get { return m_ReferenceResolution; }
-			set { m_ReferenceResolution = value; }
 		}
 	}
 }

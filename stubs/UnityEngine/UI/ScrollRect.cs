@@ -18,7 +18,6 @@ namespace UnityEngine.UI
 		public RectTransform content
 		{
 			get { return m_Content; }
-			set { m_Content = value; }
 		}
 
 		private RectTransform viewRect

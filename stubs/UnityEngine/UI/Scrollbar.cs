@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 		public float value
 		{
 			get { return m_Value; }
-			set { m_Value = Mathf.Clamp01(value); }
 		}
 	}
 }

@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
 	public class Shadow : BaseMeshEffect
 	{
-		private const float kMaxEffectDistance = 600f;
-
 		[SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
 		[SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
 		[SerializeField] private bool m_UseGraphicAlpha = true;
@@ -14,19 +12,11 @@ namespace UnityEngine.UI
 		public Color effectColor
 		{
 			get { return m_EffectColor; }
-			set { m_EffectColor = value; }
 		}
 
-		// Each axis kept within +-600.
 		public Vector2 effectDistance
 		{
 			get { return m_EffectDistance; }
-			set
-			{
-				value.x = Mathf.Clamp(value.x, -kMaxEffectDistance, kMaxEffectDistance);
-				value.y = Mathf.Clamp(value.y, -kMaxEffectDistance, kMaxEffectDistance);
-				m_EffectDistance = value;
-			}
 		}
 
 		// Appends an untouched copy of verts[start..end) and turns the originals into the shadow:

@@ -33,14 +33,11 @@ namespace TaldeDex.Internal
 				Dictionary<string, object> config = (Dictionary<string, object>)kvp.Value;
 				AdPlacement placement = adNetwork.NewPlacement(kvp.Key);
 
-				placement.SetRewarded(config.TryGetValue("rewarded", out value) && Convert.ToBoolean(value));
+				placement.SetRewarded(Convert.ToBoolean(config["rewarded"]));
 
 				List<AdNetworkPreference> networks = new List<AdNetworkPreference>();
-				if (config.TryGetValue("networks", out value))
-				{
-					foreach (object network in (List<object>)value)
-						networks.Add(new AdNetworkPreference((string)network, true));
-				}
+				foreach (object network in (List<object>)config["networks"])
+					networks.Add(new AdNetworkPreference((string)network, true));
 				placement.SetNetworks(networks);
 
 				IAdReward reward = null;
@@ -52,10 +49,7 @@ namespace TaldeDex.Internal
 				placement.SetReward(reward);
 
 				foreach (string param in PLACEMENT_PARAMS)
-				{
-					if (config.TryGetValue(param, out value))
-						placement.UpdateParamFromRemote(new string[] { param }, 0, Convert.ToInt64(value));
-				}
+					placement.UpdateParamFromRemote(new string[] { param }, 0, Convert.ToInt64(config[param]));
 			}
 		}
 	}

@@ -26,10 +26,5 @@ namespace TaldeDex.Internal
 		{
 			return sku;
 		}
-
-		public override string ToString()
-		{
-			return "[ AdRewardGems sku = " + sku + ", gemType = " + gemType + ", count = " + count + " ]";
-		}
 	}
 }

@@ -11,7 +11,6 @@ namespace TaldeDex.Internal
 	public class GameDaily : IGameDaily, IRemoteConfigReceiver
 	{
 		// configuration
-		public string id;
 		public string[] rewards = new string[0];
 		/// <summary>
 		/// Seconds from a claim to the next reward.
@@ -30,9 +29,11 @@ namespace TaldeDex.Internal
 		{
 		}
 
+		/// <summary>
+		/// The store keeps the daily under its id.
+		/// </summary>
 		public GameDaily(string id)
 		{
-			this.id = id;
 		}
 
 		public void UpdateConfig(string[] rewards, int period)
@@ -43,11 +44,6 @@ namespace TaldeDex.Internal
 			// A shorter list starts again from its first reward.
 			if (order >= rewards.Length)
 				order = 0;
-		}
-
-		public override string ToString()
-		{
-			return "[ GameDaily id = " + id + ", order = " + order + ", rewards = " + string.Join(",", rewards) + " ]";
 		}
 
 		#region IGameDaily

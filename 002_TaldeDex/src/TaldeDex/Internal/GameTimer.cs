@@ -14,14 +14,12 @@ namespace TaldeDex.Internal
 	public class GameTimer : IGameTimer, IRemoteConfigReceiver
 	{
 		// configuration
-		public string id;
 		public int cooldown;
 		public int rounds;
 		public string unlockSku = string.Empty;
 		public string feature = string.Empty;
 		public string rentSku = string.Empty;
 		public int rentTime;
-		public string unlockInRentSku = string.Empty;
 		public int unlockInRentOff;
 		public string inventoryRoundsSku = string.Empty;
 
@@ -62,14 +60,12 @@ namespace TaldeDex.Internal
 		public void UpdateConfig(string id, int cooldown, int rounds, string unlockSku, string feature,
 									string rentSku, int rentTime, string unlockInRentSku, int unlockInRentOff, string inventoryRoundsSku)
 		{
-			this.id = id;
 			this.cooldown = cooldown;
 			this.rounds = rounds;
 			this.unlockSku = unlockSku;
 			this.feature = feature;
 			this.rentSku = rentSku;
 			this.rentTime = rentTime;
-			this.unlockInRentSku = unlockInRentSku;
 			this.unlockInRentOff = unlockInRentOff;
 			this.inventoryRoundsSku = inventoryRoundsSku;
 		}
@@ -77,11 +73,6 @@ namespace TaldeDex.Internal
 		public void SetStore(Store store)
 		{
 			this.store = store;
-		}
-
-		public override string ToString()
-		{
-			return "[ GameTimer id = " + id + ", rounds = " + remainingRounds + "/" + rounds + ", cooldown = " + cooldown + " ]";
 		}
 
 		static long NowTicks()

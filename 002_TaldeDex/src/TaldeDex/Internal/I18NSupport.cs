@@ -28,7 +28,7 @@ namespace TaldeDex.Internal
 		public string LocalizeString(string id)
 		{
 			object text;
-			if (id != null && strings.TryGetValue(id, out text))
+			if (strings.TryGetValue(id, out text))
 				return (string)text;
 			return id;
 		}

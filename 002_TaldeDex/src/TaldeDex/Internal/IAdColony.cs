@@ -1,11 +1,10 @@
 namespace TaldeDex.Internal
 {
+	/// <summary>
+	/// Only the type IPlatformFactory.NewAdColony returns; no ad network driver is registered, so nothing
+	/// calls into it.
+	/// </summary>
 	public interface IAdColony
 	{
-		void Init();
-		bool ShowVideoAd(string placement);
-		bool ShowV4VCAd(string placement);
-		bool IsVideoAdRead(string placement);
-		bool IsV4VCAdReady(string placement);
 	}
 }

@@ -1,13 +1,10 @@
 namespace TaldeDex.Internal
 {
+	/// <summary>
+	/// Only the type IPlatformFactory.NewChartboost returns; no ad network driver is registered, so nothing
+	/// calls into it.
+	/// </summary>
 	public interface IChartboost
 	{
-		void Init();
-		bool ShowInterstitial(string placement);
-		bool ShowRewardedVideo(string placement);
-		void CacheInterstitial(string placement);
-		void CacheRewardedVideo(string placement);
-		bool IsInterstitialReady(string placement);
-		bool IsRewardedVideoReady(string placement);
 	}
 }

@@ -2,7 +2,6 @@ namespace TaldeDex.Internal
 {
 	public interface IGameAnalytics
 	{
-		void SendDesignEvent(string eventId, float value);
 		void LogError(string msg);
 		void LogWarning(string msg);
 		/// <summary>
@@ -13,9 +12,6 @@ namespace TaldeDex.Internal
 			string store = null, string signature = null);
 		void SinkVirtualResource(string gemType, float amount, string itemType, string itemId);
 		void SourceVirtualResource(string gemType, float amount, string itemType, string itemId);
-		void SetCustomDimension01(string value);
-		void SetCustomDimension02(string value);
-		void SetCustomDimension03(string value);
 		void LevelStarted(int level);
 		void LevelAchieved(int level, int score);
 		void LevelFailed(int level, int score);

@@ -10,7 +10,6 @@ namespace TaldeDex.Internal
 		IGameServices GetPublicInterface();
 		void SaveGameState(TimeSpan playTime, string data);
 		void LoadGameStateAsync();
-		void DeleteGameState();
 		void EventIncrement(string id, int count);
 	}
 }

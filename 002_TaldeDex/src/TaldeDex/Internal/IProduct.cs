@@ -19,16 +19,12 @@ namespace TaldeDex.Internal
 
 		void SetReferenceCategory(string category);
 
-		double GetReferencePrice();
-
 		/// <summary>
 		/// Starts the purchase; false when it can't be started.
 		/// </summary>
 		bool purchaseIntent(Store store, IStoreImpl storeDelegate);
 
 		void UpdateListing(MessageProductListing msg);
-
-		void SetOnSale(double salePrice);
 
 		ProductListing GetListing();
 

@@ -1,11 +1,10 @@
 namespace TaldeDex.Internal
 {
+	/// <summary>
+	/// Only the type IPlatformFactory.NewVungle returns; no ad network driver is registered, so nothing
+	/// calls into it.
+	/// </summary>
 	public interface IVungle
 	{
-		void Init();
-		bool PlayAd(string placement);
-		bool PlayIncentivizedAd(string placement);
-		bool IsAdReady(string placement);
-		bool IsIncentivizedAdReady(string placement);
 	}
 }

@@ -24,11 +24,6 @@ namespace TaldeDex.Internal
             this.count = count;
         }
 
-        public override string ToString()
-        {
-            return "[ ProductInAppGemPack sku = " + sku + ", gemType = " + gemType + ", count = " + count + ", referencePrice = " + referencePrice + " ]";
-        }
-
         public bool UpdateParamFromRemote(string[] path, int idx, System.Object value)
         {
             switch (path[idx])
@@ -84,11 +79,6 @@ namespace TaldeDex.Internal
             this.category = category;
         }
 
-        public double GetReferencePrice()
-        {
-            return referencePrice;
-        }
-
         /// <summary>
         /// The platform answers later through PlatformServices.
         /// </summary>
@@ -104,11 +94,6 @@ namespace TaldeDex.Internal
             price = msg.price;
             category = msg.category;
             currency = msg.currency;
-        }
-
-        public void SetOnSale(double salePrice)
-        {
-            // in app packs cannot be on sale
         }
 
         public ProductListing GetListing()

@@ -26,11 +26,6 @@ namespace TaldeDex.Internal
             this.priceIncrementFactor = priceIncrementFactor;
         }
 
-        public override string ToString()
-        {
-            return "[ ProductInGameInventory sku = " + sku + ", payGemType = " + payGemType + ", payCount = " + payCount + " ]";
-        }
-
         public bool UpdateParamFromRemote(string[] path, int idx, System.Object value)
         {
             switch (path[idx])
@@ -82,11 +77,6 @@ namespace TaldeDex.Internal
         public void SetReferenceCategory(string category)
         {
             // game items cannot have a reference category
-        }
-
-        public double GetReferencePrice()
-        {
-            return 0.0;
         }
 
         public bool purchaseIntent(Store store, IStoreImpl storeDelegate)

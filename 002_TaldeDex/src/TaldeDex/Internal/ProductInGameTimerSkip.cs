@@ -28,11 +28,6 @@ namespace TaldeDex.Internal
             this.baseFactor = baseFactor;
         }
 
-        public override string ToString()
-        {
-            return "[ ProductInGameTimerSkip sku = " + sku + ", timer = " + timer + ", payGemType = " + payGemType + ", payCount = " + payCount + " ]";
-        }
-
         public bool UpdateParamFromRemote(string[] path, int idx, System.Object value)
         {
             switch (path[idx])
@@ -86,11 +81,6 @@ namespace TaldeDex.Internal
         public void SetReferenceCategory(string category)
         {
             // timer products cannot have a reference category
-        }
-
-        public double GetReferencePrice()
-        {
-            return 0.0;
         }
 
         public bool purchaseIntent(Store store, IStoreImpl storeDelegate)

@@ -102,10 +102,7 @@ namespace TaldeDex.Internal
 
 		static Dictionary<string, object> Section(Dictionary<string, object> settings, string key)
 		{
-			object section;
-			if (settings.TryGetValue(key, out section))
-				return (Dictionary<string, object>)section;
-			return new Dictionary<string, object>();
+			return (Dictionary<string, object>)settings[key];
 		}
 
 		static string GetString(Dictionary<string, object> d, string key)
