@@ -72,7 +72,7 @@ public class BuyButton : MonoBehaviour {
 	/// </summary>
 	private void DialogCallback(DialogController.ExitState state, string inputString) {
 		switch (state) {
-		case DialogController.ExitState.Ok:
+		case DialogController.ExitState.AcceptExit:
             widgetMaker.MakeShopScreen(1);
         break;
         }

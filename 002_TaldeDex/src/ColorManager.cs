@@ -13,7 +13,7 @@ public class ColorManager : MonoBehaviour {
         public string[] skyboxTextureName;
         public Color[] floorTileColor;
         public float hueShift;
-        [UnityEngine.Range(0, 1)]
+        [Range(0, 1)]
         public float saturation;
     }
 

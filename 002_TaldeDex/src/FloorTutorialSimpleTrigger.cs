@@ -10,7 +10,7 @@ public class FloorTutorialSimpleTrigger : MonoBehaviour
 	void OnTriggerEnter(Collider avColl)
 	{
 		Avatar avatar = avColl.GetComponent<Avatar>();
-		if(avatar != null && avatar.isPlayerControlled && avatar.isAlive)
+		if(avatar != null && avatar == avatar.isPlayerControlled && avatar.isAlive)
 		{
 			// Empty or null trigger lists do nothing.
 			if(enterTriggers != null)
@@ -28,7 +28,7 @@ public class FloorTutorialSimpleTrigger : MonoBehaviour
 	void OnTriggerExit(Collider avColl)
 	{
 		Avatar avatar = avColl.GetComponent<Avatar>();
-		if(avatar != null && avatar.isPlayerControlled && avatar.isAlive)
+		if(avatar != null && avatar == avatar.isPlayerControlled && avatar.isAlive)
 		{
 			if(exitTriggers != null)
 			{

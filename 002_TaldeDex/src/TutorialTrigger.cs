@@ -73,7 +73,7 @@ public class TutorialTrigger : MonoBehaviour, IPoolable
             return;
 
         Avatar avatar = avColl.GetComponent<Avatar>();
-        if (avatar != null && avatar.isPlayerControlled && avatar.isAlive)
+        if (avatar != null && avatar == avatar.isPlayerControlled && avatar.isAlive)
         {
             Activate();
         }
@@ -84,7 +84,7 @@ public class TutorialTrigger : MonoBehaviour, IPoolable
             return;
 
         Avatar avatar = avColl.GetComponent<Avatar>();
-        if (avatar != null && avatar.isPlayerControlled && avatar.isAlive)
+        if (avatar != null && avatar == avatar.isPlayerControlled && avatar.isAlive)
         {
             Deactivate();
         }
