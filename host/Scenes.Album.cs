@@ -55,6 +55,10 @@ public static partial class Scenes
 		Wiring.Set(typeof(StickerEyeCandyOpenerScreen), "countText", Wiring.Child(typeof(TextMesh)));
 		Wiring.Set(typeof(StickerEyeCandyOpenerScreen), "countTextShadow", Wiring.Child(typeof(TextMesh)));
 		Wiring.Set(typeof(StickerPackArt), "matSelector", c => c.GetComponent<StickerPackQualityMatSel>());
+		// The packs waiting beside the one being opened, with the same looks.
+		Wiring.Set(typeof(StickerEyeCandyOpenerScreen), "dummyStickerPackPrefab", () => Wiring.UiPrefab("DummyStickerPack", typeof(Animator), typeof(LoadMaterialDinamically), typeof(DummyStickerPack)));
+		Wiring.Set(typeof(DummyStickerPack), "highQuality", () => PackMaterialNames("hd"));
+		Wiring.Set(typeof(DummyStickerPack), "lowQuality", () => PackMaterialNames("low"));
 		Wiring.Set(typeof(StickerPackArt), "stickerPrefab", () => StickerPrefab());
 		// A sticker out of a pack moves, turns, grows and shows itself.
 		Wiring.Set(typeof(DragueableUIStickers), "tweenPos", c => c.GetComponent<TweenUIPosition>());
@@ -77,8 +81,47 @@ public static partial class Scenes
 		Wiring.Set(typeof(UiXpItemsController), "xpWaves", () => new[] { XpWave(1, 1), XpWave(10, 3) });
 		Wiring.Set(typeof(UiXpItem), "animCurve", () => AnimationCurve.Linear(0, 0, 1, 1));
 
-		// The upgrade screen: the floyd's place, with a row per stat beside it.
+		// The upgrade screen: the floyd's place, with a row per stat beside it. Each floyd's bubble
+		// opens it with its upgrade button.
 		Wiring.Set(typeof(UpgradeScreen), "floydPosition", c => UpgradeRows(c));
+		Wiring.Set(typeof(FloydSelection), "upgradeBtn", c => {
+			GameObject button = UiChild(c.gameObject, "upgradeBtn", typeof(Image), typeof(Button));
+			button.GetComponent<Button>().onClick.AddPersistentListener(() => Singleton<UIWidgetMaker>.GetInstance().MakeUpgradeScreen(null, "UpgradeScreen"));
+			return button;
+		});
+		// The Loading scene's stat upgrade prices, as the store's configuration (config.json) has
+		// them: every stat_lvlup product costs 1000 coins, with a price increment factor of 1.0.
+		foreach (string floyd in new[] { "Base", "Gunner", "Bomber", "Flame", "Bubbler", "Shotgun" }) {
+			foreach (string stat in new[] { "Damage", "Push", "Firerate", "Midshoot", "Supershoot", "Rounds" }) {
+				Value(typeof(LocalOverrideParams), "stat" + floyd + stat + "Price", 1000L);
+				Value(typeof(LocalOverrideParams), "stat" + floyd + stat + "Increment", 1.0);
+			}
+		}
+
+		// The free packs: a slot per pack, each showing its description bubble when tapped.
+		Wiring.Set(typeof(FreePacksCounter), "packs", c => new[] { UiChild(c.gameObject, "pack0", typeof(Animator), typeof(DisplayDescriptionBubble)), UiChild(c.gameObject, "pack1", typeof(Animator), typeof(DisplayDescriptionBubble)) });
+		Wiring.Set(typeof(DisplayDescriptionBubble), "descBubblePrefab", () => Wiring.UiPrefab("DescriptionBubble", typeof(Animator), typeof(DescriptionBubble)).GetComponent<DescriptionBubble>());
+		Wiring.Set(typeof(DescriptionBubble), "arrowPositionPivots", c => Children(c, "arrow", Enum.GetValues(typeof(DescriptionBubble.DescBubbleArrowPosition)).Length));
+
+		// The shop's pack tab sells the boxes (StoreParams names); a box's model opens with its own
+		// animations, as do the boxes of the subscriber gift and the bundles. The box screen lists
+		// the packs in the box.
+		Wiring.Set(typeof(ShopScreen), "stickerPackTab", c => {
+			GameObject tab = UiChild(c.gameObject, "stickerPackTab");
+			BoxButton(tab, "stickerInGameTnt", StickerPack.PackType.TNT);
+			BoxButton(tab, "stickerInGameJumbo", StickerPack.PackType.JUMBO);
+			BoxButton(tab, "stickerInGameCollector", StickerPack.PackType.PACK_OF_PACKS);
+			return tab.transform;
+		});
+		Wiring.Set(typeof(BuyBoosterPackButton), "modelPrefab", () => BoxPrefab());
+		foreach (string box in new[] { "tntPrefab", "jumboPrefab", "collectorPackPrefab" }) {
+			Wiring.Set(typeof(SubscriptionDailyGiftScreen), box, () => BoxPrefab());
+			Wiring.Set(typeof(PromoBundleScreen), box, () => BoxPrefab());
+		}
+		foreach (string part in new[] { "vortexObject", "xplodeObject", "fxObject" }) {
+			Wiring.Set(typeof(CollectorPackAnimation), part, Wiring.Child(typeof(Animator)));
+		}
+		Wiring.Set(typeof(StickerPackBuyDescription), "contentPrefab", () => Wiring.UiPrefab("StickerContent", typeof(StickerContent)));
 
 		// The device's own gyroscope, no stand-in object.
 		Wiring.Set(typeof(Gyroscope), "falseGyro", () => null);
@@ -253,6 +296,18 @@ public static partial class Scenes
 			tween.ignoreTimeScale = true;
 		}
 		return sticker.GetComponent<DragueableUIStickers>();
+	}
+
+	static void BoxButton(GameObject tab, string skuId, StickerPack.PackType type)
+	{
+		BuyBoosterPackButton button = UiChild(tab, skuId, typeof(BuyBoosterPackButton)).GetComponent<BuyBoosterPackButton>();
+		SetField(button, "skuId", skuId);
+		SetField(button, "packType", type);
+	}
+
+	static GameObject BoxPrefab()
+	{
+		return Wiring.UiPrefab("PackBox", typeof(Animator), typeof(StickerPackGyroRotation), typeof(StickerPackShaderShifter), typeof(CollectorPackAnimation));
 	}
 
 	static UiXpItem XpItemPrefab()

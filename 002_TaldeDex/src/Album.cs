@@ -6,9 +6,10 @@ using UnityEngine.UI;
 /// <summary>
 /// Album scene controller. CheckForSticker takes the stickers waiting in the inventory one by one:
 /// each is shown on the new-sticker screen, pasted when the player taps paste, flown into its slot
-/// by NewStickerPaster, and followed by the group's screen when it completes a group. Screens that
-/// hand out stickers raise checkStickersCounter while open, which holds the pasting back until they
-/// close and call CheckForSticker again.
+/// by NewStickerPaster, its XP (first paste only) flown from the slot to the XP bar, and followed by
+/// the group's screen when it completes a group. Screens that hand out stickers raise
+/// checkStickersCounter while open, which holds the pasting back until they close and call
+/// CheckForSticker again.
 /// </summary>
 public class Album : Singleton<Album>
 {
@@ -77,28 +78,37 @@ public class Album : Singleton<Album>
 
 		StickerManager stickerManager = Singleton<StickerManager>.GetInstance();
 		UIWidgetMaker widgetMaker = Singleton<UIWidgetMaker>.GetInstance();
-		int total = stickerManager.GetAllStickersToProcess().Length;
-		int current = 0;
+		NewStickerPaster paster = Singleton<NewStickerPaster>.GetInstance();
+		// The screen counts the stickers pasted in this run of the flow against those pasted plus
+		// those still waiting, which grow when stickers arrive while pasting (a level-up's pack).
+		int pasted = 0;
 
 		Sticker sticker = stickerManager.GetNextStickerToProcess();
 		while (sticker != null && checkStickersCounter == 0)
 		{
-			current++;
 			onStartPasteSticker();
 
 			bool pasteTapped = false;
-			widgetMaker.MakeNewStickerScreen(sticker, current, total, () => { pasteTapped = true; });
+			widgetMaker.MakeNewStickerScreen(sticker, pasted + 1, pasted + stickerManager.GetAllStickersToProcess().Length, () => { pasteTapped = true; });
 			while (!pasteTapped)
 			{
 				yield return null;
 			}
 
-			// Pasted in the inventory first, so the slot shows the new count of copies.
+			// Pasted in the inventory first, so the slot shows the new count of copies. Only a
+			// first paste gives the sticker's XP (StickerManager credits it to XPManager; the bar
+			// fills as the XP items reach it).
+			bool firstPaste = !stickerManager.IsPasted(sticker);
 			bool groupCompleted;
 			stickerManager.ProcessSticker(sticker, out groupCompleted);
+			pasted++;
 			RefreshStickersToPasteCount();
 
-			yield return StartCoroutine(Singleton<NewStickerPaster>.GetInstance().Paste(sticker));
+			yield return StartCoroutine(paster.Paste(sticker));
+			if (firstPaste)
+			{
+				widgetMaker.MakeXpItemsFromWorld(sticker.GetGainXP(), paster.lastSlotPasted != null ? paster.lastSlotPasted.transform.position : transform.position);
+			}
 
 			if (groupCompleted)
 			{

@@ -360,7 +360,6 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		}
 		if (currentStickerPackArt.stickersPack.GetGems() > 0)
 		{
-			EventDispatcher.GemGifted(currentStickerPackArt.stickersPack.GetGems(), "StickerPack");
 			EventDispatcher.SaveCurrency();
 			GemBag.CurrentGemBag.ShowGemsMinusQuantity(currentStickerPackArt.stickersPack.GetGems());
 			SpawnFlareFx(gemsFlareSettings, base.transform.position);
@@ -368,7 +367,6 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		}
 		if (currentStickerPackArt.stickersPack.GetCoins() > 0)
 		{
-			EventDispatcher.CoinGained(currentStickerPackArt.stickersPack.GetCoins());
 			EventDispatcher.SaveCurrency();
 			CoinBag.CurrentCoinBag.ShowCoinsMinusQuantity(currentStickerPackArt.stickersPack.GetCoins());
 			SpawnFlareFx(coinsFlareSettings, base.transform.position);

@@ -36,7 +36,9 @@ public class CollectionTests
 		}));
 	}
 
-	// J18: a stat row of the upgrade screen buys the next level of the selected floyd's stat.
+	// J18: the selected floyd's bubble opens the upgrade screen, whose stat row buys the stat's next
+	// level at the price of the store's configuration, for its XP; a level the coins can't pay for
+	// is refused.
 	[Fact]
 	public void J18_BuysAStatUpgrade()
 	{
@@ -44,40 +46,69 @@ public class CollectionTests
 			Play.Start();
 			Play.Until(Player.MainMenuReady);
 			IStore store = Services.GetInstance().GetStore();
-			store.AddVC("coins", 5000, "test");
-			int coins = store.GetVCCount("coins");
 			AvatarStats stats = Singleton<AvatarStats>.GetInstance();
-			AvatarSpawner.FloydKind floyd = Singleton<FloydSelector>.GetInstance().currentSelected.floyd;
-			int level = stats.GetStatLevel(AvatarStats.Stat.Damage, floyd);
-			int price = (int)stats.GetPrice(AvatarStats.Stat.Damage, floyd);
+			FloydSelection bubble = Singleton<FloydSelector>.GetInstance().currentSelected;
+			int level = stats.GetStatLevel(AvatarStats.Stat.Damage, bubble.floyd);
+			// config.json: every stat_lvlup product costs 1000 coins.
+			store.AddVC("coins", 1000 - store.GetVCCount("coins"), "test");
+			XPManager xp = Singleton<XPManager>.GetInstance();
+			int xpBefore = xp.GetLevelXP();
 
-			Singleton<UIWidgetMaker>.GetInstance().MakeUpgradeScreen(null, "UpgradeFloyd");
-			Tap<UpgradeScreen>(screen => screen.GetComponentsInChildren<UpgradeStatElement>().First(row => row.name == "Damage").BuyUpgradeStat());
-			Play.Until(() => stats.GetStatLevel(AvatarStats.Stat.Damage, floyd) == level + 1);
+			GameObject upgrade = bubble.GetComponentsInChildren<Button>().First(button => button.name == "upgradeBtn").gameObject;
+			ExecuteEvents.Execute(upgrade, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Tap<UpgradeScreen>(screen => Row(screen).BuyUpgradeStat());
+			Play.Until(() => stats.GetStatLevel(AvatarStats.Stat.Damage, bubble.floyd) == level + 1);
 			Play.Frames(60);
+			Assert.Equal(0, store.GetVCCount("coins"));
+			Assert.Equal(level + 1, Saved<AvatarStats.Memento>(AvatarStats.SAVE_KEY).avatarStats[bubble.floyd][AvatarStats.Stat.Damage]);
+			Assert.Equal(xpBefore + stats.GetXp(AvatarStats.Stat.Damage, bubble.floyd, level + 1), xp.GetLevelXP());
+			Assert.True(xpBefore < xp.GetLevelXP());
 
-			Assert.Equal(coins - price, store.GetVCCount("coins"));
-			Assert.Equal(level + 1, Saved<AvatarStats.Memento>(AvatarStats.SAVE_KEY).avatarStats[floyd][AvatarStats.Stat.Damage]);
+			Row(Object.FindObjectOfType<UpgradeScreen>()).BuyUpgradeStat();
+			Play.Frames(60);
+			Assert.NotNull(Object.FindObjectOfType<DialogController>());
+			Assert.Equal(level + 1, stats.GetStatLevel(AvatarStats.Stat.Damage, bubble.floyd));
+			Assert.Equal(0, store.GetVCCount("coins"));
 		}));
 	}
 
-	// J19: the menu's free pack (the first one is the fixed pack) gives its stickers, then the pack
-	// screen opens it; the inventory and the packs opened are saved.
+	// J19: the menu's free pack (the first one is the fixed pack) gives its stickers and its coins
+	// once, then the pack screen opens it; the inventory and the packs opened are saved. Cooling
+	// down, the free pack shows its description. A box bought in the shop's pack tab is opened.
 	[Fact]
 	public void J19_GetsAndOpensAStickerPack()
 	{
 		Isolated.Run((System.Action)(() => {
 			Play.Start();
 			Play.Until(Player.MainMenuReady);
+			IStore store = Services.GetInstance().GetStore();
 			List<string> gained = new List<string>();
+			List<StickerPack> packs = new List<StickerPack>();
 			EventDispatcher.onStickerGained += sticker => gained.Add(sticker.GetID());
+			EventDispatcher.onStickerPacksGained += (got, xp) => packs.AddRange(got);
+			int coins = store.GetVCCount("coins");
 
-			Object.FindObjectOfType<FreePacksCounter>().ClaimStickerPack();
+			FreePacksCounter free = Object.FindObjectOfType<FreePacksCounter>();
+			free.ClaimStickerPack();
 			OpenPacks();
 
 			Assert.Equal(new[] { "dirty_common_1", "lab_common" }, gained);
+			Assert.Equal(coins + packs.Single().GetCoins(), store.GetVCCount("coins"));
 			Assert.Equal(1, (int)Saved<StickerInventory.Memento>(StickerInventory.SAVE_KEY).inventory["*lab_common"]);
 			Assert.Equal(1, (int)Saved<StickerManager.Memento>(StickerManager.SAVE_KEY).packsOpened[(int)StickerPack.PackType.FREE]);
+			Play.Frames(60);
+			free.ClaimStickerPack();
+			Assert.NotNull(Object.FindObjectOfType<DescriptionBubble>());
+
+			EconomyTests.Listing("floyds.inapp.gems1");
+			store.AddVC("gems", 199, "test");
+			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
+			Tap<ShopScreen>(shop => shop.SelectTab(1));
+			Object.FindObjectOfType<ShopScreen>().GetComponentInChildren<BuyBoosterPackButton>().HighlightPack();
+			Tap<StickerBuyScreen>(screen => screen.Buy());
+			OpenPacks();
+			Assert.Equal(0, store.GetVCCount("gems"));
+			Assert.Equal(2 + Singleton<StickerManager>.GetInstance().GetBoxDescriptionInfo(StickerPack.PackType.TNT).totalStickers, gained.Count);
 		}));
 	}
 
@@ -186,19 +217,25 @@ public class CollectionTests
 		}));
 	}
 
-	// J22: XP fills the bar up to a level-up; its screen's claim opens the floyd pack of the level.
+	// J22: a sticker pasted in the album gives its XP through the bar up to a level-up; its screen's
+	// claim opens the floyd pack of the level, the floyds' timers are reset and the XP is saved. The
+	// pack's floyd sticker, come while pasting, is counted among those to paste.
 	[Fact]
 	public void J22_LevelsUpAndClaimsTheLevelUpPack()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartInAlbum();
-			XPManager xp = Singleton<XPManager>.GetInstance();
+			Play.Start();
+			Play.Until(Player.MainMenuReady);
+			StickerManager stickers = Singleton<StickerManager>.GetInstance();
+			stickers.GainStickers(stickers.GetStickerFromId("lab_legendary"), 1);
+			IGameTimer timer = Services.GetInstance().GetStore().GetTimer("awake_base");
+			timer.ConsumeRound();
 			int floydsGained = 0;
 			EventDispatcher.onStickerGained += sticker => floydsGained += sticker is FloydSticker ? 1 : 0;
 
-			// As a reward does: the XP, then the items that fly to the bar.
-			xp.GainXp(xp.XP_NEEDED_LEVEL2);
-			Singleton<UIWidgetMaker>.GetInstance().MakeXpItemsFromUI(xp.XP_NEEDED_LEVEL2, Vector3.zero);
+			ToAlbum();
+			XPManager xp = Singleton<XPManager>.GetInstance();
+			Tap<NewStickerScreenLogic>(screen => screen.FirstButton());
 			Tap<LevelUpScreen>(screen => screen.Claim());
 			OpenPacks();
 			Play.Until(() => Object.FindObjectOfType<LevelUpScreen>() == null);
@@ -207,7 +244,9 @@ public class CollectionTests
 			Assert.False(xp.HaveLevelup());
 			Assert.Equal(1, floydsGained);
 			Assert.False(Singleton<PlayerExp>.GetInstance().Leveling);
-			Assert.Equal(xp.XP_NEEDED_LEVEL2, (int)Saved<XPManager.Memento>(XPManager.SAVE_KEY).xp);
+			Assert.Equal(timer.MaxRounds(false), timer.RemainingRounds());
+			Assert.Equal(xp.LEGENDARY_POINTS, (int)Saved<XPManager.Memento>(XPManager.SAVE_KEY).xp);
+			Tap<NewStickerScreenLogic>(screen => Assert.Equal("2/2", ((Text)typeof(NewStickerScreenLogic).GetField("counterLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen)).text));
 		}));
 	}
 
@@ -339,6 +378,11 @@ public class CollectionTests
 
 	// ---- helpers ----
 
+	static UpgradeStatElement Row(UpgradeScreen screen)
+	{
+		return screen.GetComponentsInChildren<UpgradeStatElement>().First(row => row.name == "Damage");
+	}
+
 	static MissionScreenItem[] Items()
 	{
 		return Object.FindObjectsOfType<MissionScreenItem>();
@@ -369,7 +413,8 @@ public class CollectionTests
 			Play.Until(() => claim.image.raycastTarget);
 			Play.Frames(1);
 			screen.SaveStickers();
-			Play.Until(() => screen == null || screen.GetComponentInChildren<StickerPackArt>() != art);
+			// The pool gives the next pack the same art, put back unopened.
+			Play.Until(() => screen == null || !art.opened || screen.GetComponentInChildren<StickerPackArt>() != art);
 		}
 	}
 

@@ -331,7 +331,7 @@ public class EconomyTests
 	}
 
 	// The platform store lists a real-money product.
-	static void Listing(string sku)
+	internal static void Listing(string sku)
 	{
 		Native("SendProductListing", "{\"sku\":\"" + sku + "\",\"displayPrice\":\"$4.99\",\"price\":4.99,\"currency\":\"USD\"}");
 	}

@@ -6,6 +6,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
+		// What the Inspector wiring does (internal in Unity; public here for the host).
+		public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
+
 		public void Invoke()
 		{
 			foreach (Delegate call in PrepareInvoke())

@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Events.UnityEventBase. Listeners are of two kinds, as
-// in Unity: persistent ones (wired in the Inspector; none here) and runtime ones (AddListener).
-// Invoke calls the persistent ones first, from a snapshot taken when it starts.
+// in Unity: persistent ones (wired in the Inspector; here the host adds them) and runtime ones
+// (AddListener). Invoke calls the persistent ones first, from a snapshot taken when it starts.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,11 @@ namespace UnityEngine.Events
 		public int GetPersistentEventCount()
 		{
 			return persistentCalls.Count;
+		}
+
+		protected void AddPersistentCall(Delegate call)
+		{
+			persistentCalls.Add(call);
 		}
 
 		protected void AddCall(Delegate call)
