@@ -2,6 +2,7 @@
 // only keeps parameters), so this part of the engine, kept with the services object in every scene,
 // calls them when a clip of ClipLength would reach them, as the engine would.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public class AnimationEvents : MonoBehaviour
@@ -35,6 +36,12 @@ public class AnimationEvents : MonoBehaviour
 			case 1: overlay.NewFloydSplash(); break;
 			case 2: overlay.NewFloydOverlayReady(); break;
 			}
+		}
+
+		// The game-over screen's clip: once its blind pack has opened, the screen shows the replay buttons.
+		GameOverScreen gameOver = FindObjectOfType<GameOverScreen>();
+		if (gameOver != null && Due(gameOver) == 1) {
+			typeof(GameOverScreen).GetMethod("BlindPackOpened", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gameOver, null);
 		}
 
 		// A boss's pre-battle clip: at its end the handler's animator moves on to the fight.

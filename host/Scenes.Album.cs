@@ -106,6 +106,7 @@ public static partial class Scenes
 		UiChild(canvas, "StoreButton", typeof(Toggle), typeof(Image), typeof(StoreButton));
 		UiChild(canvas, "Coins", typeof(CoinBag));
 		UiChild(canvas, "Gems", typeof(GemBag));
+		MetaObjects(canvas, true);
 
 		GameObject stickers = Wiring.Root("StickerManager", typeof(StickerManager));
 		GameObject album = Wiring.Root("Album", typeof(SituationManager), typeof(XPManager), typeof(Album), typeof(NewStickerPaster), typeof(StickerPackOpenListener), typeof(ReviewRequester));

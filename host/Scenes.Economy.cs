@@ -55,13 +55,18 @@ public static partial class Scenes
 		Wiring.Set(typeof(BuyDoubleTimeBoosterButton), "SKU", () => "ingame.double_time");
 		Wiring.Set(typeof(BuyDisableTimersFeatureButton), "SKU", () => "floyds.inapp.disable_timers");
 		Wiring.Set(typeof(BuyDisableTimersFeatureButton), "FEATURE", () => "disable_timers");
+
+		// The shop tells the store button that it opened and closed (the only popup named here).
+		Wiring.Set(typeof(OpenPopupEventOnEnabled), "screenName", () => "Store");
 	}
 
 	// The main menu's store buttons, boosters and daily reward (MainScene adds them).
 	static GameObject EconomyObjects(GameObject canvas)
 	{
 		UiChild(canvas, "StoreButton", typeof(Toggle), typeof(Image), typeof(StoreButton));
-		UiChild(canvas, "SpecialOfferButton", typeof(CanvasGroup), typeof(SpecialOfferButton));
+		GameObject offer = UiChild(canvas, "SpecialOfferButton", typeof(CanvasGroup), typeof(SpecialOfferButton));
+		// The free-coins button gives way to the special offer while it is shown.
+		Wiring.Set(typeof(FreeCoinsButton), "promosButton", () => offer);
 		UiChild(canvas, "FreeCoinsButton", typeof(CanvasGroup), typeof(FreeCoinsButton));
 		UiChild(canvas, "DailyButton", typeof(Button), typeof(DailyButton));
 		GameObject boosters = UiChild(canvas, "Boosters");

@@ -19,8 +19,8 @@ public static partial class Scenes
 		{ "gameoverScreen", new[] { typeof(GameOverScreen) } },
 		{ "pauseScreen", new[] { typeof(PauseScreen) } },
 		{ "resolveCloudConflictScreen", new[] { typeof(ResolveConflictScreen), typeof(ScreenController) } },
-		{ "shopScreen", new[] { typeof(ShopScreen), typeof(ScreenController), typeof(Animator) } },
-		{ "settingsScreen", new[] { typeof(SettingsScreen), typeof(SfxCheckbox) } },
+		{ "shopScreen", new[] { typeof(ShopScreen), typeof(ScreenController), typeof(Animator), typeof(OpenPopupEventOnEnabled) } },
+		{ "settingsScreen", new[] { typeof(SettingsScreen), typeof(SfxCheckbox), typeof(Credits), typeof(FeedbackBtn), typeof(DiscordBtn), typeof(MoreGamesBtn) } },
 		{ "rewardScreen", new[] { typeof(RewardScreen) } },
 		{ "leaderboardScreen", new[] { typeof(LeaderboardScreen), typeof(OpenLeaderboardCenter), typeof(OpenAchievements), typeof(SignInGameCenterStates) } },
 		{ "lvlTransitionScreen", new[] { typeof(Animator), typeof(EndLevelTransition) } },
@@ -105,7 +105,7 @@ public static partial class Scenes
 	// for good, and with it the engine's animation events (see AnimationEvents).
 	static GameObject Services()
 	{
-		return Wiring.Root("PlatformServices", typeof(QualitySelector), typeof(TaldeDex.PlatformServices), typeof(LocalOverrideParams), typeof(AnimationEvents));
+		return Wiring.Root("PlatformServices", typeof(QualitySelector), typeof(TaldeDex.PlatformServices), typeof(LocalOverrideParams), typeof(AnimationEvents), typeof(PersistentSettings));
 	}
 
 	// The UI canvas: UIWidgetMaker with its groups (one per Order) and its screen prefabs.

@@ -94,6 +94,15 @@ public class MissionManager : Singleton<MissionManager>
 	void Start()
 	{
 		StartMissions();
+		// The cloud copy taken, the saved missions are the cloud's: they start again from them.
+		PlatformServices.OnGameWillRestart += RestartMissions;
+	}
+
+	private void RestartMissions()
+	{
+		EndMissions();
+		activeMissions = null;
+		StartMissions();
 	}
 
 	void Update()
@@ -112,6 +121,13 @@ public class MissionManager : Singleton<MissionManager>
 	/// </summary>
 	protected override void OnDestroy()
 	{
+		PlatformServices.OnGameWillRestart -= RestartMissions;
+		EndMissions();
+		base.OnDestroy();
+	}
+
+	private void EndMissions()
+	{
 		if (activeMissions != null)
 		{
 			for (int i = 0; i < SLOTS; i++)
@@ -122,7 +138,6 @@ public class MissionManager : Singleton<MissionManager>
 				}
 			}
 		}
-		base.OnDestroy();
 	}
 
 	/// <summary>

@@ -58,9 +58,12 @@ namespace UnityStandIn
 		// ---- the frame ----
 
 		// One frame of dt seconds (unscaled): scene loads, Start, FixedUpdate on the fixed step,
-		// Update, coroutines, LateUpdate, destroys, end-of-frame coroutines.
+		// Update, coroutines, LateUpdate, destroys, end-of-frame coroutines. What was destroyed
+		// between frames (by the host or a test, as by a tap) goes first: in Unity it ends with the
+		// frame the tap came in.
 		public static void Tick(float dt)
 		{
+			ProcessDestroys();
 			Time.s_FrameCount++;
 			Time.s_UnscaledDeltaTime = dt;
 			Time.s_DeltaTime = dt * Time.s_TimeScale;

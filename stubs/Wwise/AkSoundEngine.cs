@@ -1,9 +1,12 @@
 // Stands in for the Wwise sound engine's AkSoundEngine (Audiokinetic's Unity integration).
 // There is no audio device here: every call is accepted and answers as Wwise does on success
-// (PostEvent hands out a new playing ID, the others AK_Success); nothing is played.
+// (PostEvent hands out a new playing ID, the others AK_Success); nothing is played. The device
+// keeps the state each state group was last set to (States).
 public static class AkSoundEngine
 {
 	static uint lastPlayingId = 0;
+
+	public static readonly System.Collections.Generic.Dictionary<string, string> States = new System.Collections.Generic.Dictionary<string, string>();
 
 	public static uint PostEvent(string in_pszEventName, UnityEngine.GameObject in_gameObjectID)
 	{
@@ -13,6 +16,7 @@ public static class AkSoundEngine
 
 	public static AKRESULT SetState(string in_pszStateGroup, string in_pszState)
 	{
+		States[in_pszStateGroup] = in_pszState;
 		return AKRESULT.AK_Success;
 	}
 

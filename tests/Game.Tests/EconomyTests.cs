@@ -12,7 +12,8 @@ public class EconomyTests
 {
 	// J23: the store button opens the shop. A sticker pack the player can't afford is bought through
 	// the exchanges (coins for plutonium, plutonium for money): the money part waits until the
-	// platform confirms it. The shop's coin pack sells coins for plutonium.
+	// platform confirms it. The shop's coin pack sells coins for plutonium. The store button closes
+	// the shop, and the album's opens it.
 	[Fact]
 	public void J23_ShopSellsCoinsForPlutoniumAndPlutoniumForMoney()
 	{
@@ -43,7 +44,15 @@ public class EconomyTests
 			Assert.Equal("ingame.coins1", paid.Last());
 			Assert.Equal(1000, store.GetVCCount("coins"));
 			Assert.Equal(300, store.GetVCCount("gems"));
+			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = false;
+			Play.Until(() => UIWidgetMaker.GetInstance().GetCurrentShop() == null);
+
+			Object.FindObjectOfType<AlbumButton>().GetComponent<ChangeSceneTo>().ChangeSceneToAlbum();
+			Play.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "album");
 			Play.Frames(2);
+			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
+			Play.Frames(2);
+			Assert.NotNull(UIWidgetMaker.GetInstance().GetCurrentShop());
 		}));
 	}
 
@@ -182,8 +191,8 @@ public class EconomyTests
 	}
 
 	// J35: with no ad network the free-coins button's ad won't show and nothing is paid, and the
-	// interstitials won't show either. A network that has a video (the test plays it) shows the
-	// rewarded ad, and the platform's reward callback pays the coins.
+	// interstitials won't show either. With a network that has a video (the test plays it) the
+	// button shows, its rewarded ad plays, and the platform's reward callback pays the coins.
 	[Fact]
 	public void J35_NoAdsShowHereAndTheRewardCallbackPaysTheCoins()
 	{
@@ -203,6 +212,7 @@ public class EconomyTests
 			Assert.Equal(coins, store.GetVCCount("coins"));
 
 			((AdNetwork)ads).RegisterDriver(new VideoNetwork());
+			Play.Until(() => button.GetComponent<CanvasGroup>().alpha == 1f);
 			button.GetFreeCoins();
 			Native("SendVideoAdReward", "");
 			Assert.Equal(coins + 100, store.GetVCCount("coins"));
@@ -213,7 +223,7 @@ public class EconomyTests
 
 	// J36: the notifications manager hands the store its notifications (inactivity, promotions,
 	// floyds, boss, packs); each is due when its timers are full again, and leaving the app
-	// schedules them.
+	// schedules those that are due on the device.
 	[Fact]
 	public void J36_TimerNotificationsReachTheNotifications()
 	{
@@ -227,7 +237,11 @@ public class EconomyTests
 			store.GetTimer("boss_stack").ConsumeRound();
 			Assert.InRange(notifications[4].SecondsTillNotification(), 29, 30);
 			Assert.InRange(notifications[5].SecondsTillNotification(), 10799, 10800);
+			RecordingNotifications device = new RecordingNotifications();
+			typeof(Services).GetField("notifications", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Services.GetInstance(), device);
 			UnityStandIn.Engine.SendApplicationFocus(false);
+			Assert.Equal(3, device.Scheduled.Count);
+			Assert.InRange(device.Scheduled[2], 10859, 10860);
 			Play.Frames(2);
 		}));
 	}
@@ -341,6 +355,17 @@ public class EconomyTests
 	{
 		Native("SendProductActivation", "{\"sku\":\"" + sku + "\",\"active\":true,\"orderId\":\"1\",\"storeName\":\"test\"}");
 		Native("SendPurchaseSuccess", sku);
+	}
+
+	// The device's local notifications, keeping what is scheduled (the null platform's keep nothing).
+	class RecordingNotifications : INotifications
+	{
+		public readonly List<int> Scheduled = new List<int>();
+
+		public void InitNotifications() { }
+		public void ScheduleLocalNotification(int secondsFromNow, string title, string text, int requestCode) { Scheduled.Add(secondsFromNow); }
+		public void CleanScheduledNotifications() { Scheduled.Clear(); }
+		public bool IsNotificationsEnabled() { return true; }
 	}
 
 	// An ad network with a video ready for every placement (the native ad SDK's part).

@@ -11,7 +11,8 @@ using Object = UnityEngine.Object;
 
 public class MetaTests
 {
-	// J31: the settings screen's sfx checkbox and the music flag flip, and both persist.
+	// J31: the settings screen's sfx checkbox and the music flag flip, and both persist; a restart
+	// pushes the saved flags to the sound engine.
 	[Fact]
 	public void J31_SfxAndMusicFlagsFlipAndPersist()
 	{
@@ -33,21 +34,24 @@ public class MetaTests
 		Isolated.Run((System.Action<string>)(f => {
 			StartToMainMenu(f);
 			Assert.False(PersistentSettings.GetMusic());
+			Assert.Equal("off", AkSoundEngine.States["enable_sfx"]);
+			Assert.Equal("off", AkSoundEngine.States["enable_music"]);
 			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
 			Play.Frames(1);
 			Assert.False(Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>().isOn);
 		}), folder);
 	}
 
-	// J32: the share screen finds no credits (Branch has none here), sharing makes no link and
-	// closes it, and the viral-pack listener gives no packs.
+	// J32: the menu's viral button opens the share screen, which finds no credits (Branch has none
+	// here); sharing makes no link and closes it, and the viral-pack listener gives no packs. The
+	// album offers the share screen after a paste.
 	[Fact]
 	public void J32_SharingMakesNoLinkAndGivesNoCreditsOrPacks()
 	{
 		Isolated.Run((System.Action)(() => {
 			StartToMainMenu(null);
 			int coins = Services.GetInstance().GetStore().GetVCCount("coins");
-			new GameObject("ViralButton").AddComponent<ViralButton>().ShowViralShare();
+			Object.FindObjectOfType<ViralButton>().ShowViralShare();
 			Play.Frames(1);
 			ShareGameScreen share = Object.FindObjectOfType<ShareGameScreen>();
 			Assert.Equal("0", share.transform.Find("allInvitedFriendLabel").GetComponent<Text>().text);
@@ -61,26 +65,44 @@ public class MetaTests
 			Play.Frames(1);
 			Assert.True(done);
 			Assert.Null(Object.FindObjectOfType<ViralPackScreen>());
+
+			StickerManager stickers = Singleton<StickerManager>.GetInstance();
+			stickers.GainStickers(stickers.GetStickerFromId("dirty_common_1"), 1);
+			Object.FindObjectOfType<AlbumButton>().GetComponent<ChangeSceneTo>().ChangeSceneToAlbum();
+			Play.Until(() => Object.FindObjectOfType<NewStickerScreenLogic>() != null);
+			Play.Frames(1);
+			Object.FindObjectOfType<NewStickerScreenLogic>().FirstButton();
+			Play.Until(() => Object.FindObjectOfType<ShareGameScreen>() != null);
 		}));
 	}
 
-	// J33: recording, replay and the share screen are unsupported here and their flows end
-	// without error.
+	// J33: past the tutorial, a run that ends (the player killed, the countdown run out) brings the
+	// game-over screen, whose replay buttons show once its clip has opened the blind pack; replay,
+	// sharing and the share screen are unsupported here and their flows end without error.
 	[Fact]
 	public void J33_ReplayFlowsEndWithoutError()
 	{
 		Isolated.Run((System.Action)(() => {
 			StartToMainMenu(null);
-			EveryplayManager manager = Singleton<EveryplayManager>.GetInstance();
-			EveryplayManager.RecordStart();
-			manager.PauseRecording();
-			manager.ResumeRecording();
-			manager.RecordStop(new EveryplayManager.Metadata());
-			Assert.False(Object.FindObjectOfType<EveryplayThumbnailPool>().takeRandomShots);
-			EveryPlayButtons buttons = new GameObject("EveryPlayButtons").AddComponent<EveryPlayButtons>();
+			LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
+			generator.GetMemento().completedFixedLevels = generator.GetFixedLevels().Length;
+			EventDispatcher.NewLevel();
+			Play.Until(() => !Singleton<LevelInfo>.GetInstance().InTutorial() && !Singleton<LevelInfo>.GetInstance().IsGeneratingLevel());
+			Singleton<FloydSelector>.GetInstance().SelectCurrent();
+			Play.Until(() => Avatar.GetInputControlledAvatar() != null);
+			Play.Frames(1);
+			Avatar.GetInputControlledAvatar().OnDamage(1f, null);
+			SelectionTimer countdown = Singleton<FloydSelector>.GetInstance().selectionTimer;
+			Play.Until(() => countdown.gameObject.activeInHierarchy);
+			Play.Frames(1);
+			for (int i = 0; i < 10; i++) {
+				countdown.DecreaseSecond();
+			}
+			EveryPlayButtons buttons = null;
+			Play.Until(() => (buttons = Object.FindObjectOfType<EveryPlayButtons>()) != null);
+			Assert.NotNull(buttons.GetComponentInParent<GameOverScreen>());
 			buttons.PlayReplay();
 			buttons.ShareReplay();
-			manager.OpenEveryPlay();
 
 			Singleton<UIWidgetMaker>.GetInstance().MakeShareScreen();
 			Play.Frames(1);
@@ -127,7 +149,8 @@ public class MetaTests
 	}
 
 	// J37: screens (a dynamic analytics screen pushed and popped) and game events reach the
-	// analytics drivers, with Telemetry's custom dimensions, and analytics keeps its metrics.
+	// analytics drivers, with Telemetry's custom dimensions, and analytics keeps its metrics. The
+	// album is reported.
 	[Fact]
 	public void J37_ScreensAndEventsReachTheAnalyticsDrivers()
 	{
@@ -154,32 +177,35 @@ public class MetaTests
 			Assert.Contains("Progress/LevelAchievedName/GameLevel00004/1500", driver.Events);
 			Assert.Contains("2=4", driver.Dimensions);
 			Assert.Equal(1500, Services.GetInstance().GetGameMetrics().GetMaxScoreAchieved());
+
+			Object.FindObjectOfType<AlbumButton>().GetComponent<ChangeSceneTo>().ChangeSceneToAlbum();
+			Play.Until(() => SceneManager.GetActiveScene().name == "album");
+			Play.Frames(2);
+			Assert.Equal("Album", driver.Screens[driver.Screens.Count - 1]);
 		}));
 	}
 
-	// J42: the credits roll makes one line per text line; the link buttons open their addresses.
+	// J42: the settings screen rolls the credits, a line for each line of the credits text; its
+	// link buttons open their addresses.
 	[Fact]
 	public void J42_CreditLinesMadeAndLinksOpened()
 	{
 		Isolated.Run((System.Action)(() => {
 			StartToMainMenu(null);
-			Wiring.Set(typeof(Credits), "creditsText", () => new TextAsset("CREDITS\nAlice\nBob"));
-			Wiring.Set(typeof(CreditsLine), "lifeTime", () => 60f);
-			GameObject credits = Wiring.Root("Credits", typeof(Credits));
-			credits.GetComponentInChildren<CreditsLine>(true).gameObject.AddComponent<Text>();
-			Wiring.Activate(credits);
-			Play.Frames(40);
-			Assert.Equal(new[] { "Alice", "Bob", "CREDITS" },
-				Object.FindObjectsOfType<CreditsLine>().Select(line => line.GetComponent<Text>().text).OrderBy(text => text));
+			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Frames(1);
+			SettingsScreen settings = Object.FindObjectOfType<SettingsScreen>();
+			Play.Until(() => settings.GetComponentsInChildren<CreditsLine>().Length == 5);
+			Assert.Equal(new[] { "", "", "A game by Example Studio", "CREDITS", "Thanks for playing!" },
+				settings.GetComponentsInChildren<CreditsLine>().Select(line => line.GetComponent<Text>().text).OrderBy(text => text));
 
 			System.IO.TextWriter console = System.Console.Out;
 			System.IO.StringWriter log = new System.IO.StringWriter();
 			System.Console.SetOut(log);
 			try {
-				GameObject buttons = new GameObject("Links");
-				buttons.AddComponent<FeedbackBtn>().GoToFeedbackWeb();
-				buttons.AddComponent<DiscordBtn>().OnDiscordButton();
-				buttons.AddComponent<MoreGamesBtn>().OnMoreGamesButton();
+				settings.GetComponent<FeedbackBtn>().GoToFeedbackWeb();
+				settings.GetComponent<DiscordBtn>().OnDiscordButton();
+				settings.GetComponent<MoreGamesBtn>().OnMoreGamesButton();
 			} finally {
 				System.Console.SetOut(console);
 			}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TaldeDex;
 using UnityEngine;
+using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -113,12 +114,14 @@ public class StartTests
 
 	// J38's conflict screen: a cloud copy whose wallet differs from the local one brings the
 	// screen with both sides; keeping the local copy with cloud save off changes nothing else, and
-	// taking the cloud copy makes it the game's state.
+	// taking the cloud copy makes it the game's state; what changes afterwards (a mission's step in
+	// a run, the sfx flag on the settings screen) is saved and survives a restart.
 	[Fact]
 	public void CloudConflictScreenAppliesTheChoice()
 	{
-		Isolated.Run((System.Action)(() => {
-			Play.Start();
+		string folder = Play.NewDataFolder();
+		Isolated.Run((System.Action<string>)(f => {
+			Play.Start(f);
 			Play.Until(Player.MainMenuReady);
 			IStore store = Services.GetInstance().GetStore();
 			IPersistentStorage storage = Services.GetInstance().GetPersistentStorage();
@@ -140,7 +143,27 @@ public class StartTests
 			CloudStateArrives(cloud).ResolveCloud();
 			Play.Until(() => Object.FindObjectOfType<ResolveConflictScreen>() == null);
 			Assert.Equal(cloudCoins, Services.GetInstance().GetStore().GetVCCount("coins"));
-		}));
+
+			Play.Until(() => Player.MainMenuReady() && !Singleton<LevelInfo>.GetInstance().IsGeneratingLevel());
+			Singleton<FloydSelector>.GetInstance().SelectCurrent();
+			Play.Until(() => Avatar.GetInputControlledAvatar() != null);
+			Player.TapTutorialSign();
+			InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 1f);
+			Play.Frames(1);
+			InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 0f);
+			Assert.Equal(1, MissionManager.GetInstance().GetActiveMissions()[(int)MissionDifficulty.Easy].Progress);
+			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Frames(1);
+			Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = false;
+			Engine.SendApplicationQuit();
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			Play.Start(f);
+			Play.Until(Player.MainMenuReady);
+			Assert.Equal(500, Services.GetInstance().GetStore().GetVCCount("coins"));
+			Assert.Equal(1, MissionManager.GetInstance().GetActiveMissions()[(int)MissionDifficulty.Easy].Progress);
+			Assert.False(PersistentSettings.GetSfx());
+		}), folder);
 	}
 
 	// The platform's message with a cloud save (its native side calls PlatformServices by name).

@@ -123,6 +123,29 @@ namespace TaldeDex
 			// The game's custom dimensions (Telemetry) register with analytics when first asked for.
 			Telemetry.GetInstance();
 
+			StartStore();
+
+			facebook.SetGameMetrics(gameMetrics);
+			platformServices.SetFacebook(facebook);
+
+			receivers["facebook"] = facebook;
+			initReady = true;
+
+			// Overrides registered before Init were kept until the receivers existed.
+			CommitLocalOverrides();
+
+			googleTagManager.Init(ProjectConfig.GTM_CONTAINER);
+
+			i18n = new I18NSupport();
+
+			gameServices.GetPublicInterface().AutoSignIn();
+		}
+
+		/// <summary>
+		/// The store and the ad network, set up from the config and from what storage holds.
+		/// </summary>
+		void StartStore()
+		{
 			Dictionary<string, object> config = LoadConfig();
 
 			store = new Store(storeImpl, storage);
@@ -140,23 +163,8 @@ namespace TaldeDex
 			adNetwork.Init();
 			platformServices.SetAdNetwork(adNetwork);
 
-			facebook.SetGameMetrics(gameMetrics);
-			platformServices.SetFacebook(facebook);
-
-			receivers.Clear();
 			receivers["store"] = store;
 			receivers["adnetwork"] = adNetwork;
-			receivers["facebook"] = facebook;
-			initReady = true;
-
-			// Overrides registered before Init were kept until the receivers existed.
-			CommitLocalOverrides();
-
-			googleTagManager.Init(ProjectConfig.GTM_CONTAINER);
-
-			i18n = new I18NSupport();
-
-			gameServices.GetPublicInterface().AutoSignIn();
 		}
 
 		static Dictionary<string, object> LoadConfig()
@@ -477,13 +485,14 @@ namespace TaldeDex
 		}
 
 		/// <summary>
-		/// The cloud copy wins: it becomes the saved state, the services start again from it and
-		/// the game restarts.
+		/// The cloud copy wins: it becomes the saved state and the state of every object that
+		/// storage holds (the same storage, analytics and metrics go on), the store starts again
+		/// from it, and the game restarts.
 		/// </summary>
 		public void CloudConflictResolveRemote()
 		{
 			storage.CloudConflictResolveRemote();
-			Init(platformServices);
+			StartStore();
 			platformServices.SendGameWillRestart();
 			restartGame();
 		}

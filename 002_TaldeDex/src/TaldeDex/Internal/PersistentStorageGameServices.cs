@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
@@ -241,15 +242,25 @@ namespace TaldeDex.Internal
 		}
 
 		/// <summary>
-		/// Takes the cloud copy into the save file. The objects registered here still hold the
-		/// local state, so the services must start again from the file.
+		/// Takes the cloud copy into the save file, and into the objects registered here: each
+		/// takes the state of its key's cloud copy in place, so whoever holds it goes on from it.
 		/// </summary>
 		public void CloudConflictResolveRemote()
 		{
 			if (remoteData == null)
 				return;
 			foreach (KeyValuePair<string, MementoBundle> kvp in remoteData.bundles)
+			{
 				saved.bundles[kvp.Key] = kvp.Value;
+				Registration reg;
+				if (registered.TryGetValue(kvp.Key, out reg))
+				{
+					object cloud = new XmlSerializer(reg.obj.GetType()).Deserialize(new StringReader(kvp.Value.data));
+					foreach (FieldInfo f in reg.obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+						f.SetValue(reg.obj, f.GetValue(cloud));
+					reg.version = kvp.Value.version;
+				}
+			}
 			foreach (KeyValuePair<string, object> kvp in remoteData.metadata)
 				saved.metadata[kvp.Key] = kvp.Value;
 			remoteData = null;
