@@ -1,8 +1,9 @@
 // Stands in for AssetBundleManager (Unity's asset-bundle download and load manager, with the
 // game's download-status calls). There is no bundle server here: every LoadAssetAsync ends at
 // once with no asset, as a failed download does, and records that bundle's download error
-// (AnyDownloadError then answers true). Nothing is ever downloading: no bundle names, progress
-// 0, speed 0. ActiveVariants holds the variants set, none at first.
+// (AnyDownloadError then answers true, GetDownloadingErrors lists them). Nothing is ever
+// downloading: no bundle names, progress 0, speed 0. ActiveVariants holds the variants set, none
+// at first.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +17,7 @@ namespace AssetBundles
 		public static string[] ActiveVariants
 		{
 			get { return activeVariants; }
+			set { activeVariants = value; }
 		}
 
 		public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)
@@ -37,6 +39,11 @@ namespace AssetBundles
 		public static float GetDownloadSpeed()
 		{
 			return 0f;
+		}
+
+		public static List<string> GetDownloadingErrors()
+		{
+			return new List<string>(downloadingErrors.Values);
 		}
 
 		public static bool AnyDownloadError()

@@ -172,33 +172,5 @@ namespace UnityStandIn
 			else if (!pressed)
 				Input.s_Keys.Remove(key);
 		}
-
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			if (pressed)
-				Input.s_MouseButtons.Add(button);
-			else
-				Input.s_MouseButtons.Remove(button);
-		}
-
-		public static void SetTouches(params Touch[] touches)
-		{
-			Input.s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
-		}
-
-		public static void SetGyroAttitude(Quaternion attitude)
-		{
-			Input.gyro.m_Attitude = attitude;
-		}
-
-		public static void SetAcceleration(Vector3 acceleration)
-		{
-			Input.s_Acceleration = acceleration;
-		}
-
-		public static void SetDeviceOrientation(DeviceOrientation orientation)
-		{
-			Input.s_DeviceOrientation = orientation;
-		}
 	}
 }

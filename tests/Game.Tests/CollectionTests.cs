@@ -291,36 +291,6 @@ public class CollectionTests
 		}));
 	}
 
-	// The stickers, the missions' progress and the XP are kept across a restart of the program.
-	[Fact]
-	public void CollectionAndMissionsSurviveARestart()
-	{
-		string folder = Play.NewDataFolder();
-		Isolated.Run((System.Action<string>)(f => {
-			Play.Start(f);
-			Play.Until(Player.MainMenuReady);
-			StickerManager stickers = Singleton<StickerManager>.GetInstance();
-			stickers.GainStickers(stickers.GetStickerFromId("lab_rare"), 2);
-			stickers.ProcessSticker(stickers.GetStickerFromId("lab_rare"));
-			for (int i = 0; i < 3; i++) {
-				EventDispatcher.PlayerMoveForward();
-			}
-			UnityStandIn.Engine.SendApplicationQuit();
-		}), folder);
-		Isolated.Run((System.Action<string>)(f => {
-			Play.Start(f);
-			Play.Until(Player.MainMenuReady);
-			StickerManager stickers = Singleton<StickerManager>.GetInstance();
-			Sticker rare = stickers.GetStickerFromId("lab_rare");
-			Assert.Equal(1, stickers.GetQuantity(rare, true));
-			Assert.Equal(2, stickers.GetQuantity(rare));
-			Mission steps = MissionManager.GetInstance().GetActiveMissions()[(int)MissionDifficulty.Easy];
-			Assert.Equal("take_steps", steps.MissionId);
-			Assert.Equal(3, steps.Progress);
-			Assert.Equal(rare.GetGainXP(), Singleton<XPManager>.GetInstance().GetLevelXP());
-		}), folder);
-	}
-
 	// J30: the tutorial's states, entered as the engine enters them, show the guide, reach and save
 	// checkpoints and end the main tutorial; a tap on the guide's screen moves the tutorial on; in
 	// the run, the first area's trigger shows the hand that asks for a sidestep, and the step ends it.

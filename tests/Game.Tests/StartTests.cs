@@ -7,19 +7,36 @@ using Object = UnityEngine.Object;
 
 public class StartTests
 {
-	// J38: what was saved comes back after a restart of the program on the same folder.
+	// J38: what was saved comes back after a restart of the program on the same folder: the
+	// wallet, the stickers, the missions' progress and the XP.
 	[Fact]
 	public void J38_SavedStateSurvivesARestart()
 	{
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
 			Play.Start(f);
+			Play.Until(Player.MainMenuReady);
 			Services.GetInstance().GetStore().AddVC("coins", 321, "test");
+			StickerManager stickers = Singleton<StickerManager>.GetInstance();
+			stickers.GainStickers(stickers.GetStickerFromId("lab_rare"), 2);
+			stickers.ProcessSticker(stickers.GetStickerFromId("lab_rare"));
+			for (int i = 0; i < 3; i++) {
+				EventDispatcher.PlayerMoveForward();
+			}
 			UnityStandIn.Engine.SendApplicationQuit();
 		}), folder);
 		Isolated.Run((System.Action<string>)(f => {
 			Play.Start(f);
+			Play.Until(Player.MainMenuReady);
 			Assert.Equal(321, Services.GetInstance().GetStore().GetVCCount("coins"));
+			StickerManager stickers = Singleton<StickerManager>.GetInstance();
+			Sticker rare = stickers.GetStickerFromId("lab_rare");
+			Assert.Equal(1, stickers.GetQuantity(rare, true));
+			Assert.Equal(2, stickers.GetQuantity(rare));
+			Mission steps = MissionManager.GetInstance().GetActiveMissions()[(int)MissionDifficulty.Easy];
+			Assert.Equal("take_steps", steps.MissionId);
+			Assert.Equal(3, steps.Progress);
+			Assert.Equal(rare.GetGainXP(), Singleton<XPManager>.GetInstance().GetLevelXP());
 		}), folder);
 	}
 

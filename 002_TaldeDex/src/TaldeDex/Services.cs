@@ -67,7 +67,6 @@ namespace TaldeDex
 		II18NSupport i18n;
 
 		bool initReady = false;
-		List<string> downloadingBundlesErrors = new List<string>();
 
 		Dictionary<string, IRemoteConfigReceiver> receivers = new Dictionary<string, IRemoteConfigReceiver>();
 		Dictionary<string, object> localOverrides = new Dictionary<string, object>();
@@ -89,6 +88,8 @@ namespace TaldeDex
 		public void Init(PlatformServices platformServices)
 		{
 			this.platformServices = platformServices;
+			if (textureVariant != null)
+				AssetBundles.AssetBundleManager.ActiveVariants = new[] { textureVariant };
 
 			IPlatformFactory factory = new NullPlatformFactory();
 			storeImpl = factory.NewStore();
@@ -233,11 +234,11 @@ namespace TaldeDex
 		}
 
 		/// <summary>
-		/// Asset bundles that failed to download; there are no bundles to download here.
+		/// The errors of the asset bundles that failed to download.
 		/// </summary>
 		public List<string> GetDownloadingBundlesErrors()
 		{
-			return downloadingBundlesErrors;
+			return AssetBundles.AssetBundleManager.GetDownloadingErrors();
 		}
 
 		// Getters
