@@ -115,8 +115,7 @@ public class RunMetaTests
 	}
 
 	// J16: a death outside the tutorial spends a round of the floyd's timer, which comes back after
-	// its cooldown. With its last round spent the floyd sleeps; a level-up wakes every floyd, and
-	// the wake flow plays the runs back with the screen locked.
+	// its cooldown. With its last round spent the floyd sleeps (J22: a level-up wakes every floyd).
 	[Fact]
 	public void J16_FloydRunsSleepAndWakeUp()
 	{
@@ -142,20 +141,6 @@ public class RunMetaTests
 			}
 			Play.Frames(1);
 			Assert.Equal(FloydSelection.FloydState.Sleep, bubble.state);
-			XPManager xp = Singleton<XPManager>.GetInstance();
-			xp.GainXp(xp.XP_NEEDED_LEVEL2);
-			Singleton<UIWidgetMaker>.GetInstance().MakeXpItemsFromUI(xp.XP_NEEDED_LEVEL2, Vector3.zero);
-			Play.Until(() => bubble.state == FloydSelection.FloydState.Awake);
-			Assert.Equal(max, timer.RemainingRounds());
-
-			// The wake flow: no code of the game makes it, so the test plays it, without a coin cost.
-			WakeUpFloydFlowController flow = new GameObject("WakeUpFlow", typeof(WakeUpFloydFlowController)).GetComponent<WakeUpFloydFlowController>();
-			flow.Play("0", false);
-			Play.Frames(1);
-			Assert.True(UIWidgetMaker.GetInstance().IsScreenLocked());
-			Assert.False(bubble.refreshRunsEnable);
-			Play.Until(() => !UIWidgetMaker.GetInstance().IsScreenLocked());
-			Assert.True(bubble.refreshRunsEnable);
 		}), PastTheTutorial());
 	}
 

@@ -40,20 +40,6 @@ public class StartTests
 		}), folder);
 	}
 
-	// J41: a local override reaches the store through CommitLocalOverrides.
-	[Fact]
-	public void J41_LocalOverrideChangesTheStoreValue()
-	{
-		Isolated.Run((System.Action)(() => {
-			Play.Start();
-			GameObject go = new GameObject("overrides");
-			go.SetActive(false);
-			go.AddComponent<LocalOverrideParams>().awakeCostBomber = 1234;
-			go.SetActive(true);
-			Assert.Equal(1234, Services.GetInstance().GetStore().GetProductListing("timer.awake_bomber").price);
-		}));
-	}
-
 	// J38's storage rules: HasKey and GetKeyVersion answer from what was saved (a registration alone,
 	// or a newer version registered, changes nothing), and Load keeps the loaded object registered,
 	// so a change to it is saved by the next SaveAll.
@@ -88,12 +74,13 @@ public class StartTests
 		}), folder);
 	}
 
-	// J41's rules: remote game design values set [GameDesignParam] fields by key (instance fields
-	// under their object's name, here LocalOverrideParams on PlatformServices, which commits them
-	// to the store; static fields under their class), fields without a value keep their defaults;
-	// and an override registered before Services.Init waits for it.
+	// J41: remote game design values (the platform's answer) set [GameDesignParam] fields by key
+	// (instance fields under their object's name, here the scene's LocalOverrideParams on
+	// PlatformServices, whose Awake commits them over the store's values; static fields under their
+	// class), fields without a value keep their defaults; and an override registered before
+	// Services.Init waits for it.
 	[Fact]
-	public void DesignValuesAndEarlyOverridesReachTheirReceivers()
+	public void J41_DesignValuesAndOverridesReachTheStore()
 	{
 		Isolated.Run((System.Action)(() => {
 			RemoteGameDesign.SetParams(new Dictionary<string, object> {
