@@ -47,6 +47,13 @@ public class AnimationEvents : MonoBehaviour
 			}
 		}
 
+		// A boss's death effect: its clip's event drops the boss's loot.
+		foreach (BossDrop drop in FindObjectsOfType<BossDrop>()) {
+			if (Due(drop) == 1) {
+				drop.Drop();
+			}
+		}
+
 		// Clips end with their object.
 		List<Component> ended = new List<Component>();
 		foreach (Component c in playing.Keys) {

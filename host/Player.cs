@@ -99,12 +99,17 @@ public static class Player
 		return false;
 	}
 
-	// During a run: taps the tutorial sign away, then a step forward now and then, and the fire
-	// button held for a while.
+	// During a run: taps the tutorial sign away and walks forward (the shooting cone fires at what
+	// comes); before an awakened end ball or a boss it stops and fires power shots, the fire button
+	// held until charged, then let go.
 	public static void Act(int frame)
 	{
 		TapTutorialSign();
-		InputState.SetAxis(PlayerInput.VERTICAL_AXIS, frame % 20 == 0 ? 1f : 0f);
-		InputState.SetButton(PlayerInput.FIRE_BTN, frame % 60 < 20);
+		bool target = UnityEngine.Object.FindObjectOfType<BossLife>() != null;
+		foreach (EndBall ball in UnityEngine.Object.FindObjectsOfType<EndBall>()) {
+			target |= ball.GetComponent<Collider>().enabled;
+		}
+		InputState.SetAxis(PlayerInput.VERTICAL_AXIS, target ? 0f : 1f);
+		InputState.SetButton(PlayerInput.FIRE_BTN, target && frame % 40 < 30);
 	}
 }

@@ -72,12 +72,14 @@ public static class Program
 		Console.WriteLine("[Host] main menu: coins " + store.GetVCCount("coins") + ", gems " + store.GetVCCount("gems") + ", floyds awake: " + string.Join(", ", awake));
 	}
 
-	// Unity's part at launch: the data folder, the scene builder, and the first scene.
+	// Unity's part at launch: the data folder, the scene builder, the project's script execution
+	// order (a pooled object's PoolHandler starts it before its scripts move it), and the first scene.
 	public static void Start(string dataFolder)
 	{
 		Engine.Reset();
 		Engine.PersistentDataPath = dataFolder;
 		Engine.SceneBuilder = Scenes.Build;
+		Engine.SetExecutionOrder(typeof(PoolHandler), -100);
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene loaded: " + scene.name);
 		SceneManager.LoadScene(Scenes.First);
 		Engine.Tick(FrameTime);

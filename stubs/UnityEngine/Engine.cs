@@ -20,6 +20,7 @@ namespace UnityStandIn
 		private static readonly List<KeyValuePair<Object, float>> s_PendingDestroys = new List<KeyValuePair<Object, float>>();
 		private static readonly List<Behaviour> s_PendingStarts = new List<Behaviour>();
 		private static readonly List<KeyValuePair<string, AsyncOperation>> s_PendingSceneLoads = new List<KeyValuePair<string, AsyncOperation>>();
+		private static readonly Dictionary<Type, int> s_ExecutionOrder = new Dictionary<Type, int>();
 		private static string s_PersistentDataPath;
 
 		// Called by scene loads with the scene's name: creates that scene's objects.
@@ -28,6 +29,14 @@ namespace UnityStandIn
 		// Raised for every exception a script throws inside a message or coroutine (Unity logs it
 		// and goes on; so does this loop).
 		public static event Action<Exception> ExceptionLogged;
+
+		// The project's script execution order (a project setting): a script with a lower number gets
+		// its messages before the others in each frame; scripts not named here are 0, in the order
+		// they were added.
+		public static void SetExecutionOrder(Type script, int order)
+		{
+			s_ExecutionOrder[script] = order;
+		}
 
 		// Set by Application.Quit; the host ends its loop.
 		public static bool QuitRequested { get; internal set; }
@@ -57,10 +66,13 @@ namespace UnityStandIn
 
 		// ---- the frame ----
 
-		// One frame of dt seconds (unscaled): scene loads, Start, FixedUpdate on the fixed step,
-		// Update, coroutines, LateUpdate, destroys, end-of-frame coroutines.
+		// One frame of dt seconds (unscaled): the destroys asked for since the last frame (a tap's
+		// land between frames; in Unity they end the frame the tap came in), scene loads, Start,
+		// FixedUpdate on the fixed step, Update, coroutines, LateUpdate, destroys, end-of-frame
+		// coroutines.
 		public static void Tick(float dt)
 		{
+			ProcessDestroys();
 			Time.s_FrameCount++;
 			Time.s_UnscaledDeltaTime = dt;
 			Time.s_DeltaTime = dt * Time.s_TimeScale;
@@ -99,7 +111,8 @@ namespace UnityStandIn
 		}
 
 		// Destroys everything (DontDestroyOnLoad objects too) at once and resets time, input,
-		// PlayerPrefs, the active scene and the quit flag; the scene builder and data folder stay.
+		// PlayerPrefs, the active scene and the quit flag; the scene builder, data folder and
+		// execution order stay.
 		public static void Reset()
 		{
 			s_PendingSceneLoads.Clear();
@@ -250,7 +263,7 @@ namespace UnityStandIn
 			Behaviour behaviour = component as Behaviour;
 			if ((object)behaviour != null)
 			{
-				s_Behaviours.Add(behaviour);
+				AddBehaviour(behaviour);
 				RefreshBehaviour(behaviour);
 			}
 			return component;
@@ -263,8 +276,24 @@ namespace UnityStandIn
 			go.m_Components.Add(component);
 			Behaviour behaviour = component as Behaviour;
 			if ((object)behaviour != null)
-				s_Behaviours.Add(behaviour);
+				AddBehaviour(behaviour);
 			return component;
+		}
+
+		// Keeps the behaviours in the execution order, and in the order they were added within it.
+		private static void AddBehaviour(Behaviour behaviour)
+		{
+			int order = OrderOf(behaviour);
+			int i = s_Behaviours.Count;
+			while (i > 0 && OrderOf(s_Behaviours[i - 1]) > order)
+				i--;
+			s_Behaviours.Insert(i, behaviour);
+		}
+
+		private static int OrderOf(Behaviour behaviour)
+		{
+			int order;
+			return s_ExecutionOrder.TryGetValue(behaviour.GetType(), out order) ? order : 0;
 		}
 
 		private static void ReplaceTransform(GameObject go, Transform replacement)

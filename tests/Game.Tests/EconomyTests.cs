@@ -63,7 +63,7 @@ public class EconomyTests
 			Assert.Equal(0, store.GetVCCount("gems"));
 
 			Play.Until(() => Player.StartRun(AvatarSpawner.FloydKind.Base));
-			Play.Frames(2);
+			Play.Until(() => Avatar.GetInputControlledAvatar() != null);
 			Assert.Equal(1, AvatarSpawner.GetInstance().spawnedAvatars);
 			int coins = CoinBag.CurrentCoinBag.GetCoins();
 			EventDispatcher.CoinGained(5, true);

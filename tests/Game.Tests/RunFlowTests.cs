@@ -95,6 +95,46 @@ public class RunFlowTests
 		}));
 	}
 
+	// From the start, the player walks and fires through the zones, one floyd each within its time
+	// and without buying any: the shots reach mobs and end balls far from the start, the steps to
+	// the boss add up over the level starts, and on the boss's level the boss is shot dead and its
+	// chest opened. The boss counters are saved.
+	[Fact]
+	public void ZonesAndTheBossArePlayedWithoutBuyingTime()
+	{
+		string folder = Play.NewDataFolder();
+		Isolated.Run((System.Action<string>)(f => {
+			StartRun(f);
+			IGameTimer bossTimer = Services.GetInstance().GetStore().GetTimer("boss_stack");
+			int rounds = bossTimer.RemainingRounds(), zones = 0, ended = 0, died = 0;
+			EventDispatcher.onEndBallKilled += () => zones++;
+			EventDispatcher.onPlayerDie += () => died++;
+			HashSet<Component> inside = new HashSet<Component>();
+			for (int frame = 0; bossTimer.RemainingRounds() == rounds; frame++) {
+				Assert.True(frame < 8000, "boss's chest not reached");
+				if (zones > ended) {
+					ended++;
+					EndLevelTransition screen = EndZone(true);
+					screen.OnPointerClick(null);
+					Play.Until(() => screen == null);
+				}
+				Player.Act(frame);
+				Play.Frames(1);
+				Touch(inside);
+			}
+			LevelInfo info = Singleton<LevelInfo>.GetInstance();
+			Assert.True(info.IsBossLevel());
+			Assert.True(info.GetZoneNumber() >= 6);
+			Assert.Equal(0, died);
+			Assert.Null(Object.FindObjectOfType<BossLife>());
+			Engine.SendApplicationQuit();
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			Play.Start(f);
+			Assert.Equal(new[] { 1 }, Services.GetInstance().GetPersistentStorage().Load<LevelGenerator.Memento>(LevelGenerator.SAVE_KEY).bossesNumber);
+		}), folder);
+	}
+
 	// J29: the player walks into the chest after the boss: time stops while it opens, and its
 	// clip hands out the gems, the coins (base and per boss beaten) and a sticker pack with its
 	// own goodies, whose opening screen follows.
@@ -154,7 +194,7 @@ public class RunFlowTests
 			Assert.Equal(rounds - 1, bubble.timer.RemainingRounds());
 
 			Singleton<FloydSelector>.GetInstance().SelectCurrent();
-			Play.Until(() => Avatar.GetInputControlledAvatar() != null);
+			Play.Until(() => Avatar.GetInputControlledAvatar() != ghost);
 			Assert.Equal("replay", events[2]);
 			Assert.True(ghost.isRecorderControlled);
 			Assert.True(ghost.isAlive);
@@ -236,12 +276,14 @@ public class RunFlowTests
 		}));
 	}
 
-	// Kills the end ball and plays the transition screen's clips as the engine would, up to the
-	// wait for the tap: the clip events that show the scores, the progress bar and the rank, and
-	// the one that orders the next level.
-	static EndLevelTransition EndZone()
+	// Kills the end ball (unless the player's shots did) and plays the transition screen's clips as
+	// the engine would, up to the wait for the tap: the clip events that show the scores, the
+	// progress bar and the rank, and the one that orders the next level.
+	static EndLevelTransition EndZone(bool killed = false)
 	{
-		Object.FindObjectOfType<EndBall>().Kill(true);
+		if (!killed) {
+			Object.FindObjectOfType<EndBall>().Kill(true);
+		}
 		Object.FindObjectOfType<EndBallAnimation>().ThrowAvatar();
 		Play.Until(() => Object.FindObjectOfType<EndLevelTransition>() != null);
 		EndLevelTransition screen = Object.FindObjectOfType<EndLevelTransition>();
@@ -257,9 +299,9 @@ public class RunFlowTests
 	}
 
 	// Starts the program, plays the centred floyd and taps the tutorial sign away.
-	static Avatar StartRun()
+	static Avatar StartRun(string folder = null)
 	{
-		Play.Start();
+		Play.Start(folder);
 		Play.Until(Player.MainMenuReady);
 		Singleton<FloydSelector>.GetInstance().SelectCurrent();
 		Play.Until(() => Avatar.GetInputControlledAvatar() != null);
@@ -295,6 +337,41 @@ public class RunFlowTests
 		Play.Frames(1);
 		InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 0f);
 		Play.Until(() => avatar.MoveLayerState is AvatarMoveIdleState);
+	}
+
+	// The engine's trigger messages for the colliders (a tile across) that meet: a shot and a live
+	// target; once per entry, the player's avatar and a switch, a chest or the tutorial's trigger, or
+	// an area whose floor it walks onto.
+	static void Touch(HashSet<Component> inside)
+	{
+		foreach (Bullet bullet in Object.FindObjectsOfType<Bullet>()) {
+			foreach (Alive target in Object.FindObjectsOfType<Alive>()) {
+				if (bullet.gameObject.activeSelf && target.GetComponent<Collider>().enabled && Meet(bullet, target.transform.position)) {
+					Trigger(bullet, target.gameObject);
+				}
+			}
+		}
+		Avatar avatar = Avatar.GetInputControlledAvatar();
+		List<Component> triggers = new List<Component>(Object.FindObjectsOfType<FloorButton>());
+		triggers.AddRange(Object.FindObjectsOfType<Chest>());
+		triggers.AddRange(Object.FindObjectsOfType<TutorialTrigger>());
+		triggers.AddRange(Object.FindObjectsOfType<Area>());
+		foreach (Component trigger in triggers) {
+			Area area = trigger as Area;
+			if (avatar == null || !Meet(trigger, avatar.transform.position, -2f, area == null ? 2f : area.GetSize().y)) {
+				inside.Remove(trigger);
+			} else if (inside.Add(trigger)) {
+				Trigger(trigger, avatar.gameObject);
+			}
+		}
+	}
+
+	// Whether a point is within half a tile of the component's object across, and along z between
+	// from and to (half a tile each way, or an area's length ahead).
+	static bool Meet(Component c, Vector3 point, float from = -2f, float to = 2f)
+	{
+		Vector3 d = point - c.transform.position;
+		return Mathf.Abs(d.x) < 2f && d.z > from && d.z < to;
 	}
 
 	// The engine's trigger message for a collider entering the component's trigger.

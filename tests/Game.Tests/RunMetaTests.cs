@@ -209,6 +209,7 @@ public class RunMetaTests
 			selector.ChangeWorld(-1);
 			Assert.True(Field<GameObject>(selector, "availableWorldRoot").activeSelf);
 			selector.ChangeWorld(1);
+			Assert.Equal("METALLIC_LAB", Field<Text[]>(selector, "worldNameLabels")[0].text);
 			selector.BuySelectedWorld();
 			Assert.True(store.IsFeatureActive("world_selector"));
 			Assert.Equal(0, store.GetVCCount("gems"));
@@ -224,8 +225,10 @@ public class RunMetaTests
 		}), folder);
 	}
 
-	// J40: the first level's seed code (as the seed label shows it), typed in the seed button's
-	// input dialog, generates that level again: the same areas from the same random numbers.
+	// J40: during a run the seed label shows the level's seed code. The player pauses with the back
+	// key (the world selector has handed it back) and goes home, where the code typed in the seed
+	// button's input dialog generates that first level again: the same areas from the same random
+	// numbers.
 	[Fact]
 	public void J40_SameSeedGivesTheSameLevel()
 	{
@@ -235,9 +238,17 @@ public class RunMetaTests
 			LevelInfo info = Singleton<LevelInfo>.GetInstance();
 			string code = info.random.GetSeedCode();
 			string level = Areas() + ", then " + info.random.value;
+			PlayInTheWorldShown();
+			Assert.Equal("Zone '1' - Seed '" + code + "'", Object.FindObjectOfType<SeedLabel>().GetComponent<Text>().text);
 
-			Assert.Equal(level, GenerateWithSeedDialog(code) + ", then " + info.random.value);
-			Assert.Equal(code, info.random.GetSeedCode());
+			InputState.SetKey(KeyCode.Escape, true);
+			Play.Frames(1);
+			InputState.SetKey(KeyCode.Escape, false);
+			Play.Frames(1);
+			Object.FindObjectOfType<PauseScreen>().GoToHomeScreen();
+			Play.Until(() => Player.MainMenuReady() && !Singleton<LevelInfo>.GetInstance().IsGeneratingLevel());
+			Assert.Equal(level, GenerateWithSeedDialog(code) + ", then " + Singleton<LevelInfo>.GetInstance().random.value);
+			Assert.Equal(code, Singleton<LevelInfo>.GetInstance().random.GetSeedCode());
 		}), PastTheTutorial());
 	}
 

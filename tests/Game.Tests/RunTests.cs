@@ -116,7 +116,8 @@ public class RunTests
 			Play.Until(Player.MainMenuReady);
 			LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
 			LevelInfo info = Singleton<LevelInfo>.GetInstance();
-			generator.GetMemento().completedFixedLevels = generator.GetFixedLevels().Length;
+			LevelGenerator.Memento progress = generator.GetMemento();
+			progress.completedFixedLevels = generator.GetFixedLevels().Length;
 			for (int zone = 2; zone <= 5; zone++) {
 				EventDispatcher.NewLevel();
 				Play.Until(() => generated.Count == zone);
@@ -124,6 +125,8 @@ public class RunTests
 				Assert.Equal(zone, info.GetZoneNumber());
 			}
 			Assert.Equal(new[] { 0, 0, 0, 1, 1 }, generated);
+			// Each level start goes on with the progress made since the last save.
+			Assert.Same(progress, generator.GetMemento());
 
 			generator.GetMemento().stepsGiven = (ProtectedInt)generator.StepsToBoss();
 			EventDispatcher.NewLevel();

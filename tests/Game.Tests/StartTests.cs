@@ -138,7 +138,9 @@ public class StartTests
 			Assert.Equal(cloudCoins + 100, store.GetVCCount("coins"));
 
 			CloudStateArrives(cloud).ResolveCloud();
-			Play.Until(() => Object.FindObjectOfType<ResolveConflictScreen>() == null);
+			Play.Until(Player.MainMenuReady);
+			Play.Frames(30);
+			Assert.Single(Object.FindObjectsOfType<TutorialManager>());
 			Assert.Equal(cloudCoins, Services.GetInstance().GetStore().GetVCCount("coins"));
 		}));
 	}

@@ -13,8 +13,10 @@ namespace TaldeDex.Internal
 	/// player is signed in and cloud save is on.
 	///
 	/// HasKey, GetKeyVersion and Load answer from what was saved (the file read at start, updated
-	/// by every SaveAll), never from objects only registered since. Load registers the object it
-	/// returns, so the next SaveAll saves it again.
+	/// by every SaveAll), never from objects only registered since, until Load or SaveAll has
+	/// taken a key: from then on the object registered under it is the key's live state, which Load
+	/// returns with what changed since the last save. Load registers the object it returns, so the
+	/// next SaveAll saves it again.
 	/// </summary>
 	public class PersistentStorageGameServices : IPersistentStorage
 	{
@@ -40,6 +42,7 @@ namespace TaldeDex.Internal
 		IGameMetrics gameMetrics;
 		SaveData saved;
 		Dictionary<string, Registration> registered = new Dictionary<string, Registration>();
+		HashSet<string> live = new HashSet<string>();
 		bool cloudSave = false;
 		bool cloudSaveInFlight = false;
 		SaveData remoteData;
@@ -72,6 +75,7 @@ namespace TaldeDex.Internal
 				bundle.data = ToXml(kvp.Value.obj);
 				bundle.version = kvp.Value.version;
 				saved.bundles[kvp.Key] = bundle;
+				live.Add(kvp.Key);
 			}
 			if (gameMetrics != null)
 				saved.metadata["playtime"] = (long)gameMetrics.GetPlayTime().TotalMilliseconds;
@@ -107,21 +111,23 @@ namespace TaldeDex.Internal
 		}
 
 		/// <summary>
-		/// The saved object, or, for a key not saved yet, the object registered under it (or a new
-		/// one).
+		/// The live object of a key loaded or saved before, or the saved object, or, for a key not
+		/// saved yet, the object registered under it (or a new one).
 		/// </summary>
 		public T Load<T>(string key, bool localOnly = false) where T : class, new()
 		{
+			Registration reg;
+			bool isRegistered = registered.TryGetValue(key, out reg) && reg.obj is T;
 			MementoBundle bundle;
-			if (saved.bundles.TryGetValue(key, out bundle))
+			if (saved.bundles.TryGetValue(key, out bundle) && !(isRegistered && live.Contains(key)))
 			{
 				T obj = FromXml<T>(bundle.data);
 				Register<T>(key, obj, bundle.version, localOnly);
+				live.Add(key);
 				return obj;
 			}
 
-			Registration reg;
-			if (registered.TryGetValue(key, out reg) && reg.obj is T)
+			if (isRegistered)
 				return (T)reg.obj;
 
 			T fresh = new T();
@@ -132,6 +138,7 @@ namespace TaldeDex.Internal
 		public void DeleteAll()
 		{
 			registered.Clear();
+			live.Clear();
 			saved = new SaveData();
 		}
 
@@ -143,6 +150,7 @@ namespace TaldeDex.Internal
 		public void DeleteKey(string key)
 		{
 			registered.Remove(key);
+			live.Remove(key);
 			saved.bundles.Remove(key);
 		}
 
