@@ -90,7 +90,7 @@ public class CollectionTests
 
 			FreePacksCounter free = Object.FindObjectOfType<FreePacksCounter>();
 			free.ClaimStickerPack();
-			OpenPacks();
+			Play.OpenPacks();
 
 			Assert.Equal(new[] { "dirty_common_1", "lab_common" }, gained);
 			Assert.Equal(coins + packs.Single().GetCoins(), store.GetVCCount("coins"));
@@ -100,13 +100,13 @@ public class CollectionTests
 			free.ClaimStickerPack();
 			Assert.NotNull(Object.FindObjectOfType<DescriptionBubble>());
 
-			EconomyTests.Listing("floyds.inapp.gems1");
+			Play.Listing("floyds.inapp.gems1");
 			store.AddVC("gems", 199, "test");
 			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
 			Tap<ShopScreen>(shop => shop.SelectTab(1));
 			Object.FindObjectOfType<ShopScreen>().GetComponentInChildren<BuyBoosterPackButton>().HighlightPack();
 			Tap<StickerBuyScreen>(screen => screen.Buy());
-			OpenPacks();
+			Play.OpenPacks();
 			Assert.Equal(0, store.GetVCCount("gems"));
 			Assert.Equal(2 + Singleton<StickerManager>.GetInstance().GetBoxDescriptionInfo(StickerPack.PackType.TNT).totalStickers, gained.Count);
 		}));
@@ -146,7 +146,7 @@ public class CollectionTests
 	public void PastingTheLastStickerOfAGroupCompletesIt()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartInAlbum();
+			Play.StartInAlbum();
 			StickerManager stickers = Singleton<StickerManager>.GetInstance();
 			StickerGroup group = stickers.GetStickerFromId("dirty_common_1").group;
 			int xp = 0, screens = 0;
@@ -192,7 +192,7 @@ public class CollectionTests
 	public void J21_GrinderTradesDuplicatesForAPack()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartInAlbum();
+			Play.StartInAlbum();
 			StickerManager stickers = Singleton<StickerManager>.GetInstance();
 			Sticker sticker = stickers.GetStickerFromId("dirty_common_1");
 			stickers.GainStickers(sticker, 36);
@@ -204,7 +204,7 @@ public class CollectionTests
 
 			Object.FindObjectOfType<GinderButton>().OpenScreen();
 			Tap<GinderScreenLogic>(screen => screen.ClaimCommonCollection());
-			OpenPacks();
+			Play.OpenPacks();
 			Play.Frames(30);
 
 			Assert.Equal(0, stickers.CountRepeatedFromType(Sticker.Type.COMMON));
@@ -237,7 +237,7 @@ public class CollectionTests
 			XPManager xp = Singleton<XPManager>.GetInstance();
 			Tap<NewStickerScreenLogic>(screen => screen.FirstButton());
 			Tap<LevelUpScreen>(screen => screen.Claim());
-			OpenPacks();
+			Play.OpenPacks();
 			Play.Until(() => Object.FindObjectOfType<LevelUpScreen>() == null);
 
 			Assert.Equal(2, xp.GetLevel());
@@ -358,36 +358,6 @@ public class CollectionTests
 		return Object.FindObjectsOfType<MissionScreenItem>();
 	}
 
-	// Opens the packs of the pack screen as the player does: a swipe over each pack, then the claim
-	// button, until the screen closes.
-	static void OpenPacks()
-	{
-		StickerEyeCandyOpenerScreen screen = null;
-		Play.Until(() => (screen = Object.FindObjectOfType<StickerEyeCandyOpenerScreen>()) != null);
-		while (true) {
-			StickerPackArt art = null;
-			Play.Until(() => screen == null || (art = screen.GetComponentInChildren<StickerPackArt>()) != null);
-			if (screen == null) {
-				break;
-			}
-			// The engine enters the pack's idle state when its intro animation ends.
-			ScriptableObject.CreateInstance<StickerPackAnimSwitch>().OnStateEnter(art.animator, new AnimatorStateInfo(), 0);
-			Play.Frames(5);
-			PointerEventData swipe = new PointerEventData(EventSystem.current);
-			swipe.position = Vector2.zero;
-			screen.OnPointerDown(swipe);
-			swipe.position = new Vector2(Screen.width, 0);
-			screen.OnDrag(swipe);
-			Play.Until(() => art.opened);
-			Button claim = (Button)typeof(StickerEyeCandyOpenerScreen).GetField("claimButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
-			Play.Until(() => claim.image.raycastTarget);
-			Play.Frames(1);
-			screen.SaveStickers();
-			// The pool gives the next pack the same art, put back unopened.
-			Play.Until(() => screen == null || !art.opened || screen.GetComponentInChildren<StickerPackArt>() != art);
-		}
-	}
-
 	// What the storage holds under key after the game saves everything (read last: the test's copy
 	// takes the key's place).
 	static T Saved<T>(string key) where T : class, new()
@@ -404,14 +374,6 @@ public class CollectionTests
 		Play.Frames(1);
 		tap(Object.FindObjectOfType<T>());
 		Play.Frames(1);
-	}
-
-	// A start once the tutorial has made the album the first scene (Loading's default scene).
-	static void StartInAlbum()
-	{
-		Play.Start();
-		Loading.SetDefaultScene("album");
-		EndTransition("album");
 	}
 
 	// The album as the player reaches it from the menu: its button.

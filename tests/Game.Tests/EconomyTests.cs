@@ -18,11 +18,11 @@ public class EconomyTests
 	public void J23_ShopSellsCoinsForPlutoniumAndPlutoniumForMoney()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			List<string> paid = new List<string>();
 			PlatformServices.OnPurchaseSuccess += paid.Add;
-			Listing("floyds.inapp.gems2");
+			Play.Listing("floyds.inapp.gems2");
 			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
 			Play.Frames(2);
 			ShopScreen shop = UIWidgetMaker.GetInstance().GetCurrentShop();
@@ -33,7 +33,7 @@ public class EconomyTests
 			Play.Frames(2);
 			Assert.Empty(paid);
 			Assert.Equal(0, store.GetVCCount("gems"));
-			Pay("floyds.inapp.gems2");
+			Play.Pay("floyds.inapp.gems2");
 			Assert.Equal("inventory.ingame.packs1", bought);
 			Assert.Equal(new[] { "floyds.inapp.gems2", "ingame.coins1", "ingame.coins1", "inventory.ingame.packs1" }, paid);
 			Assert.Equal(1, store.CountInventory("inventory.ingame.packs1"));
@@ -62,7 +62,7 @@ public class EconomyTests
 	public void J24_BoostersAndFeaturesTurnOn()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			store.AddVC("gems", 200, "test");
 			Object.FindObjectOfType<BuyDoubleCoinsBoosterButton>().Buy();
@@ -80,7 +80,7 @@ public class EconomyTests
 
 			Object.FindObjectOfType<BuyDisableTimersFeatureButton>().BuyFeature();
 			Assert.False(store.IsFeatureActive("disable_timers"));
-			Pay("floyds.inapp.disable_timers");
+			Play.Pay("floyds.inapp.disable_timers");
 			Assert.True(store.IsFeatureActive("disable_timers"));
 			Play.Frames(2);
 		}));
@@ -93,13 +93,13 @@ public class EconomyTests
 	public void J25_PromotionIsActivatedAndBought()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			List<Promotion> activated = new List<Promotion>();
 			List<Promotion> bought = new List<Promotion>();
 			EventDispatcher.onPromoActivated += activated.Add;
 			EventDispatcher.onPromoBought += bought.Add;
-			Listing("floyds.inapp.promo_bundle_a");
+			Play.Listing("floyds.inapp.promo_bundle_a");
 			Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
 			bool done = false;
 			Singleton<PromotionsManager>.GetInstance().Run(SituationManager.Situations.MainMenu, (s, l) => done = true);
@@ -115,11 +115,11 @@ public class EconomyTests
 			screen.Buy();
 			Play.Frames(2);
 			Assert.Empty(bought);
-			Pay("floyds.inapp.promo_bundle_a");
+			Play.Pay("floyds.inapp.promo_bundle_a");
 			Assert.Same(activated[0], bought.Single());
 			Assert.Contains(5000, gained);
 			Assert.Equal(coins + gained.Sum(), store.GetVCCount("coins"));
-			OpenPacks();
+			Play.OpenPacks();
 			Play.Until(() => done);
 
 			UnityStandIn.Engine.SendApplicationQuit();
@@ -135,7 +135,7 @@ public class EconomyTests
 	public void J26_NotSubscribedHereAndRestoreReachesTheStore()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			SubscriptionManager subscriptions = Singleton<SubscriptionManager>.GetInstance();
 			Play.Until(() => subscriptions.isReady);
 			Assert.False(subscriptions.IsSubscribed());
@@ -154,7 +154,7 @@ public class EconomyTests
 
 			restore.GetComponent<RestorePurchasesInSubscription>().Restore();
 			Assert.True(UIWidgetMaker.GetInstance().IsScreenLocked());
-			Native("SendRestorePurchasesFinished");
+			Play.Native("SendRestorePurchasesFinished");
 			Assert.False(subscriptions.IsSubscribed());
 			Assert.False(restore.activeSelf);
 			Assert.True(dialog.activeSelf);
@@ -168,7 +168,7 @@ public class EconomyTests
 	public void J28_DailyGiftAndDailyRewardPayOncePerPeriod()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			int coins = store.GetVCCount("coins");
 			Object.FindObjectOfType<DailyButton>().OpenDaily();
@@ -197,7 +197,7 @@ public class EconomyTests
 	public void J35_NoAdsShowHereAndTheRewardCallbackPaysTheCoins()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			IAdNetwork ads = Services.GetInstance().GetAdNetwork();
 			foreach (string placement in new[] { "reward_coins", "gameover", "intermission", "death" }) {
@@ -208,13 +208,13 @@ public class EconomyTests
 			FreeCoinsButton button = Object.FindObjectOfType<FreeCoinsButton>();
 			int coins = store.GetVCCount("coins");
 			button.GetFreeCoins();
-			Native("SendVideoAdReward", "");
+			Play.Native("SendVideoAdReward", "");
 			Assert.Equal(coins, store.GetVCCount("coins"));
 
 			((AdNetwork)ads).RegisterDriver(new VideoNetwork());
 			Play.Until(() => button.GetComponent<CanvasGroup>().alpha == 1f);
 			button.GetFreeCoins();
-			Native("SendVideoAdReward", "");
+			Play.Native("SendVideoAdReward", "");
 			Assert.Equal(coins + 100, store.GetVCCount("coins"));
 			Assert.Equal(coins + 100, CoinBag.CurrentCoinBag.GetCoins());
 			Play.Frames(2);
@@ -228,7 +228,7 @@ public class EconomyTests
 	public void J36_TimerNotificationsReachTheNotifications()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			IStore store = Services.GetInstance().GetStore();
 			List<TimerNotification> notifications = (List<TimerNotification>)typeof(Store)
 				.GetField("pushNotifications", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(store);
@@ -253,7 +253,7 @@ public class EconomyTests
 	public void BoosterShortOfPlutoniumOffersItForMoney()
 	{
 		Isolated.Run((System.Action)(() => {
-			MainMenu();
+			Play.MainMenu();
 			BuyDoubleCoinsBoosterButton button = Object.FindObjectOfType<BuyDoubleCoinsBoosterButton>();
 			button.Buy();
 			Object.FindObjectOfType<DialogController>().CancelDialog();
@@ -266,7 +266,7 @@ public class EconomyTests
 			Assert.StartsWith("Buy 100 plutonium", GetDialogText());
 			Object.FindObjectsOfType<DialogController>().Last().OkDialog();
 			Assert.False(GamePlayBoosters.IsDoubleCoinsActive());
-			Pay("floyds.inapp.gems1");
+			Play.Pay("floyds.inapp.gems1");
 			Play.Until(GamePlayBoosters.IsDoubleCoinsActive);
 			Assert.Equal(0, Services.GetInstance().GetStore().GetVCCount("gems"));
 		}));
@@ -297,64 +297,11 @@ public class EconomyTests
 		}));
 	}
 
-	// ---- helpers ----
-
-	static void MainMenu()
-	{
-		Play.Start();
-		Play.Until(Player.MainMenuReady);
-	}
-
 	// The text of the newest dialog.
 	static string GetDialogText()
 	{
 		DialogController dialog = Object.FindObjectsOfType<DialogController>().Last();
 		return ((Text)typeof(DialogController).GetField("dialogText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).text;
-	}
-
-	// Opens the pack screen's packs as the player does: a swipe over each pack, then claim.
-	static void OpenPacks()
-	{
-		StickerEyeCandyOpenerScreen screen = null;
-		Play.Until(() => (screen = Object.FindObjectOfType<StickerEyeCandyOpenerScreen>()) != null);
-		while (true) {
-			StickerPackArt art = null;
-			Play.Until(() => screen == null || (art = screen.GetComponentInChildren<StickerPackArt>()) != null);
-			if (screen == null) {
-				return;
-			}
-			// The engine enters the pack's idle state when its intro animation ends.
-			ScriptableObject.CreateInstance<StickerPackAnimSwitch>().OnStateEnter(art.animator, new AnimatorStateInfo(), 0);
-			Play.Frames(5);
-			PointerEventData swipe = new PointerEventData(EventSystem.current);
-			screen.OnPointerDown(swipe);
-			swipe.position = new Vector2(Screen.width, 0);
-			screen.OnDrag(swipe);
-			Play.Until(() => art.opened);
-			Play.Frames(60);
-			screen.SaveStickers();
-			Play.Until(() => screen == null || screen.GetComponentInChildren<StickerPackArt>() != art);
-		}
-	}
-
-	// A platform callback, called by name as the native side does.
-	static void Native(string method, params object[] args)
-	{
-		typeof(PlatformServices).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Invoke(Object.FindObjectOfType<PlatformServices>(), args);
-	}
-
-	// The platform store lists a real-money product.
-	internal static void Listing(string sku)
-	{
-		Native("SendProductListing", "{\"sku\":\"" + sku + "\",\"displayPrice\":\"$4.99\",\"price\":4.99,\"currency\":\"USD\"}");
-	}
-
-	// The platform store completes a real-money purchase.
-	static void Pay(string sku)
-	{
-		Native("SendProductActivation", "{\"sku\":\"" + sku + "\",\"active\":true,\"orderId\":\"1\",\"storeName\":\"test\"}");
-		Native("SendPurchaseSuccess", sku);
 	}
 
 	// The device's local notifications, keeping what is scheduled (the null platform's keep nothing).

@@ -18,7 +18,7 @@ public class MetaTests
 	{
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
-			StartToMainMenu(f);
+			Play.MainMenu(f);
 			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
 			Play.Frames(1);
 			Toggle toggle = Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>();
@@ -32,7 +32,7 @@ public class MetaTests
 			Engine.SendApplicationQuit();
 		}), folder);
 		Isolated.Run((System.Action<string>)(f => {
-			StartToMainMenu(f);
+			Play.MainMenu(f);
 			Assert.False(PersistentSettings.GetMusic());
 			Assert.Equal("off", AkSoundEngine.States["enable_sfx"]);
 			Assert.Equal("off", AkSoundEngine.States["enable_music"]);
@@ -49,7 +49,7 @@ public class MetaTests
 	public void J32_SharingMakesNoLinkAndGivesNoCreditsOrPacks()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartToMainMenu(null);
+			Play.MainMenu(null);
 			int coins = Services.GetInstance().GetStore().GetVCCount("coins");
 			Object.FindObjectOfType<ViralButton>().ShowViralShare();
 			Play.Frames(1);
@@ -83,7 +83,7 @@ public class MetaTests
 	public void J33_ReplayFlowsEndWithoutError()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartToMainMenu(null);
+			Play.MainMenu(null);
 			LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
 			generator.GetMemento().completedFixedLevels = generator.GetFixedLevels().Length;
 			EventDispatcher.NewLevel();
@@ -122,7 +122,7 @@ public class MetaTests
 		string folder = Play.NewDataFolder();
 		for (int session = 1; session <= 2; session++) {
 			Isolated.Run((System.Action<string, int>)((f, n) => {
-				StartInAlbum(f);
+				Play.StartInAlbum(f);
 				if (n == 2) {
 					// The tutorial is done, and a sticker waits to be pasted in the next session.
 					Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
@@ -133,7 +133,7 @@ public class MetaTests
 			}), folder, session);
 		}
 		Isolated.Run((System.Action<string>)(f => {
-			StartInAlbum(f);
+			Play.StartInAlbum(f);
 			Play.Until(() => Object.FindObjectOfType<NewStickerScreenLogic>() != null);
 			Object.FindObjectOfType<NewStickerScreenLogic>().FirstButton();
 			Play.Until(() => Object.FindObjectOfType<DialogController>() != null);
@@ -155,7 +155,7 @@ public class MetaTests
 	public void J37_ScreensAndEventsReachTheAnalyticsDrivers()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartToMainMenu(null);
+			Play.MainMenu(null);
 			RecordingGoogleAnalytics driver = new RecordingGoogleAnalytics();
 			typeof(Analytics).GetField("googleAnalytics", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.SetValue(Services.GetInstance().GetAnalytics(), driver);
@@ -191,7 +191,7 @@ public class MetaTests
 	public void J42_CreditLinesMadeAndLinksOpened()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartToMainMenu(null);
+			Play.MainMenu(null);
 			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
 			Play.Frames(1);
 			SettingsScreen settings = Object.FindObjectOfType<SettingsScreen>();
@@ -231,22 +231,6 @@ public class MetaTests
 		public void SendPurchase(string sku, double price, string currency, string category, string orderId, string storeName, string spenderProfile) { }
 		public void SetSampleRate(int sampleRate) { }
 	}
-
-	// Starts the program and goes to the album (Loading's default scene, kept for the next starts).
-	static void StartInAlbum(string folder)
-	{
-		Play.Start(folder);
-		Loading.SetDefaultScene("album");
-		Play.Until(() => SceneManager.GetActiveScene().name == "album");
-		Play.Frames(5);
-	}
-
-	static void StartToMainMenu(string folder)
-	{
-		Play.Start(folder);
-		Play.Until(Player.MainMenuReady);
-	}
-
 	static void Click(GameObject target)
 	{
 		ExecuteEvents.Execute(target, new PointerEventData(null), ExecuteEvents.pointerClickHandler);

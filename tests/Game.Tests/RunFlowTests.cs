@@ -14,7 +14,7 @@ public class RunFlowTests
 	public void J08_FinishesAZone()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartRun();
+			Play.StartRun();
 			IStore store = Services.GetInstance().GetStore();
 			int coins = store.GetVCCount("coins");
 			List<string> events = new List<string>();
@@ -104,7 +104,7 @@ public class RunFlowTests
 	{
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
-			StartRun(f);
+			Play.StartRun(f);
 			IGameTimer bossTimer = Services.GetInstance().GetStore().GetTimer("boss_stack");
 			int rounds = bossTimer.RemainingRounds(), zones = 0, ended = 0, died = 0;
 			EventDispatcher.onEndBallKilled += () => zones++;
@@ -296,18 +296,6 @@ public class RunFlowTests
 		// Then the screen waits for the tap.
 		Play.Until(() => (bool)typeof(EndLevelTransition).GetField("scoreReady", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen));
 		return screen;
-	}
-
-	// Starts the program, plays the centred floyd and taps the tutorial sign away.
-	static Avatar StartRun(string folder = null)
-	{
-		Play.Start(folder);
-		Play.Until(Player.MainMenuReady);
-		Singleton<FloydSelector>.GetInstance().SelectCurrent();
-		Play.Until(() => Avatar.GetInputControlledAvatar() != null);
-		Assert.True(Player.TapTutorialSign());
-		Play.Frames(1);
-		return Avatar.GetInputControlledAvatar();
 	}
 
 	// Starts the program past the tutorial (with the steps to the boss given, the level is the

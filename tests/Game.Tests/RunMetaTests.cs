@@ -17,16 +17,16 @@ public class RunMetaTests
 	public void J11_ContinuesByBuyingFloydSlots()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartRun();
+			Play.StartRun();
 			List<string> events = SlotEvents();
 			DieWithEverySlotUsed();
 			Assert.Equal(new[] { "game over" }, events);
 			Assert.Null(Object.FindObjectOfType<UnlockFloydSlotsScreen>());
 		}));
 		Isolated.Run((System.Action)(() => {
-			StartRun();
+			Play.StartRun();
 			List<string> events = SlotEvents();
-			Listing("floyds.inapp.avatar_slot_1_1");
+			Play.Listing("floyds.inapp.avatar_slot_1_1");
 			DieWithEverySlotUsed();
 			UnlockFloydSlotsScreen screen = Object.FindObjectOfType<UnlockFloydSlotsScreen>();
 			Assert.NotNull(screen);
@@ -35,7 +35,7 @@ public class RunMetaTests
 			screen.BuyOneSlot();
 			Play.Frames(2);
 			Assert.Empty(events);
-			Pay("floyds.inapp.avatar_slot_1_1");
+			Play.Pay("floyds.inapp.avatar_slot_1_1");
 			Assert.Equal(new[] { "rewind", "unlocked 1" }, events);
 			Assert.True(Services.GetInstance().GetStore().IsFeatureActive("avatar_slot_1_1"));
 			Assert.True(Singleton<AvatarSpawner>.GetInstance().AbleToSpawn());
@@ -77,7 +77,7 @@ public class RunMetaTests
 	{
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
-			StartRun(f);
+			Play.StartRun(f);
 			EventDispatcher.ScoreGained(150);
 			Assert.Equal("150", BestScoreLabel());
 			EventDispatcher.NewLevel();
@@ -96,7 +96,7 @@ public class RunMetaTests
 			Play.Frames(2);
 			LeaderboardScreen screen = Object.FindObjectOfType<LeaderboardScreen>();
 			Assert.StartsWith("150 ", screen.ScoreList.marquesineLabel.text);
-			Native("SendLeaderboardScores", "{\"leaderboard\":\"floyd.leaderboard.main\",\"scores\":[{\"rank\":1,\"name\":\"Ana\",\"score\":900},{\"rank\":2,\"name\":\"Bo\",\"score\":120}]}");
+			Play.Native("SendLeaderboardScores", "{\"leaderboard\":\"floyd.leaderboard.main\",\"scores\":[{\"rank\":1,\"name\":\"Ana\",\"score\":900},{\"rank\":2,\"name\":\"Bo\",\"score\":120}]}");
 			Play.Frames(1);
 			Assert.Equal(new[] { "Ana 900", "You 150", "Bo 120" }, Rows(screen.ScoreList));
 
@@ -333,35 +333,4 @@ public class RunMetaTests
 		return Avatar.GetInputControlledAvatar();
 	}
 
-	// Starts the program, plays the centred floyd and taps the tutorial sign away.
-	static Avatar StartRun(string folder = null)
-	{
-		Play.Start(folder);
-		Play.Until(Player.MainMenuReady);
-		Singleton<FloydSelector>.GetInstance().SelectCurrent();
-		Play.Until(() => Avatar.GetInputControlledAvatar() != null);
-		Assert.True(Player.TapTutorialSign());
-		Play.Frames(1);
-		return Avatar.GetInputControlledAvatar();
-	}
-
-	// A platform callback, called by name as the native side does.
-	static void Native(string method, params object[] args)
-	{
-		typeof(PlatformServices).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Invoke(Object.FindObjectOfType<PlatformServices>(), args);
-	}
-
-	// The platform store lists a real-money product.
-	static void Listing(string sku)
-	{
-		Native("SendProductListing", "{\"sku\":\"" + sku + "\",\"displayPrice\":\"$1.99\",\"price\":1.99,\"currency\":\"USD\"}");
-	}
-
-	// The platform store completes a real-money purchase.
-	static void Pay(string sku)
-	{
-		Native("SendProductActivation", "{\"sku\":\"" + sku + "\",\"active\":true,\"orderId\":\"1\",\"storeName\":\"test\"}");
-		Native("SendPurchaseSuccess", sku);
-	}
 }

@@ -60,7 +60,7 @@ public class RunTests
 	public void J06_MovesShootsAndKillsAMob()
 	{
 		Isolated.Run((System.Action)(() => {
-			Avatar avatar = StartRun();
+			Avatar avatar = Play.StartRun();
 			int forward = 0;
 			List<GameObject> killed = new List<GameObject>();
 			EventDispatcher.onPlayerMoveForward += () => forward++;
@@ -87,7 +87,7 @@ public class RunTests
 	public void J07_PickupsFillTheBagsAndCoinsReachTheStore()
 	{
 		Isolated.Run((System.Action)(() => {
-			StartRun();
+			Play.StartRun();
 			IStore store = Services.GetInstance().GetStore();
 			int coins = store.GetVCCount("coins");
 			Hit(WalkUntilShooting(), Object.FindObjectOfType<Mob>().gameObject);
@@ -159,18 +159,6 @@ public class RunTests
 			Assert.Null(Avatar.GetInputControlledAvatar());
 			Assert.Null(AvatarSpawner.lastFloydSelection);
 		}));
-	}
-
-	// Starts the program, plays the centred floyd and taps the tutorial sign away.
-	static Avatar StartRun()
-	{
-		Play.Start();
-		Play.Until(Player.MainMenuReady);
-		Singleton<FloydSelector>.GetInstance().SelectCurrent();
-		Play.Until(() => Avatar.GetInputControlledAvatar() != null);
-		Assert.True(Player.TapTutorialSign());
-		Play.Frames(1);
-		return Avatar.GetInputControlledAvatar();
 	}
 
 	// Holds forward until the avatar shoots at a mob; returns a bullet in flight.
