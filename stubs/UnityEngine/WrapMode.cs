@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
 		Loop = 2,
 		ClampForever = 8
 	}

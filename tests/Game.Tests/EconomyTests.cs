@@ -239,7 +239,9 @@ public class EconomyTests
 			Assert.InRange(notifications[5].SecondsTillNotification(), 10799, 10800);
 			RecordingNotifications device = new RecordingNotifications();
 			typeof(Services).GetField("notifications", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Services.GetInstance(), device);
+			// Leaving the app: the engine sends the focus loss, then the pause.
 			UnityStandIn.Engine.SendApplicationFocus(false);
+			UnityStandIn.Engine.SendApplicationPause(true);
 			Assert.Equal(3, device.Scheduled.Count);
 			Assert.InRange(device.Scheduled[2], 10859, 10860);
 			Play.Frames(2);

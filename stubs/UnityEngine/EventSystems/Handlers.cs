@@ -39,9 +39,4 @@ namespace UnityEngine.EventSystems
 	{
 		void OnEndDrag(PointerEventData eventData);
 	}
-
-	public interface IMoveHandler : IEventSystemHandler
-	{
-		void OnMove(AxisEventData eventData);
-	}
 }

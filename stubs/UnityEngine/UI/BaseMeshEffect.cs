@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+	public abstract class BaseMeshEffect : UIBehaviour
 	{
 		public abstract void ModifyMesh(VertexHelper vh);
 	}

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour, IMoveHandler
+	public class Selectable : UIBehaviour
 	{
 		// The enabled selectables, in the order they were enabled.
 		private static readonly List<Selectable> s_List = new List<Selectable>();
