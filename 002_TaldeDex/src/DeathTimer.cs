@@ -138,8 +138,8 @@ public class DeathTimer : Singleton<DeathTimer> {
 
 	public void ResumeTimer() {
 		pausedCounter--;
-		// Resuming never overrides a rewind in progress.
-		if ( pausedCounter == 0 && state != RunningState.Backward ) {
+		// Only a paused timer runs again: never a rewind in progress or a finished timer.
+		if ( pausedCounter == 0 && state == RunningState.Paused ) {
 			state = RunningState.Forward;
 		}
 	}

@@ -148,12 +148,14 @@ namespace UnityStandIn
 			BroadcastToActive(m => m.OnApplicationQuit, null);
 		}
 
+		// Behaviours enabled during the pass (an object activated by another's Update) get the
+		// message from the next pass on, as Unity adds them to its lists only then.
 		private static void Broadcast(Func<Messages, MethodInfo> pick)
 		{
-			foreach (Behaviour b in s_Behaviours.ToArray())
+			foreach (Behaviour b in s_Behaviours.FindAll(live => live.m_Live && live.m_Started))
 			{
 				MethodInfo method = pick(Messages.Of(b.GetType()));
-				if (method == null || b.m_Destroyed || !b.m_Live || !b.m_Started)
+				if (method == null || b.m_Destroyed || !b.m_Live)
 					continue;
 				Call(b, method, null);
 			}

@@ -86,18 +86,19 @@ public static class Play
 		Frames(5);
 	}
 
-	// Opens the packs of the pack screen as the player does: a swipe over each pack, then the claim
-	// button, until the screen closes.
+	// Opens the packs of the pack screens as the player does: a swipe over each pack, then the claim
+	// button, until the screens close or a level-up screen holds them.
 	public static void OpenPacks()
 	{
-		StickerEyeCandyOpenerScreen screen = null;
-		Until(() => (screen = Object.FindObjectOfType<StickerEyeCandyOpenerScreen>()) != null);
+		Until(() => Object.FindObjectOfType<StickerEyeCandyOpenerScreen>() != null);
 		while (true) {
 			StickerPackArt art = null;
-			Until(() => screen == null || (art = screen.GetComponentInChildren<StickerPackArt>()) != null);
-			if (screen == null) {
+			Until(() => Object.FindObjectOfType<StickerEyeCandyOpenerScreen>() == null || (art = Object.FindObjectOfType<StickerPackArt>()) != null
+				|| Object.FindObjectOfType<LevelUpScreen>() != null);
+			if (art == null) {
 				break;
 			}
+			StickerEyeCandyOpenerScreen screen = art.GetComponentInParent<StickerEyeCandyOpenerScreen>();
 			// The engine enters the pack's idle state when its intro animation ends.
 			ScriptableObject.CreateInstance<StickerPackAnimSwitch>().OnStateEnter(art.animator, new AnimatorStateInfo(), 0);
 			Frames(5);

@@ -98,7 +98,9 @@ public class RunFlowTests
 	// From the start, the player walks and fires through the zones, one floyd each within its time
 	// and without buying any: the shots reach mobs and end balls far from the start, the steps to
 	// the boss add up over the level starts, and on the boss's level the boss is shot dead and its
-	// chest opened. The boss counters are saved.
+	// chest opened. The run goes on through the boss zone's end and the zones after it to the next
+	// boss, who comes out where the player meets it and is shot dead too, with no script error. The
+	// boss counters are saved.
 	[Fact]
 	public void ZonesAndTheBossArePlayedWithoutBuyingTime()
 	{
@@ -106,27 +108,43 @@ public class RunFlowTests
 		Isolated.Run((System.Action<string>)(f => {
 			Play.StartRun(f);
 			IGameTimer bossTimer = Services.GetInstance().GetStore().GetTimer("boss_stack");
-			int rounds = bossTimer.RemainingRounds(), zones = 0, ended = 0, died = 0;
+			int rounds = bossTimer.RemainingRounds(), zones = 0, ended = 0, died = 0, bosses = 0;
 			EventDispatcher.onEndBallKilled += () => zones++;
 			EventDispatcher.onPlayerDie += () => died++;
+			EventDispatcher.onBossDie += boss => bosses++;
 			HashSet<Component> inside = new HashSet<Component>();
-			for (int frame = 0; bossTimer.RemainingRounds() == rounds; frame++) {
-				Assert.True(frame < 8000, "boss's chest not reached");
+			LevelInfo info = Singleton<LevelInfo>.GetInstance();
+			for (int frame = 0; bosses < 2; frame++) {
+				Assert.True(frame < 8000, "the second boss not beaten");
 				if (zones > ended) {
 					ended++;
 					EndLevelTransition screen = EndZone(true);
 					screen.OnPointerClick(null);
 					Play.Until(() => screen == null);
 				}
+				if (bossTimer.RemainingRounds() != rounds) {
+					Assert.True(info.IsBossLevel());
+					Assert.True(info.GetZoneNumber() >= 6);
+					Assert.Equal(0, died);
+					Assert.Null(Object.FindObjectOfType<BossLife>());
+					rounds = bossTimer.RemainingRounds();
+					PlayChestClip(Object.FindObjectOfType<Chest>());
+					Play.OpenPacks();
+					// A level reached with the pack's XP: its screen claimed, the level's pack opened.
+					LevelUpScreen levelUp = Object.FindObjectOfType<LevelUpScreen>();
+					if (levelUp != null) {
+						Play.Frames(1);
+						levelUp.Claim();
+						Play.OpenPacks();
+						Play.Until(() => Object.FindObjectOfType<StickerEyeCandyOpenerScreen>() == null);
+					}
+					Object.FindObjectOfType<Chest>().DeactivateWidescreen();
+				}
 				Player.Act(frame);
 				Play.Frames(1);
 				Touch(inside);
 			}
-			LevelInfo info = Singleton<LevelInfo>.GetInstance();
-			Assert.True(info.IsBossLevel());
-			Assert.True(info.GetZoneNumber() >= 6);
-			Assert.Equal(0, died);
-			Assert.Null(Object.FindObjectOfType<BossLife>());
+			Assert.True(info.GetZoneNumber() > 6);
 			Engine.SendApplicationQuit();
 		}), folder);
 		Isolated.Run((System.Action<string>)(f => {
@@ -152,11 +170,7 @@ public class RunFlowTests
 			Trigger(chest, avatar.gameObject);
 			Assert.Equal(0f, Time.timeScale);
 			// It opens after 0.2 real seconds; the clip's events follow.
-			Play.Frames(10);
-			chest.DropPlutonium();
-			chest.GiftCoins();
-			Play.Frames(60);
-			chest.DropStickerPack();
+			PlayChestClip(chest);
 			Play.Frames(2);
 
 			StickerPack pack = Assert.Single(packs);
@@ -274,6 +288,16 @@ public class RunFlowTests
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Null(Avatar.GetInputControlledAvatar());
 		}));
+	}
+
+	// The chest's clip, as the engine plays it once the chest opens: its events a while apart.
+	static void PlayChestClip(Chest chest)
+	{
+		Play.Frames(10);
+		chest.DropPlutonium();
+		chest.GiftCoins();
+		Play.Frames(60);
+		chest.DropStickerPack();
 	}
 
 	// Kills the end ball (unless the player's shots did) and plays the transition screen's clips as
