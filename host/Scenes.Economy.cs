@@ -8,9 +8,14 @@ public static partial class Scenes
 {
 	static partial void EconomyWiring()
 	{
-		// The shop's plutonium tab sells the coin packs (StoreParams names) for plutonium.
-		Wiring.Set(typeof(ShopScreen), "plutoniumTab", Wiring.Child(typeof(BuyCurrencyButton)));
-		Wiring.Set(typeof(BuyCurrencyButton), "skuIds", () => new[] { "coinsPack1", "coinsPack5", "coinsPack10", "coinsPack100" });
+		// The shop's plutonium tab sells the coin packs for plutonium, and the plutonium packs (those
+		// GemsBuyer uses) for money: StoreParams names.
+		Wiring.Set(typeof(ShopScreen), "plutoniumTab", c => {
+			GameObject tab = UiChild(c.gameObject, "plutoniumTab");
+			SetField(UiChild(tab, "coins", typeof(BuyCurrencyButton)).GetComponent<BuyCurrencyButton>(), "skuIds", new[] { "coinsPack1", "coinsPack5", "coinsPack10", "coinsPack100" });
+			SetField(UiChild(tab, "plutonium", typeof(BuyCurrencyButton)).GetComponent<BuyCurrencyButton>(), "skuIds", new[] { "gemsPack1", "gemsPack2", "gemsPack3", "gemsPack4", "gemsPack5" });
+			return tab.transform;
+		});
 
 		// The daily gift: a week of coin rewards and the collect button.
 		Wiring.Set(typeof(DailyGiftController), "collectBtn", Wiring.Child(typeof(Button)));

@@ -22,6 +22,10 @@ public static partial class Scenes
 			}
 		});
 		Wiring.Set(typeof(CreditsLine), "lifeTime", () => 10f);
+		// A line shows whole over its life; the angle stays 0.
+		foreach (string curve in new[] { "xScaleCurve", "yScaleCurve", "alphaCurve" }) {
+			Wiring.Set(typeof(CreditsLine), curve, () => AnimationCurve.Linear(0f, 1f, 1f, 1f));
+		}
 	}
 
 	// The meta objects of the main menu (the share button) and of the album (its analytics and the

@@ -131,6 +131,13 @@ public static partial class Scenes
 			groups[i] = g.transform;
 		}
 		typeof(UIWidgetMaker).GetField("groups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(maker, groups);
+		// The credits' speed slider on the settings screen, from normal speed (1) to four times.
+		Credits credits = ((GameObject)widget.GetField("prefab").GetValue(typeof(UIWidgetMaker).GetField("settingsScreen", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(maker))).GetComponent<Credits>();
+		UnityEngine.UI.Slider speed = UiChild(credits.gameObject, "CreditsSpeed", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+		SetField(speed, "m_MinValue", 1f);
+		SetField(speed, "m_MaxValue", 4f);
+		SetField(speed, "m_Value", 1f);
+		speed.onValueChanged.AddPersistentListener(credits.SetTimeScaler);
 		return canvas;
 	}
 }

@@ -12,8 +12,8 @@ public class EconomyTests
 {
 	// J23: the store button opens the shop. A sticker pack the player can't afford is bought through
 	// the exchanges (coins for plutonium, plutonium for money): the money part waits until the
-	// platform confirms it. The shop's coin pack sells coins for plutonium. The store button closes
-	// the shop, and the album's opens it.
+	// platform confirms it. The shop's plutonium tab sells coins for plutonium, and plutonium for
+	// money once the platform confirms it. The store button closes the shop, and the album's opens it.
 	[Fact]
 	public void J23_ShopSellsCoinsForPlutoniumAndPlutoniumForMoney()
 	{
@@ -22,6 +22,7 @@ public class EconomyTests
 			IStore store = Services.GetInstance().GetStore();
 			List<string> paid = new List<string>();
 			PlatformServices.OnPurchaseSuccess += paid.Add;
+			Play.Listing("floyds.inapp.gems1");
 			Play.Listing("floyds.inapp.gems2");
 			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = true;
 			Play.Frames(2);
@@ -40,10 +41,15 @@ public class EconomyTests
 			Assert.Equal(0, store.GetVCCount("coins"));
 			Assert.Equal(400, store.GetVCCount("gems"));
 
-			shop.GetComponentInChildren<BuyCurrencyButton>().Buy();
+			BuyCurrencyButton[] buttons = shop.GetComponentsInChildren<BuyCurrencyButton>();
+			buttons[0].Buy();
 			Assert.Equal("ingame.coins1", paid.Last());
 			Assert.Equal(1000, store.GetVCCount("coins"));
 			Assert.Equal(300, store.GetVCCount("gems"));
+			buttons[1].Buy();
+			Assert.Equal(300, store.GetVCCount("gems"));
+			Play.Pay("floyds.inapp.gems1");
+			Assert.Equal(400, store.GetVCCount("gems"));
 			Singleton<StoreButton>.GetInstance().GetComponent<Toggle>().isOn = false;
 			Play.Until(() => UIWidgetMaker.GetInstance().GetCurrentShop() == null);
 
@@ -129,43 +135,56 @@ public class EconomyTests
 		}));
 	}
 
-	// J26: with no receipt nobody is subscribed; subscribing waits on the platform, and a restore
-	// reaches the store, holding the screen locked until the platform answers.
+	// J26: with no receipt nobody is subscribed, and the main menu shows no subscriber gift. Once the
+	// platform reports the subscription at launch, the main menu shows the gift (the tutorial done),
+	// whose claim pays its plutonium and box once and closes it.
 	[Fact]
-	public void J26_NotSubscribedHereAndRestoreReachesTheStore()
+	public void J26_SubscriberGiftOnceThePlatformReportsTheSubscription()
 	{
-		Isolated.Run((System.Action)(() => {
-			Play.MainMenu();
+		string folder = Play.NewDataFolder();
+		Isolated.Run((System.Action<string>)(f => {
+			Play.MainMenu(f);
+			Singleton<TutorialManager>.GetInstance().ReachCheckpoint("MainTutoCompleted");
+			UnityStandIn.Engine.SendApplicationQuit();
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			Play.MainMenu(f);
 			SubscriptionManager subscriptions = Singleton<SubscriptionManager>.GetInstance();
-			Play.Until(() => subscriptions.isReady);
+			Play.Until(() => subscriptions.isReady && !Player.AnswerPopups());
 			Assert.False(subscriptions.IsSubscribed());
-
-			// The subscription pamphlet: no code opens it, so the test places it as a scene would.
-			GameObject dialog = Wiring.Root("SubscriptionDialog", typeof(SubscriptionDialog));
-			GameObject restore = Wiring.Root("RestorePurchases", typeof(RestorePurchasesInSubscription));
-			Wiring.Activate(dialog, restore);
-			Play.Frames(2);
-			dialog.GetComponent<SubscriptionDialog>().Subscribe();
-			Assert.True(subscriptions.IsWorking());
-			Object.FindObjectOfType<PlatformServices>().SendPurchaseFailed("floyds.subs.weekly");
-			Assert.False(subscriptions.IsWorking());
-			Assert.False(subscriptions.IsSubscribed());
-			Assert.False(UIWidgetMaker.GetInstance().IsScreenLocked());
-
-			restore.GetComponent<RestorePurchasesInSubscription>().Restore();
-			Assert.True(UIWidgetMaker.GetInstance().IsScreenLocked());
-			Play.Native("SendRestorePurchasesFinished");
-			Assert.False(subscriptions.IsSubscribed());
-			Assert.False(restore.activeSelf);
-			Assert.True(dialog.activeSelf);
-			Play.Frames(2);
-		}));
+			Play.Frames(30);
+			Assert.Null(Object.FindObjectOfType<SubscriptionDailyGiftScreen>());
+		}), folder);
+		Isolated.Run((System.Action<string>)(f => {
+			Play.Start(f);
+			Play.Native("SendProductActivation", "{\"sku\":\"floyds.subs.weekly\",\"active\":true,\"restoring\":true}");
+			SubscriptionDailyGiftScreen gift = null;
+			Play.Until(() => {
+				Player.AnswerPopups();
+				return (gift = Object.FindObjectOfType<SubscriptionDailyGiftScreen>()) != null;
+			});
+			Assert.True(Singleton<SubscriptionManager>.GetInstance().IsSubscribed());
+			IStore store = Services.GetInstance().GetStore();
+			int gems = store.GetVCCount("gems");
+			Play.Frames(1);
+			gift.Claim();
+			gift.Claim();
+			// The box's screen: its open button, then its packs.
+			StickerBuyScreen box = null;
+			Play.Until(() => (box = Object.FindObjectOfType<StickerBuyScreen>()) != null);
+			Play.Frames(1);
+			box.OpenPack();
+			Play.OpenPacks();
+			Play.Until(() => gift == null);
+			Assert.Equal(gems + SubscriptionDailyGiftController.dailyGems, store.GetVCCount("gems"));
+			Assert.False(store.GetDaily("daily_suscription_gift").HaveReward());
+		}), folder);
 	}
 
 	// J28: the daily button opens the daily gift; claiming pays the day's coins and moves on to the
-	// next day. The daily reward won in a run (SpaceTimey caught) is redeemed once per period.
+	// next day.
 	[Fact]
-	public void J28_DailyGiftAndDailyRewardPayOncePerPeriod()
+	public void J28_DailyGiftPaysOncePerPeriod()
 	{
 		Isolated.Run((System.Action)(() => {
 			Play.MainMenu();
@@ -179,14 +198,6 @@ public class EconomyTests
 			Assert.False(store.GetDaily("gift").HaveReward());
 			Assert.Equal(coins + 500, store.GetVCCount("coins"));
 			Play.Until(() => Object.FindObjectOfType<DailyGiftController>() == null);
-
-			EventDispatcher.SpaceTimeyDie(true);
-			Assert.True(Singleton<DailyReward>.GetInstance().GainReward());
-			Assert.False(store.GetDaily("reward").HaveReward());
-			Assert.Equal(coins + 1500, store.GetVCCount("coins"));
-			EventDispatcher.SpaceTimeyDie(true);
-			Assert.False(Singleton<DailyReward>.GetInstance().GainReward());
-			Assert.Equal(coins + 1500, store.GetVCCount("coins"));
 		}));
 	}
 

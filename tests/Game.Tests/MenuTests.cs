@@ -53,7 +53,7 @@ public class MenuTests
 			Assert.Equal(new[] { "album", "Main" }, changes);
 			Assert.Equal(new[] { "Loading", "album", "Loading", "Main" }, loaded);
 
-			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Tap("SettingsButton");
 			Play.Frames(1);
 			Assert.NotNull(Object.FindObjectOfType<SettingsScreen>());
 			InputState.SetKey(KeyCode.Escape, true);

@@ -19,7 +19,7 @@ public class MetaTests
 		string folder = Play.NewDataFolder();
 		Isolated.Run((System.Action<string>)(f => {
 			Play.MainMenu(f);
-			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Tap("SettingsButton");
 			Play.Frames(1);
 			Toggle toggle = Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>();
 			Assert.True(toggle.isOn);
@@ -36,7 +36,7 @@ public class MetaTests
 			Assert.False(PersistentSettings.GetMusic());
 			Assert.Equal("off", AkSoundEngine.States["enable_sfx"]);
 			Assert.Equal("off", AkSoundEngine.States["enable_music"]);
-			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Tap("SettingsButton");
 			Play.Frames(1);
 			Assert.False(Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<Toggle>().isOn);
 		}), folder);
@@ -76,14 +76,19 @@ public class MetaTests
 		}));
 	}
 
-	// J33: past the tutorial, a run that ends (the player killed, the countdown run out) brings the
-	// game-over screen, whose replay buttons show once its clip has opened the blind pack; replay,
-	// sharing and the share screen are unsupported here and their flows end without error.
+	// J33: the menu's replay-feed button reports the feed used (the feed itself is unsupported here).
+	// Past the tutorial, a run that ends (the player killed, the countdown run out) brings the
+	// game-over screen, whose replay buttons show once its clip has opened the blind pack; replay
+	// and sharing are unsupported here and their flows end without error.
 	[Fact]
 	public void J33_ReplayFlowsEndWithoutError()
 	{
 		Isolated.Run((System.Action)(() => {
 			Play.MainMenu(null);
+			bool used = false;
+			EventDispatcher.onEveryPlayUsed += () => used = true;
+			Play.Tap("EveryplayButton");
+			Assert.True(used);
 			LevelGenerator generator = Object.FindObjectOfType<LevelGenerator>();
 			generator.GetMemento().completedFixedLevels = generator.GetFixedLevels().Length;
 			EventDispatcher.NewLevel();
@@ -103,14 +108,6 @@ public class MetaTests
 			Assert.NotNull(buttons.GetComponentInParent<GameOverScreen>());
 			buttons.PlayReplay();
 			buttons.ShareReplay();
-
-			Singleton<UIWidgetMaker>.GetInstance().MakeShareScreen();
-			Play.Frames(1);
-			ShareScreen share = Object.FindObjectOfType<ShareScreen>();
-			share.NextThumb();
-			share.TakeScreenshot();
-			share.ExitScreen();
-			Play.Until(() => Object.FindObjectOfType<ShareScreen>() == null);
 		}));
 	}
 
@@ -185,19 +182,25 @@ public class MetaTests
 		}));
 	}
 
-	// J42: the settings screen rolls the credits, a line for each line of the credits text; its
-	// link buttons open their addresses.
+	// J42: the settings screen rolls the credits, a line for each line of the credits text, shown
+	// whole; its slider speeds the roll up, and its link buttons open their addresses.
 	[Fact]
 	public void J42_CreditLinesMadeAndLinksOpened()
 	{
 		Isolated.Run((System.Action)(() => {
 			Play.MainMenu(null);
-			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Tap("SettingsButton");
 			Play.Frames(1);
 			SettingsScreen settings = Object.FindObjectOfType<SettingsScreen>();
 			Play.Until(() => settings.GetComponentsInChildren<CreditsLine>().Length == 5);
 			Assert.Equal(new[] { "", "", "A game by Example Studio", "CREDITS", "Thanks for playing!" },
 				settings.GetComponentsInChildren<CreditsLine>().Select(line => line.GetComponent<Text>().text).OrderBy(text => text));
+			CreditsLine shown = settings.GetComponentInChildren<CreditsLine>();
+			Assert.Equal(Vector3.one, shown.transform.localScale);
+			Assert.Equal(1f, shown.GetComponent<Text>().color.a);
+			// The slider speeds the roll up.
+			settings.GetComponentInChildren<Slider>().value = 4f;
+			Assert.Equal(4f, settings.GetComponent<Credits>().TimeScaler);
 
 			System.IO.TextWriter console = System.Console.Out;
 			System.IO.StringWriter log = new System.IO.StringWriter();

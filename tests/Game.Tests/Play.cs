@@ -86,6 +86,12 @@ public static class Play
 		Frames(5);
 	}
 
+	// A tap on a button of the scene, found by its name.
+	public static void Tap(string button)
+	{
+		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+	}
+
 	// Opens the packs of the pack screens as the player does: a swipe over each pack, then the claim
 	// button, until the screens close or a level-up screen holds them.
 	public static void OpenPacks()

@@ -92,7 +92,7 @@ public class RunMetaTests
 			Assert.Equal("150", BestScoreLabel());
 			Assert.Equal(150, Singleton<GamePlayStats>.GetInstance().AllTimeBestScore);
 
-			Singleton<UIWidgetMaker>.GetInstance().MakeLeaderboardScreen();
+			Play.Tap("LeaderboardButton");
 			Play.Frames(2);
 			LeaderboardScreen screen = Object.FindObjectOfType<LeaderboardScreen>();
 			Assert.StartsWith("150 ", screen.ScoreList.marquesineLabel.text);

@@ -158,7 +158,7 @@ public class StartTests
 			Play.Frames(1);
 			InputState.SetAxis(PlayerInput.VERTICAL_AXIS, 0f);
 			Assert.Equal(1, MissionManager.GetInstance().GetActiveMissions()[(int)MissionDifficulty.Easy].Progress);
-			Singleton<UIWidgetMaker>.GetInstance().MakeSettingsScreen();
+			Play.Tap("SettingsButton");
 			Play.Frames(1);
 			Object.FindObjectOfType<SfxCheckbox>().GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = false;
 			Engine.SendApplicationQuit();

@@ -21,6 +21,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
+		// What the Inspector wiring does (internal in Unity; public here for the host).
+		public void AddPersistentListener(UnityAction<T0> call) { AddPersistentCall(call); }
+
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
 
 		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
