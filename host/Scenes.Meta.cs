@@ -28,6 +28,16 @@ public static partial class Scenes
 		}
 	}
 
+	// The credits' speed slider, from normal speed (1) to four times.
+	static void CreditsSpeed(Credits credits)
+	{
+		Slider speed = UiChild(credits.gameObject, "CreditsSpeed", typeof(Slider)).GetComponent<Slider>();
+		SetField(speed, "m_MinValue", 1f);
+		SetField(speed, "m_MaxValue", 4f);
+		SetField(speed, "m_Value", 1f);
+		speed.onValueChanged.AddPersistentListener(credits.SetTimeScaler);
+	}
+
 	// The meta objects of the main menu (the share button) and of the album (its analytics and the
 	// share offer after a paste), under the scene's canvas.
 	static void MetaObjects(GameObject canvas, bool album)

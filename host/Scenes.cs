@@ -119,8 +119,12 @@ public static partial class Scenes
 		foreach (FieldInfo f in typeof(UIWidgetMaker).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
 			if (f.FieldType == widget) {
 				object w = f.GetValue(maker);
-				widget.GetField("prefab").SetValue(w, Wiring.UiPrefab(f.Name, screens[f.Name]));
+				GameObject prefab = Wiring.UiPrefab(f.Name, screens[f.Name]);
+				widget.GetField("prefab").SetValue(w, prefab);
 				f.SetValue(maker, w);
+				if (prefab.GetComponent<Credits>() != null) {
+					CreditsSpeed(prefab.GetComponent<Credits>());
+				}
 			}
 		}
 		int count = Enum.GetValues(typeof(UIWidgetMaker.Order)).Length;
@@ -131,13 +135,6 @@ public static partial class Scenes
 			groups[i] = g.transform;
 		}
 		typeof(UIWidgetMaker).GetField("groups", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(maker, groups);
-		// The credits' speed slider on the settings screen, from normal speed (1) to four times.
-		Credits credits = ((GameObject)widget.GetField("prefab").GetValue(typeof(UIWidgetMaker).GetField("settingsScreen", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(maker))).GetComponent<Credits>();
-		UnityEngine.UI.Slider speed = UiChild(credits.gameObject, "CreditsSpeed", typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
-		SetField(speed, "m_MinValue", 1f);
-		SetField(speed, "m_MaxValue", 4f);
-		SetField(speed, "m_Value", 1f);
-		speed.onValueChanged.AddPersistentListener(credits.SetTimeScaler);
 		return canvas;
 	}
 }
