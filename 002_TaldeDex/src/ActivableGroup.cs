@@ -218,6 +218,7 @@ public class ActivableGroup : MonoBehaviour, IFloorButtonReceiver, IPoolable
 				return;
             }
 
+			Deactivate();
 			gameObject = spawner.SpawnMob();
 			FinisherCallback finCallback = gameObject.GetComponent<FinisherCallback>();
 			// Spawned mobs without a FinisherCallback get one added, so their finish can be
