@@ -229,6 +229,7 @@ public class AlbumStickerSlot : MonoBehaviour
             else
             {
                 repeatedCount.gameObject.SetActive(false);
+                stickerRendererRepeated.enabled = false;
             }
         }
     }
