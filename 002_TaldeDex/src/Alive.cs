@@ -92,8 +92,8 @@ public class Alive : MonoBehaviour, IDamageReceptor , IPoolable{
 	
 	void Replay(){
 		
-		// Example: life 10, difficulty 2 and increment 1 give 10 * (2*1 + 1) = 30. AddLife and
-		// auto-heal clamp to life, not to this scaled value.
+		// Example: life 10, difficulty 2 and increment 1 give 10 * (2*1 + 1) = 30. AddLife
+		// clamps to life, auto-heal clamps to this scaled value.
 		currentLife = life * (applyDificultyModifier ? (info.GetDifficulty()*difficultyMultiplierIncrement + 1) : 1);
 
 		forward = true;
@@ -115,7 +115,8 @@ public class Alive : MonoBehaviour, IDamageReceptor , IPoolable{
 	/// </summary>
 	void Update(){
 		if( autoHeal > 0f ) {
-			currentLife = Mathf.Clamp(currentLife + autoHeal * Time.deltaTime, 0f , life);
+			float maxLife = life * (applyDificultyModifier ? (info.GetDifficulty()*difficultyMultiplierIncrement + 1) : 1);
+			currentLife = Mathf.Clamp(currentLife + autoHeal * Time.deltaTime, 0f , maxLife);
 			
 		} else {
 			enabled =false;
