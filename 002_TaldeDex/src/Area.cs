@@ -75,9 +75,8 @@ public class Area : MonoBehaviour, IPoolable
         activated = false;
         playerActivated = false;
         deactivated = false;
-        // Unlike the others this is reset to true, so after a reset OnPlayerDeactivation always
-        // gets firstTime false.
-        playerDeactivated = true;
+        // Like the others this is reset to false, so the next player exit gets firstTime true.
+        playerDeactivated = false;
     }
 
     public Vector2 GetSize()
