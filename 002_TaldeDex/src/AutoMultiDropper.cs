@@ -30,7 +30,7 @@ public class AutoMultiDropper : MonoBehaviour, IPoolable
 	
 	public void PoolOnDestroy(bool realDestroy)
 	{
-		StopCoroutine("Spawn");
+		StopAllCoroutines();
 	}
 	
 	IEnumerator Spawn()
