@@ -36,9 +36,9 @@ public class AvatarDyingState : AvatarBaseState {
 	{
 		if(forceStay)
 		{
-			// The countdown starts from the Dying clip length once layer 2 reports that state.
+			// The countdown starts from the played clip's length once layer 2 reports that state.
 			// Decrements before that are overwritten.
-			if(animator.GetCurrentAnimatorStateInfo(2).shortNameHash == dyingHash)
+			if(animator.GetCurrentAnimatorStateInfo(2).shortNameHash == (forward ? dyingHash : dyingReverseHash))
 			{
 				forceStay = false;
 				animationLength = animator.GetCurrentAnimatorStateInfo(2).length;
