@@ -126,7 +126,7 @@ public class AvatarStepMoveChecker : MonoBehaviour, IMoveChecker {
 
             if (redirection == Vector3.zero)
             {
-                if (translation.magnitude >= distanceImps)
+                if (translation.magnitude >= distanceImps || Mathf.Approximately(translation.magnitude, distanceImps))
                 {
                     if (DISTANCE_REDUCTION < translation.magnitude)
                     {

@@ -60,6 +60,11 @@ namespace UnityEngine
 			return value;
 		}
 
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+		}
+
 		public static float Clamp01(float value)
 		{
 			if (value < 0f) return 0f;
