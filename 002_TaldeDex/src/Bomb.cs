@@ -98,16 +98,16 @@ public class Bomb : MonoBehaviour, IPoolable, IBackpackUser
 			switch (explosionLevel)
 			{
 				case ExplosionLevel.BASIC:				
-					damage = Singleton<AvatarStats>.GetInstance().GetBasicExplotionRange(backpack.avatar.floydKind);
-					hitDistance = Singleton<AvatarStats>.GetInstance().GetBasicExplotionDamage(backpack.avatar.floydKind);
+					damage = Singleton<AvatarStats>.GetInstance().GetBasicExplotionDamage(backpack.avatar.floydKind);
+					hitDistance = Singleton<AvatarStats>.GetInstance().GetBasicExplotionRange(backpack.avatar.floydKind);
 					break;
 				case ExplosionLevel.HALF_POWER:
-					damage = Singleton<AvatarStats>.GetInstance().GetMidShootExplotionRange(backpack.avatar.floydKind);
-					hitDistance = Singleton<AvatarStats>.GetInstance().GetMidShootExplotionDamage(backpack.avatar.floydKind);
+					damage = Singleton<AvatarStats>.GetInstance().GetMidShootExplotionDamage(backpack.avatar.floydKind);
+					hitDistance = Singleton<AvatarStats>.GetInstance().GetMidShootExplotionRange(backpack.avatar.floydKind);
 					break;
 				case ExplosionLevel.FULL_POWER:
-					damage = Singleton<AvatarStats>.GetInstance().GetSuperShootExplotionRange(backpack.avatar.floydKind);	
-					hitDistance = Singleton<AvatarStats>.GetInstance().GetSuperShootExplotionDamage(backpack.avatar.floydKind);
+					damage = Singleton<AvatarStats>.GetInstance().GetSuperShootExplotionDamage(backpack.avatar.floydKind);	
+					hitDistance = Singleton<AvatarStats>.GetInstance().GetSuperShootExplotionRange(backpack.avatar.floydKind);
 					break;
 			}
 
