@@ -163,6 +163,8 @@ public class BonusSwitch : MonoBehaviour, IPoolable, IFloorButtonReceiver {
             return;
         }
 
+        active = false;
+
         // Normal time is restored before any UI is shown, whatever the exit state.
         Singleton<TimeScaleHandler>.GetInstance().NormalPace();     // Back to the action!
 
