@@ -141,7 +141,7 @@ public class BranchReceiver : Singleton<BranchReceiver>
 			Console.WriteLine("Deeplink params : " + buo.ToJsonString() + linkProps.ToJsonString());
 
 			// Mark first launches as "invited"
-			if (firstMemento)
+			if (memento != null && firstMemento)
 			{
 				memento.wasInvited = true;
 			}
