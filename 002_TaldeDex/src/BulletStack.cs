@@ -71,6 +71,7 @@ public class BulletStack : Singleton<BulletStack>
 			Pool.DoFreePrefabPool(item.Value.prefab);
 		}
 		stacks.Clear();
+		updated = true;
 	}
 
 	public void UpdateStacks()
@@ -90,7 +91,7 @@ public class BulletStack : Singleton<BulletStack>
 		yield return null;
 		var lastYield = System.DateTime.Now;
 		var bullets = new Queue<GameObject>();
-		foreach (var pair in stacks)
+		foreach (var pair in new List<KeyValuePair<int, StackSpecs>>(stacks))
 		{
 			StackSpecs specs = pair.Value;
 			// If the pool already holds the requested amount or more, this is zero or negative and
