@@ -134,7 +134,7 @@ public class CakeMovement : MonoBehaviour, IMobMovement
 
         // Whole periods are removed until t falls back within the table, and their offsets are
         // added back.
-        while (t > pathRefPoints[7].Key)
+        while (t >= pathRefPoints[7].Key)
         {
             t -= period;
             offset += periodOffset;
