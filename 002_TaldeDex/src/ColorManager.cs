@@ -103,7 +103,7 @@ public class ColorManager : MonoBehaviour {
 	}
 
     public void GetBGTextureFromBundle(ColorConfiguration colorConfig, Action<Texture2D> callback) {
-        int index = UnityEngine.Random.Range(0, colorConfig.skyboxTextureName.Length - 1);
+        int index = UnityEngine.Random.Range(0, colorConfig.skyboxTextureName.Length);
 
         // One index picks both the tile colour and the skybox texture, so the two arrays are
         // paired by position.
