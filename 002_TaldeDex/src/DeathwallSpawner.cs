@@ -120,7 +120,9 @@ public class DeathwallSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
                 }
             }
 
-            headPosition = canSpawnFace[Random.Range(0, canSpawnFace.Count)];
+            headPosition = canSpawnFace.Count > 0
+                ? canSpawnFace[Random.Range(0, canSpawnFace.Count)]
+                : Random.Range(0, wallLength);
         }
 
 		enabled = true;
