@@ -261,7 +261,7 @@ public class DescriptionBubble : MonoBehaviour, IPointerClickHandler, IBeginDrag
 	{
 		// Completes a close that Destroy deferred during the drag.
 		if(waitingForDestroy)
-			Destroy(gameObject);
+			Pool.Destroy(gameObject);
 
 		dragging = false;
 
