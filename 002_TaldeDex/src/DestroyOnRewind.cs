@@ -22,13 +22,14 @@ public class DestroyOnRewind : MonoBehaviour, IPoolable {
 
     public void PoolAwake(bool firstTime)
     {
-		// The first time is skipped because Awake already subscribed. Reuse resubscribes only
-		// rewind and game over, not restart.
+		// The first time is skipped because Awake already subscribed. Reuse resubscribes
+		// rewind, game over and restart.
 		if (!firstTime)
 		{
 			hooked = true;
 			EventDispatcher.onStartRewind += this.Erase;
 			EventDispatcher.onGameOver += this.Erase;
+			EventDispatcher.onRestart += this.Erase;
 		}
     }
 
