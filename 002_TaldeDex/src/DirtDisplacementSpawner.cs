@@ -50,7 +50,7 @@ public class DirtDisplacementSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
 	public void PoolAwake(bool firstTime)
 	{
 		elapsedTime = 0f;
-		enabled = true;
+		enabled = startEnabled;
 		rewind = false;
 	}
 
