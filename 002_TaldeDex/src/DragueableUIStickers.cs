@@ -67,6 +67,7 @@ public class DragueableUIStickers : MonoBehaviour, IPoolable, IDragHandler, IEnd
     const int DRAG_SPEEDS_SIZE = 4;
     float screenToCanvasRatio;
     float originalTweenPosDuration;
+    Rect originalMovementCap;
 
     int lastSpeedIndex;
 
@@ -112,6 +113,7 @@ public class DragueableUIStickers : MonoBehaviour, IPoolable, IDragHandler, IEnd
         // SaveToAlbumAnimation overwrites tweenPos.duration with a random value, so the original
         // is kept for PoolAwake to restore.
         originalTweenPosDuration = tweenPos.duration;
+        originalMovementCap = movementCap;
     }
 
     void Start()
@@ -164,6 +166,9 @@ public class DragueableUIStickers : MonoBehaviour, IPoolable, IDragHandler, IEnd
         }
 
         tweenPos.SetFinishActionFinish(null);
+
+        // Initialize shrinks movementCap for floyd stickers.
+        movementCap = originalMovementCap;
 
         // SaveToAlbumAnimation set these to the current scale and endScale; restoring them makes
         // the next appear grow from 0 to 1.
