@@ -75,7 +75,9 @@ public class DropProbs : MonoBehaviour {
 		// Running in Awake sets the odds before any Finish. These Drop objects are the Dropper's
 		// own, so changes show there.
 		foreach( Dropper.Drop drop in GetComponent<Dropper>().drops ) {
-			if( burger == drop.prefab ) {
+			if( drop.prefab == null ) {
+				drop.probability = noneProb;
+			} else if( burger == drop.prefab ) {
 				drop.probability = burgerProb;
 			} else if( cherry == drop.prefab ) {
 				drop.probability = cherryProb;
@@ -96,8 +98,8 @@ public class DropProbs : MonoBehaviour {
 			} else if ( plutonium == drop.prefab ) {
 				drop.probability = plutoniumProb;
 			} else {
-				// A drop with no prefab equals any unassigned field. It takes the odds of the
-				// first unassigned one in this order, and gets noneProb only when all are set.
+				// A drop whose prefab matches none of the fields above also gets noneProb,
+				// the same as a drop with no prefab.
 				drop.probability = noneProb;
 			}
 		}
