@@ -125,7 +125,7 @@ public class Floor : MonoBehaviour, IPoolable
             if (tile != null)
             {
                 // get the planar coordinates of the tile
-                Rect tileBounds = new Rect(tile.transform.position.x, tile.transform.position.z, tileWidth, tileHeight);
+                Rect tileBounds = new Rect(tile.transform.position.x - tileWidth / 2, tile.transform.position.z - tileHeight / 2, tileWidth, tileHeight);
                 // get the planar coordinate of the position
                 Vector2 point = new Vector2(position.x, position.z);
                 // check if the point is inside the tile
