@@ -50,8 +50,7 @@ public class FloorRedirector : MonoBehaviour, IFloorRedirector {
             }
         }
 
-		// When nothing matches, the first entry is returned, so at least one redirection is
-		// required.
-		return new Vector3(redirections[0].destination.x, 0, redirections[0].destination.y);
+		// When nothing matches, no redirection is returned.
+		return Vector3.zero;
 	}
 }
