@@ -38,7 +38,7 @@ public class FloydSelectionZSpawner : MonoBehaviour
         if (UnityEngine.Time.unscaledTime - lastTime >= spawnRate && active)
         {
             GameObject go = Pool.Instantiate(ZObject, zTransform.position, zTransform.rotation);
-            go.transform.SetParent(transform, false);
+            go.transform.SetParent(transform, true);
             lastTime = UnityEngine.Time.unscaledTime;
         }
     }
