@@ -394,6 +394,7 @@ public class FloydSelector : Singleton<FloydSelector>,
         {
             lastSpeedIndex = (lastSpeedIndex + 1) % 10;
             speeds[lastSpeedIndex] = deltaX / Time.deltaTime;
+            deltaX = 0;
 
             return;
         }
