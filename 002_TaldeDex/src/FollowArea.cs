@@ -47,6 +47,11 @@ public class FollowArea : MonoBehaviour, ICameraStrategy
 	{
 		bool value = false;
 
+		if (followable.parentObject == null)
+		{
+			return value;
+		}
+
 		var avatar = followable.parentObject.GetComponent<Avatar>();
 		var followableArea = followable.parentObject.GetComponent<Area>();
 		// Either condition alone admits the object.
