@@ -33,6 +33,7 @@ public class GamePlayStats : Singleton<GamePlayStats>
 	private int lastGameTotalKills = 0;
 	private int lastGameCoinsCollected = 0;
 	private int lastGameBossesKilled = 0;
+	private int lastGameBossesAddedToTotal = 0;
 	private int lastGameZoneReached = 0;
 	private int lastGameTotalRuns = 0;
 	#endregion
@@ -133,6 +134,7 @@ public class GamePlayStats : Singleton<GamePlayStats>
 		lastGameTotalKills = 0;
 		lastGameCoinsCollected = 0;
 		lastGameBossesKilled = 0;
+		lastGameBossesAddedToTotal = 0;
 		lastGameZoneReached = 0;
 		lastGameTotalRuns = 0;
 	}
@@ -223,7 +225,8 @@ public class GamePlayStats : Singleton<GamePlayStats>
 			memento.bestTotalKills = lastGameTotalKills;
 		}
 		// Bosses add to a lifetime total; every other field keeps only its highest value.
-		memento.totalBossesKilled += lastGameBossesKilled;
+		memento.totalBossesKilled += lastGameBossesKilled - lastGameBossesAddedToTotal;
+		lastGameBossesAddedToTotal = lastGameBossesKilled;
 		if (lastGameZoneReached > memento.maxZoneReached)
 		{
 			memento.maxZoneReached = lastGameZoneReached;
