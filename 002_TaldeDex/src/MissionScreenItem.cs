@@ -355,7 +355,12 @@ public class MissionScreenItem : MonoBehaviour
 
     private void subBuyFailed(string sku)
     {
-        Fail(sku);
+        widgetMaker.DestroyWaitingScreen();
+
+        //Manage timer
+        FloydSelector fs = Singleton<FloydSelector>.GetInstance();
+        if (fs != null)
+            fs.selectionTimer.UnlockTimer();
     }
 
     /// <summary>
