@@ -117,7 +117,8 @@ public class MissionsScreen : MonoBehaviour
         // item's exit animation ends and the old item is destroyed.
         missionItems[index] = GenerateNewMissionScreenItem(newMission, missionsPos[index], true);
 
-        missionItems[index].gameObject.SetActive(false);
+        if (missionItems[index] != null)
+            missionItems[index].gameObject.SetActive(false);
 
         while (!missionScreenItem.AnimationCompleted())
         {
@@ -128,7 +129,8 @@ public class MissionsScreen : MonoBehaviour
 
         Pool.Destroy(missionScreenItem.gameObject);
 
-        missionItems[index].gameObject.SetActive(true);
+        if (missionItems[index] != null)
+            missionItems[index].gameObject.SetActive(true);
     }
 
     public void Skip(MissionScreenItem missionScreenItem)
@@ -149,7 +151,8 @@ public class MissionsScreen : MonoBehaviour
 
         missionItems[index] = GenerateNewMissionScreenItem(newMission, missionsPos[index], true);
 
-        missionItems[index].gameObject.SetActive(false);
+        if (missionItems[index] != null)
+            missionItems[index].gameObject.SetActive(false);
 
         while (!missionScreenItem.AnimationCompleted())
         {
@@ -162,7 +165,8 @@ public class MissionsScreen : MonoBehaviour
 
         Pool.Destroy(missionScreenItem.gameObject);
 
-        missionItems[index].gameObject.SetActive(true);
+        if (missionItems[index] != null)
+            missionItems[index].gameObject.SetActive(true);
     }
 
     /// <summary>
