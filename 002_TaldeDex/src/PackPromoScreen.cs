@@ -24,13 +24,16 @@ public class PackPromoScreen : GenericPromoScreen
 
     private Animator animator;
 
+    private bool holdsStickerCheck;
+
     protected override void Start()
     {
         base.Start();
         if (Singleton<Album>.GetInstance() != null)
         {
-            // Paired with the decrement in ShowStickerScreen, which then runs CheckForSticker.
+            // Paired with the decrement in ShowStickerScreen or OnDestroy, which then runs CheckForSticker.
             Singleton<Album>.GetInstance().checkStickersCounter++;
+            holdsStickerCheck = true;
         }
     }
 
@@ -72,12 +75,24 @@ public class PackPromoScreen : GenericPromoScreen
             yield return null;
         }
         // The counter is released and stickers rechecked only after the pack screen closes.
-        if (Singleton<Album>.GetInstance() != null)
+        if (holdsStickerCheck && Singleton<Album>.GetInstance() != null)
         {
+            holdsStickerCheck = false;
             Singleton<Album>.GetInstance().checkStickersCounter--;
             Singleton<Album>.GetInstance().CheckForSticker();
         }
         Destroy();
+    }
+
+    protected override void OnDestroy()
+    {
+        if (holdsStickerCheck && Singleton<Album>.GetInstance() != null)
+        {
+            holdsStickerCheck = false;
+            Singleton<Album>.GetInstance().checkStickersCounter--;
+            Singleton<Album>.GetInstance().CheckForSticker();
+        }
+        base.OnDestroy();
     }
 
     /// <summary>
