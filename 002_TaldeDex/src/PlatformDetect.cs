@@ -4,8 +4,8 @@ public class PlatformDetect
 {
 	public static bool IsPlatform(RuntimePlatform platform)
     {
-        // Any Android query reports true, whatever the running platform is.
-        if (platform == RuntimePlatform.Android)
+        // An Android query reports true only when running on Android.
+        if (platform == RuntimePlatform.Android && Application.platform == RuntimePlatform.Android)
         {
             return true;
         }
