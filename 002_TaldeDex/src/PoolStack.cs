@@ -52,6 +52,8 @@ public class PoolStack : Singleton<PoolStack>
         }
 
         stacks.Clear();
+        // Tells a running pass to restart so it uses the emptied registrations.
+        updated = true;
     }
 
     public void UpdateStacks()
@@ -73,7 +75,7 @@ public class PoolStack : Singleton<PoolStack>
 
         Queue<GameObject> objects = new Queue<GameObject>();
 
-        foreach (var pair in stacks)
+        foreach (var pair in new List<KeyValuePair<int, StackSpecs>>(stacks))
         {
             StackSpecs specs = pair.Value;
             // Only the shortfall is created. Zero or a negative result creates nothing.
