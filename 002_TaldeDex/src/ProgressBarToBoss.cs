@@ -374,6 +374,7 @@ public class ProgressBarToBoss : MonoBehaviour
 
     distanceToProgress = Mathf.Abs(progressTo - progressFrom);
     interval = distanceToProgress / percentInterval;
+    loadingProgress = 0f;
     // The first tick threshold sits one interval ahead in the direction of travel, below the start
     // when running backwards.
     eventTime = progressFrom + interval * (bossLevelDeath ? -1 : 1);
