@@ -453,6 +453,7 @@ public class PromotionsManager : Singleton<PromotionsManager>, ISituationListene
 		EventDispatcher.PromoBought(promo);
 		memento.boughtPromotions[promo.GetPromotionType()] += 1;
 		memento.activePromotion = Promotion.PromotionType.None;
+		currentPromotion = null;
         
     }
 
