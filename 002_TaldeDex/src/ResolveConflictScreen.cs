@@ -71,12 +71,12 @@ public class ResolveConflictScreen : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only hours, minutes and seconds reach the localized format. TimeSpan.Hours wraps at 24, so
-	/// 90,000,000 ms (25 h) gives hours "01".
+	/// Only hours, minutes and seconds reach the localized format. Hours are the total hours, so
+	/// 90,000,000 ms (25 h) gives hours "25".
 	/// </summary>
 	private string GenTimeSpanFromMillisec(long millisec) {
 		TimeSpan time = TimeSpan.FromMilliseconds(millisec);
-        string res = String.Format(this.services.GetI18NSupport().LocalizeString(TIME_PLAYED), time.Hours.ToString("00"),
+        string res = String.Format(this.services.GetI18NSupport().LocalizeString(TIME_PLAYED), ((long)time.TotalHours).ToString("00"),
                                                                 time.Minutes.ToString("00"), 
                                                                 time.Seconds.ToString("00"));
         return res;
