@@ -15,8 +15,7 @@ public class RndStickerPack : StickerPack
     [SerializeField]
     private RangedValue plutonium;
     /// <summary>
-    /// Not serialized and not copied by Clone, so it stays 0 outside the full constructor, and then
-    /// the upgrade branch never runs.
+    /// Chance that one sticker of the pack is upgraded a tier on Populate.
     /// </summary>
     float probabilityToBeBetter;
 
@@ -48,6 +47,7 @@ public class RndStickerPack : StickerPack
 
         clone.coins = this.coins;
         clone.plutonium = this.plutonium;
+        clone.probabilityToBeBetter = this.probabilityToBeBetter;
         clone.origin = origin;
 
         return clone;
