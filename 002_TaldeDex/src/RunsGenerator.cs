@@ -163,7 +163,7 @@ public class RunsGenerator : MonoBehaviour
         }
 
         // Runs fill one by one, 0.2 s apart, each with a sound and a splash.
-        for (int i = 0; i < lastTotalRuns; ++i)
+        for (int i = 0; i < lastTotalRuns && i < runs.Length; ++i)
         {
             yield return new WaitForSeconds(0.2f);
             WwiseEventManager.SendSFXEvent(UI_RUN_UP_SFX_EVENT, gameObject);
@@ -174,7 +174,14 @@ public class RunsGenerator : MonoBehaviour
         for (int i = 0; i < freeRuns.Length; ++i)
         {
             // Free runs fill all at once, without the splash.
-            freeRuns[i].SetFill(i < lastFreeRunsCount);
+            if (i < lastFreeRunsCount)
+            {
+                freeRuns[i].SetFill(true);
+            }
+            else
+            {
+                freeRuns[i].Disable();
+            }
         }
     }
 }
