@@ -26,8 +26,8 @@ public class Seeder : Singleton<Seeder>
     public void NewLevel()
     {
         Log.d("Resetting random seeds.");
-        // Special ids are cleared too. Their next GetSeed returns a fresh raw seed, and later
-        // calls map it through their table.
+        // Special ids are cleared too. Their next GetSeed draws a fresh raw seed, and every
+        // call maps it through their table.
         seeds.Clear();
     }
 
@@ -50,7 +50,7 @@ public class Seeder : Singleton<Seeder>
             // The seed is stored, so the same id returns the same seed until NewLevel.
             seed = UnityEngine.Random.Range(0, int.MaxValue);
             seeds[id] = seed;
-            return seed;
+            return GetSeed(id);
         }
     }
 
