@@ -209,7 +209,7 @@ public class SelectionTimer : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
         if (this.timerLocked == 0) {
             // Only the first lock saves the elapsed time. For example, locked at 6 s and unlocked
             // 30 s later, the start becomes now - 6 s, so the count resumes at 6 s.
-            this.savedTime = DateTime.Now - this.startCountdown;
+            this.savedTime = this.startCountdown == DateTime.MinValue ? TimeSpan.Zero : DateTime.Now - this.startCountdown;
         }
         this.timerLocked++;
 		TaldeDex.Log.d("SelectionTimer.LockTimer: timer lock is now {0}", this.timerLocked);
