@@ -330,6 +330,7 @@ public class ShareGameScreen : ScreenController
 	private static readonly int levelUpBarHash = Animator.StringToHash("RankLvlUp");
 	private int currentLvl;
 	private bool screenLocked = false;
+	private bool pausedAudio = false;
 
 	protected override void Start()
 	{
@@ -348,7 +349,7 @@ public class ShareGameScreen : ScreenController
 
 		int reqActionsCount = GetXpRequired(currentLvl);
 
-		barValues.text = string.Format(BAR_VALUES_FORMAT, invitedFriends, reqActionsCount);
+		barValues.text = string.Format(BAR_VALUES_FORMAT, invitedFriends - GetAcumulatedXpRequired(currentLvl - 1), reqActionsCount);
 
 		int packsCount = GetPacksCount(currentLvl);
 		packsToOpenPerFriendLabel.text = packsCount.ToString();
@@ -372,12 +373,13 @@ public class ShareGameScreen : ScreenController
 
 		StartCoroutine(UpdateBar(invitedFriends, allInvitedFriends));
 
-		// Only the first screen to pause increments the counter, while OnDestroy always decrements
-		// it.
+		// Only the first screen to pause increments the counter, and OnDestroy decrements it only
+		// when this screen did so.
 		if (WwiseSetSwitch.pauseCounter < 1)
 		{
 			WwiseEventManager.SendSFXEvent(PAUSE_ALL, this.gameObject, false);
 			WwiseSetSwitch.pauseCounter++;
+			pausedAudio = true;
 		}
 		
 		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING_SPECIAL, this.gameObject, false);
@@ -392,8 +394,12 @@ public class ShareGameScreen : ScreenController
 		}
 
 		WwiseEventManager.SendSFXEvent(MUSIC_PACK_SPECIAL_STOP, this.gameObject, false);
-		WwiseEventManager.SendSFXEvent(RESUME_ALL, this.gameObject, false);
-		WwiseSetSwitch.pauseCounter--;
+		if (pausedAudio)
+		{
+			WwiseEventManager.SendSFXEvent(RESUME_ALL, this.gameObject, false);
+			WwiseSetSwitch.pauseCounter--;
+			pausedAudio = false;
+		}
 		
 		base.OnDestroy();
 	}
@@ -467,9 +473,11 @@ public class ShareGameScreen : ScreenController
 
 				WwiseEventManager.SendSFXEvent(UI_FLOYD_PASTE, gameObject, false);
 
-				// Only one rank-up is handled per frame, so a step that crosses several ranks
-				// still grants the reward of the rank reached.
-				yield return StartCoroutine(LvlUpFlow(newLvl));
+				// A step that crosses several ranks grants the reward of every rank passed.
+				for (int lvl = currLvl + 1; lvl <= newLvl; ++lvl)
+				{
+					yield return StartCoroutine(LvlUpFlow(lvl));
+				}
 
 				currLvl = newLvl;
 				reqXp = GetXpRequired(currLvl);
