@@ -55,6 +55,7 @@ public class SkullSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
 
 	public void PoolStart(bool firstTime)
 	{
+		floorWidth = 0;
 		currentFloor = levelInfo.GetPlayableFloor(transform.position);
 		if(currentFloor != null)
 		{
