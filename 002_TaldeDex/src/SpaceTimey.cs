@@ -9,6 +9,7 @@ public class SpaceTimey : MonoBehaviour, IKillable, IPoolable
 
 	public void PoolAwake(bool firstTime)
 	{
+		dead = false;
 	}
 
 	public void PoolStart(bool firstTime)
@@ -29,7 +30,7 @@ public class SpaceTimey : MonoBehaviour, IKillable, IPoolable
 		if (!dead)
 		{
 			// Si destrui o mato al minion pierdo la vida
-			dead = false; //Tengo que setearle false para garantizarle el loose
+			dead = true; //Tengo que setearle true para no repetir el loose
 			EventDispatcher.SpaceTimeyDie(false);
 		}
 	}
