@@ -417,7 +417,7 @@ public class SpriteSimpleAnimator : MonoBehaviour, IPoolable
         }
 
         // Stop the animation if it has no looping
-        if ((speed > 0 && lastTime == animation.animationLength) || (speed < 0 && lastTime == 0))
+        if ((speed > 0 && lastTime >= animation.animationLength) || (speed < 0 && lastTime == 0))
         {
             if (!animation.loop) Stop();
         }
