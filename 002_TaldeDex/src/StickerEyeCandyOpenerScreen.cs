@@ -459,6 +459,9 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 			// A lone Floyd pack exits after a 0.6 s wait and releases the screen here.
 			if (packs != null && packs.Length == 1 && packs[0] is FloydStickerPack)
 			{
+				WwiseEventManager.SendSFXEvent("music_pack_opening_stop", base.gameObject);
+				WwiseEventManager.SendSFXEvent("resume_all", base.gameObject);
+				WwiseSetSwitch.pauseCounter--;
 				screenAnimator.SetTrigger(exit_triggerHash);
 				albumAnimator.SetTrigger(exit_triggerHash);
 				if (Singleton<UIWidgetMaker>.GetInstance() != null)
