@@ -20,7 +20,7 @@ public class StickerGroup : MetaSticker
 	public override bool IsCompleted()
 	{
 		for (int i = 0; i < stickers.Length; ++i) {
-			if (stickers[i].IsCompleted() == false) {
+			if (stickers[i] != null && stickers[i].IsCompleted() == false) {
 				return false;
 			}
 		}
