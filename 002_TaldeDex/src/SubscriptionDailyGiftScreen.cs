@@ -261,7 +261,7 @@ public class SubscriptionDailyGiftScreen : MonoBehaviour
 
         StickerPack[] rewardPacks = GetPacks();
 
-        // The open-packs screen is given the whole array on every pass while each pack's goodies
+        // The open-packs screen is given only the current pack on every pass while each pack's goodies
         // are granted one at a time, so a screen opens once for every pack that is not null.
         foreach(StickerPack rewardPack in rewardPacks)
         {
@@ -273,7 +273,7 @@ public class SubscriptionDailyGiftScreen : MonoBehaviour
 
                 // The close callback is the only thing that clears waiting; if it never runs, the
                 // coroutine waits forever and the screen is never destroyed.
-                Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen (rewardPacks, false, true,
+                Singleton<UIWidgetMaker>.GetInstance().MakeOpenPacksScreen (new StickerPack[] { rewardPack }, false, true,
                     () =>
                         {
                             //HERE CLOSE CALLBACK, BUT WE CLOSE WHEN PACKS ARE OPENED
