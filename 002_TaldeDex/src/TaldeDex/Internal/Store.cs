@@ -160,6 +160,8 @@ namespace TaldeDex.Internal
 		{
 			// The new instance is registered under the same key and version as in the constructor.
 			this.memento = new Memento();
+			this.memento.CheckGemInit("gems");
+			this.memento.CheckGemInit("coins");
 			this.storage.Register<Memento>(SAVE_KEY, memento, SAVE_VERSION, false);
 		}
 
@@ -485,8 +487,8 @@ namespace TaldeDex.Internal
 			if (!storage.HasKey(SAVE_KEY) || storage.GetKeyVersion(SAVE_KEY) != SAVE_VERSION)
 			{
 				this.memento = new Memento();
-				this.memento.gems["gems"] = initialGems;
-				this.memento.gems["coins"] = initialCoins;
+				this.memento.CheckGemInit("gems");
+				this.memento.CheckGemInit("coins");
 				SetLocalMetadata();
 				storage.Register<Memento>(SAVE_KEY, memento, SAVE_VERSION, false);
 				return;
