@@ -51,6 +51,11 @@ public class TimeScaleHandler : Singleton<TimeScaleHandler>
     public void SetTimeScale( float scale )
     {
         // Setting an explicit scale ends a slow pace and notifies OnNormalPaced listeners.
+        if (slowPaceCoroutine != null)
+        {
+            StopCoroutine(slowPaceCoroutine);
+            slowPaceCoroutine = null;
+        }
         if ( slowPacing )
         {
             slowPacing = false;
