@@ -164,7 +164,7 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 	public void Open(TutorialScreenData data)
 	{
 		ConfigureCanadian(data);
-		ConfigureDialog(TaldeDex.Services.GetInstance().GetI18NSupport().LocalizeString(data.description));
+		ConfigureDialog(data.description);
 		ConfigureAdditionalObjects(data.additionalObjects);
 		ConfigureBackground(data.focusUiObject, data.visibleBackground, data.alphaBackground, data.blockRaycastsBackground, data.blockRaycasts);
 		opened = true;
