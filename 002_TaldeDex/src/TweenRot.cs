@@ -47,11 +47,11 @@ public class TweenRot : Tween
         Vector3 rot = transform.eulerAngles;
         switch (SelectedCord)
         {
-            // LerpAngle takes the shortest way around, so an angle beyond 180 degrees turns the
-            // other way. For example, from 0 with angle 270 it turns -90.
-            case Cord.X: transform.eulerAngles = new Vector3(Mathf.LerpAngle(from, to, t), rot.y, rot.z); break;
-            case Cord.Y: transform.eulerAngles = new Vector3(rot.x, Mathf.LerpAngle(from, to, t), rot.z); break;
-            case Cord.Z: transform.eulerAngles = new Vector3(rot.x, rot.y, Mathf.LerpAngle(from, to, t)); break;
+            // Lerp follows the configured angle directly, so an angle beyond 180 degrees turns the
+            // full way. For example, from 0 with angle 270 it turns 270.
+            case Cord.X: transform.eulerAngles = new Vector3(Mathf.Lerp(from, to, t), rot.y, rot.z); break;
+            case Cord.Y: transform.eulerAngles = new Vector3(rot.x, Mathf.Lerp(from, to, t), rot.z); break;
+            case Cord.Z: transform.eulerAngles = new Vector3(rot.x, rot.y, Mathf.Lerp(from, to, t)); break;
         }
     }
     
