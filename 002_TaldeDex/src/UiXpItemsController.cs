@@ -47,7 +47,7 @@ public class UiXpItemsController : MonoBehaviour
         }
 
         // the waves modify the number of times the prefab will appear on screen
-        itemsCount = 0;
+        itemsCount = 1;
         // xpWaves must be sorted by ascending requiredXp. The last threshold that is met sets the
         // item count.
         for (int i = 0; i < xpWaves.Length; i++)
