@@ -79,6 +79,7 @@ public class UnlockFloydSlotsScreen : ScreenController
 
 	int unlockedSlots = -1;
 	bool canceled;
+	bool pauseHeld;
 
 	public void Init(Action continueCallback, Action finishCallback)
 	{
@@ -216,8 +217,9 @@ public class UnlockFloydSlotsScreen : ScreenController
 		if (WwiseSetSwitch.pauseCounter < 1)
 		{
 			WwiseEventManager.SendSFXEvent(PAUSE_ALL, gameObject, false);
-			WwiseSetSwitch.pauseCounter++;
 		}
+		WwiseSetSwitch.pauseCounter++;
+		pauseHeld = true;
 		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING_SPECIAL, gameObject, false);
 		Services.GetInstance().GetAnalytics().SendEvent("Promo", "PromoPopUp:" + PROMO_SOURCE, "PromoPopUp:" + PROMO_ID, 0);
 
@@ -268,9 +270,7 @@ public class UnlockFloydSlotsScreen : ScreenController
 
 		canceled = true;
 
-		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING_SPECIAL_STOP, gameObject, false);
-		WwiseEventManager.SendSFXEvent(RESUME_ALL, gameObject, false);
-		WwiseSetSwitch.pauseCounter--;
+		ReleasePause();
 		if (finishCallback != null)
 		{
 			finishCallback.Invoke();
@@ -285,6 +285,21 @@ public class UnlockFloydSlotsScreen : ScreenController
 		else
 		{
 			Destroy();
+		}
+	}
+
+	private void ReleasePause()
+	{
+		if (!pauseHeld)
+		{
+			return;
+		}
+		pauseHeld = false;
+		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING_SPECIAL_STOP, gameObject, false);
+		WwiseSetSwitch.pauseCounter--;
+		if (WwiseSetSwitch.pauseCounter < 1)
+		{
+			WwiseEventManager.SendSFXEvent(RESUME_ALL, gameObject, false);
 		}
 	}
 
@@ -391,9 +406,7 @@ public class UnlockFloydSlotsScreen : ScreenController
 
 		Destroy(BUY_ANIMATION);
 		yield return new WaitForSecondsRealtime(1.0f);
-		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING_SPECIAL_STOP, gameObject, false);
-		WwiseEventManager.SendSFXEvent(RESUME_ALL, gameObject, false);
-		WwiseSetSwitch.pauseCounter--;
+		ReleasePause();
 
 		destroyEnabled = true;
 	}
