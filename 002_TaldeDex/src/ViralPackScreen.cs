@@ -90,7 +90,7 @@ public class ViralPackScreen : ScreenController
 	{
 		// Waits until the open-packs screen object is destroyed, then resumes the audio and closes
 		// this screen.
-		while (screen == null)
+		while (screen != null)
 		{
 			yield return null;
 		}
