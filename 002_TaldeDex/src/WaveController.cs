@@ -187,7 +187,7 @@ public class WaveController : MonoBehaviour, IPoolable {
         Vector3 pos = mover.CalculateNewPosition(mover.lifeTime + futureTime); outPosition = pos;
 
         if (currentFloor != null) {
-            if ( !currentFloorRect.Contains( new Vector2(transform.position.x, transform.position.z) ) )
+            if ( !currentFloorRect.Contains( new Vector2(pos.x, pos.z) ) )
                 currentFloor = null;
         }
 
