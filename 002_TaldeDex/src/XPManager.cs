@@ -210,15 +210,15 @@ public class XPManager : Singleton<XPManager> {
 	}
 
 	/// <summary>
-	/// Above the table the level is found by repeated growth. With the defaults, 3060 XP gives 12
-	/// and 3396 gives 13. Within the table the result is capped at 11.
+	/// Above the table the level is found by repeated growth. With the defaults, 3060 XP gives 13
+	/// and 3396 gives 14. Within the table the result is capped at 12.
 	/// </summary>
 	public int GetLevel()
 	{
 		//this takes linear increment into account, using memento.xp as limit
 		int linearLevel = (int)(xp_levels [xp_levels.Length - 1] + xp_levels [xp_levels.Length - 1] * XP_LINEAR_INCREMENT);
 		if (memento.xp >= linearLevel) {
-			int lvl = XP_LEVELS;
+			int lvl = XP_LEVELS + 1;
 			int currXp = linearLevel;
 			while (memento.xp >= currXp) {
 				currXp = (int)(currXp + currXp * XP_LINEAR_INCREMENT);
@@ -230,7 +230,7 @@ public class XPManager : Singleton<XPManager> {
 		for (var i = xp_levels.Length - 1; i >= 0; i--) {
 			if (memento.xp >= xp_levels [i]) {
 				int result = i + 2;
-				return (result <= xp_levels.Length ? result : xp_levels.Length);
+				return (result <= xp_levels.Length + 1 ? result : xp_levels.Length + 1);
 			}
 		}
 
