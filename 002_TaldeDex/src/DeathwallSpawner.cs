@@ -68,7 +68,7 @@ public class DeathwallSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
 	{
 		set = false;
 		elapsedTime = 0f;
-		enabled = true;
+		enabled = startEnabled;
 		rewind = false;
 	}
 

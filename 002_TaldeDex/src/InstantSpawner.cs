@@ -38,8 +38,8 @@ public class InstantSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
     public void PoolAwake(bool firstTime)
     {
         elapsedTime = 0.0f;
-        // Pool reuse enables the spawner whatever startEnabled says, with the timer back at zero.
-        enabled = true;
+        // Pool reuse honours startEnabled, as Clear does, with the timer back at zero.
+        enabled = startEnabled;
         rewind = false;
     }
 

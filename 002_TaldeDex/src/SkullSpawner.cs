@@ -49,7 +49,7 @@ public class SkullSpawner : MonoBehaviour, ISpawnerLogic, IPoolable
 	{
 		set = false;
 		elapsedTime = 0.0f;
-		enabled = true;
+		enabled = startEnabled;
 		rewind = false;
 	}
 
