@@ -250,6 +250,23 @@ public class CollectionTests
 		}));
 	}
 
+	// Past the XP table's last threshold the level is the table's last, and the first linear
+	// threshold gives the next one, so the XP inside a level never exceeds what it needs.
+	[Fact]
+	public void TheLevelFollowsTheXpPastTheTable()
+	{
+		Isolated.Run((System.Action)(() => {
+			Play.Start();
+			Play.Until(Player.MainMenuReady);
+			XPManager xp = Singleton<XPManager>.GetInstance();
+			xp.GainXp(2800);
+			Assert.Equal(12, xp.GetLevel());
+			Assert.True(xp.GetLevelXP() < xp.GetLevelXPNeeded());
+			xp.GainXp(xp.GetXPFromLevel(11) - 2800);
+			Assert.Equal(13, xp.GetLevel());
+		}));
+	}
+
 	// J27: a mission counts its game event up to its goal; the missions screen pays its reward and
 	// puts the next mission in its place, and a bought skip replaces another.
 	[Fact]

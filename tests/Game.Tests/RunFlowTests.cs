@@ -100,7 +100,7 @@ public class RunFlowTests
 	// the boss add up over the level starts, and on the boss's level the boss is shot dead and its
 	// chest opened. The run goes on through the boss zone's end and the zones after it to the next
 	// boss, who comes out where the player meets it and is shot dead too, with no script error. The
-	// boss counters are saved.
+	// boss counters and the lifetime boss count are saved.
 	[Fact]
 	public void ZonesAndTheBossArePlayedWithoutBuyingTime()
 	{
@@ -150,6 +150,8 @@ public class RunFlowTests
 		Isolated.Run((System.Action<string>)(f => {
 			Play.Start(f);
 			Assert.Equal(new[] { 1 }, Services.GetInstance().GetPersistentStorage().Load<LevelGenerator.Memento>(LevelGenerator.SAVE_KEY).bossesNumber);
+			// The first boss counts once in the lifetime stats, however many zones end after it.
+			Assert.Equal(1, Services.GetInstance().GetPersistentStorage().Load<GamePlayStats.Memento>(GamePlayStats.SAVE_KEY).totalBossesKilled);
 		}), folder);
 	}
 
