@@ -261,7 +261,7 @@ public class CameraManager : Singleton<CameraManager>
 	public static Vector3 CalculateViewportToWorld(Vector3 point, Camera camera)
 	{
 		// Viewport 0..1 becomes clip space -1..1.
-		Vector3 vElement = (Vector3)point * 2.0f - Vector3.one;
+		Vector3 vElement = point * 2.0f - Vector3.one;
 		Vector3 vZeroWorld = (Vector3)(camera.projectionMatrix.inverse * new Vector4(vElement.x,vElement.y,0.0f,0.0f));
 		
 		Vector3 vOneWorld = (Vector3)(camera.projectionMatrix.inverse * new Vector4(vElement.x, vElement.y, 0.1f, 0.0f));

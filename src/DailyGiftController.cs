@@ -117,7 +117,7 @@ public class DailyGiftController : MonoBehaviour {
     }
 
     public void ClaimButton () {
-        ((Selectable)collectBtn.GetComponent<Button>()).interactable = false;
+        collectBtn.GetComponent<Button>().interactable = false;
 		backControl.Clear();
 
 		store.ConsumeDaily (dailyGift);

@@ -20,7 +20,7 @@ public class OnKillSendEvent : MonoBehaviour
 	/// </summary>
 	private void OnTriggerEnter(Collider col)
 	{
-		if ((Object)((Component)col).GetComponent<Avatar>() != (Object)null)
+		if (col.GetComponent<Avatar>() != null)
 		{
 			TaldeDex.Services.GetInstance().GetAnalytics()
 				.SendEvent(category, action, label, value);

@@ -25,7 +25,7 @@ public class StickerInventory {
         // A save under a different version is ignored, and an empty inventory is registered under
         // the current version.
         if (storage.HasKey(SAVE_KEY) && storage.GetKeyVersion(SAVE_KEY) == SAVE_VERSION) {
-            memento = (Memento) storage.Load<Memento>(SAVE_KEY, false);
+            memento = storage.Load<Memento>(SAVE_KEY, false);
             return;
         }
 

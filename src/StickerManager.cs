@@ -517,7 +517,7 @@ public class StickerManager : Singleton<StickerManager>
         base.OnDestroy();
         // Only the live instance clears the static reference, so destroying a duplicate in Awake
         // leaves it intact.
-        if (StickerManager.GetInstance() == (StickerManager)this)
+        if (StickerManager.GetInstance() == this)
         {
             StickerManager.instance = null;
         }
@@ -626,7 +626,7 @@ public class StickerManager : Singleton<StickerManager>
         StickerPack pack = bossFixedPacks[this.mementoBoss.fixedBossPacksCount].Populate(bossFixedPacks[this.mementoBoss.fixedBossPacksCount].stickers.Length, "chest", 0, 0);        
         // The counter advances only after a pack is built, and it lives in the boss save.
         this.mementoBoss.fixedBossPacksCount++;
-        return (StickerPack)pack.Clone();
+        return pack.Clone();
     }
 
        

@@ -82,7 +82,7 @@ public class TutorialManager : Singleton<TutorialManager>
 	{
 		base.Awake();
 		// Only the surviving singleton instance persists across scenes and fetches the animator.
-		if ((UnityEngine.Object)Singleton<TutorialManager>.GetInstance() == (UnityEngine.Object)this)
+		if (Singleton<TutorialManager>.GetInstance() == this)
 		{
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
 			animator = GetComponent<Animator>();

@@ -97,9 +97,9 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 	{
 		myCanvasGroup = GetComponent<CanvasGroup>();
 		myGraphic = GetComponent<Graphic>();
-		((Component)mask).gameObject.SetActive(true);
-		maskCanvasGroup = ((Component)mask).GetComponent<CanvasGroup>();
-		maskRt = ((Component)mask).GetComponent<RectTransform>();
+		mask.gameObject.SetActive(true);
+		maskCanvasGroup = mask.GetComponent<CanvasGroup>();
+		maskRt = mask.GetComponent<RectTransform>();
 		base.Awake();
 	}
 
@@ -189,7 +189,7 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 	/// </summary>
 	void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
 	{
-		if (((Component)canadianParent).gameObject.activeSelf && !canadianMovement.IsCompleted())
+		if (canadianParent.gameObject.activeSelf && !canadianMovement.IsCompleted())
 		{
 			canadianMovement.ForceFinaPos();
 		}
@@ -205,7 +205,7 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 
 	private void ConfigureCanadian(TutorialScreenData data)
 	{
-		((Component)canadianParent).gameObject.SetActive(data.visibleCanadian);
+		canadianParent.gameObject.SetActive(data.visibleCanadian);
 		canadianMovement.Enter(data.canadianIniPos, data.canadianEndPos, data.canadianMovCurve, data.canadianMovTime);
 		if (!string.IsNullOrEmpty(data.canadianAnimationState))
 		{
@@ -255,8 +255,8 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 				Transform transform = additionalObjectsRoot.Find(objectNames[i]);
 				if (transform != null)
 				{
-					((Component)transform).gameObject.SetActive(true);
-					additionalObjects.Add(((Component)transform).gameObject);
+					transform.gameObject.SetActive(true);
+					additionalObjects.Add(transform.gameObject);
 				}
 			}
 		}
@@ -287,18 +287,18 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 		if (followRt == null)
 		{
 			maskRt.sizeDelta = Vector2.zero;
-			((Transform)maskRt).localPosition = Vector3.zero;
+			maskRt.localPosition = Vector3.zero;
 		}
 		else
 		{
 			maskRt.sizeDelta = new Vector2(followRt.rect.width, followRt.rect.height);
-			((Transform)maskRt).position = ((Transform)followRt).position;
+			maskRt.position = followRt.position;
 		}
 	}
 
 	private void UpdateCanadianScale()
 	{
-		if (!((Component)canadianParent).gameObject.activeSelf)
+		if (!canadianParent.gameObject.activeSelf)
 		{
 			return;
 		}
@@ -307,12 +307,12 @@ public class TutorialScreen : Singleton<TutorialScreen>, IPointerClickHandler, I
 		if (Singleton<UIWidgetMaker>.GetInstance().IsUICameraEnabled())
 		{
 			canadianParent.anchoredPosition3D = new Vector3(canadianParent.anchoredPosition3D.x, canadianParent.anchoredPosition3D.y, Singleton<UIWidgetMaker>.GetInstance().UI_Z_POS);
-			((Transform)canadianParent).localScale = new Vector3(Singleton<UIWidgetMaker>.GetInstance().UI_SCALE, Singleton<UIWidgetMaker>.GetInstance().UI_SCALE, Singleton<UIWidgetMaker>.GetInstance().UI_SCALE);
+			canadianParent.localScale = new Vector3(Singleton<UIWidgetMaker>.GetInstance().UI_SCALE, Singleton<UIWidgetMaker>.GetInstance().UI_SCALE, Singleton<UIWidgetMaker>.GetInstance().UI_SCALE);
 		}
 		else
 		{
 			canadianParent.anchoredPosition3D = new Vector3(canadianParent.anchoredPosition3D.x, canadianParent.anchoredPosition3D.y, 0f);
-			((Transform)canadianParent).localScale = new Vector3(1f, 1f, 1f);
+			canadianParent.localScale = new Vector3(1f, 1f, 1f);
 		}
 	}
 

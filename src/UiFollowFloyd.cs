@@ -19,7 +19,7 @@ public class UiFollowFloyd : MonoBehaviour
 			Avatar[] avatars = Avatar.GetAvatars();
 			foreach (Avatar avatar in avatars)
 			{
-				if ((Object)avatar != (Object)this.avatar)
+				if (avatar != this.avatar)
 				{
 					this.avatar = avatar;
 					break;
@@ -36,16 +36,16 @@ public class UiFollowFloyd : MonoBehaviour
 
 	private void UpdatePosition()
 	{
-		if (!((Object)avatar == (Object)null))
+		if (avatar != null)
 		{
-			Vector3 viewportPoint = Singleton<CameraManager>.GetInstance().GetMainCamera().WorldToViewportPoint(((Component)avatar).transform.position);
-			Rect rect = ((Component)((Component)this).transform.parent).GetComponent<RectTransform>().rect;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Vector3 viewportPoint = Singleton<CameraManager>.GetInstance().GetMainCamera().WorldToViewportPoint(avatar.transform.position);
+			Rect rect = transform.parent.GetComponent<RectTransform>().rect;
+			Vector3 localPosition = transform.localPosition;
 			// Spreads viewport 0..1 across the parent rect; x 0.5 in a rect starting at -400 with
 			// width 800 gives 0.
 			localPosition.x = rect.x + rect.width * viewportPoint.x;
 			localPosition.y = rect.y + rect.height * viewportPoint.y;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 	}
 }

@@ -8,7 +8,7 @@ public class UiFollowGoalArea : MonoBehaviour
 	{
 		// The goal area is taken as the parent of the level's last floor.
 		Floor lastFloor = Singleton<LevelInfo>.GetInstance().GetLastFloor();
-		goalAreaTranf = ((Component)lastFloor).transform.parent;
+		goalAreaTranf = lastFloor.transform.parent;
 		UpdatePosition();
 	}
 
@@ -19,16 +19,16 @@ public class UiFollowGoalArea : MonoBehaviour
 
 	private void UpdatePosition()
 	{
-		if (!((Object)goalAreaTranf == (Object)null))
+		if (goalAreaTranf != null)
 		{
 			Vector3 viewportPoint = Singleton<CameraManager>.GetInstance().GetMainCamera().WorldToViewportPoint(goalAreaTranf.position);
-			Rect rect = ((Component)((Component)this).transform.parent).GetComponent<RectTransform>().rect;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Rect rect = transform.parent.GetComponent<RectTransform>().rect;
+			Vector3 localPosition = transform.localPosition;
 			// Spreads viewport 0..1 across the parent rect; y 0.25 in a rect starting at -300 with
 			// height 600 gives -150.
 			localPosition.x = rect.x + rect.width * viewportPoint.x;
 			localPosition.y = rect.y + rect.height * viewportPoint.y;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 	}
 }

@@ -10,9 +10,9 @@ public class UiFollowLastStickerPasted : MonoBehaviour
 	private void OnEnable()
 	{
 		NewStickerPaster newStickerPaster = Singleton<NewStickerPaster>.GetInstance();
-		if (!((Object)newStickerPaster == (Object)null) && !((Object)newStickerPaster.lastSlotPasted == (Object)null))
+		if (newStickerPaster != null && newStickerPaster.lastSlotPasted != null)
 		{
-			stickerSlotTransf = ((Component)newStickerPaster.lastSlotPasted).transform;
+			stickerSlotTransf = newStickerPaster.lastSlotPasted.transform;
 			UpdatePosition();
 		}
 	}
@@ -24,15 +24,15 @@ public class UiFollowLastStickerPasted : MonoBehaviour
 
 	private void UpdatePosition()
 	{
-		if (!((Object)stickerSlotTransf == (Object)null))
+		if (stickerSlotTransf != null)
 		{
 			// Projects with the album camera rather than the main camera.
 			Vector3 viewportPoint = Singleton<AlbumCamera>.GetInstance().localCamera.WorldToViewportPoint(stickerSlotTransf.position);
-			Rect rect = ((Component)((Component)this).transform.parent).GetComponent<RectTransform>().rect;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Rect rect = transform.parent.GetComponent<RectTransform>().rect;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.x = rect.x + rect.width * viewportPoint.x;
 			localPosition.y = rect.y + rect.height * viewportPoint.y;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 	}
 }

@@ -749,7 +749,7 @@ namespace TaldeDex.Internal
 		{
 			GameTimer timer;
 			if (memento.timers.TryGetValue(id, out timer))
-				return (IGameTimer)timer;
+				return timer;
 
 			Log.e("Timer {0} is unkown!", id);
 			return null;
@@ -760,7 +760,7 @@ namespace TaldeDex.Internal
 		{
 			GameDaily daily;
 			if (memento.daily.TryGetValue(id, out daily))
-				return (IGameDaily)daily;
+				return daily;
 			Log.e("Daily {0} is unkown!", id);
 			return null;
 		}
