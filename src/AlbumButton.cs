@@ -44,16 +44,16 @@ public class AlbumButton : MonoBehaviour, ISituationListener
 		IPersistentStorage persistentStorage = Services.GetInstance().GetPersistentStorage();
 		// Data saved under another version is dropped and replaced by a fresh memento, which
 		// resets the count to zero.
-		if (persistentStorage.HasKey("ALBUMBUTTON") && persistentStorage.GetKeyVersion("ALBUMBUTTON") == 1)
+		if (persistentStorage.HasKey(SAVE_KEY) && persistentStorage.GetKeyVersion(SAVE_KEY) == SAVE_VERSION)
 		{
-			this.memento = persistentStorage.Load<AlbumButton.Memento>("ALBUMBUTTON", false);
+			this.memento = persistentStorage.Load<AlbumButton.Memento>(SAVE_KEY, false);
 		}
 		else
 		{
 			this.memento = new AlbumButton.Memento();
 			// After registering, the new memento is the stored object, so later increments change
 			// what gets saved.
-			persistentStorage.Register<AlbumButton.Memento>("ALBUMBUTTON", this.memento, 1, false);
+			persistentStorage.Register<AlbumButton.Memento>(SAVE_KEY, this.memento, SAVE_VERSION, false);
 		}
 	}
 

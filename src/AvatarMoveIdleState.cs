@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class AvatarMoveIdleState : AvatarBaseState {
-	private static int idleHash = Animator.StringToHash("Idle");
+	private static int idleHash = Animator.StringToHash(IDLE);
 	private const string IDLE = "Idle";
 
 	private AnimatorStateInfo stateInfo;

@@ -33,9 +33,9 @@ public class BuyProductHandler
 		string currency = this.product.currency;
 		// Currencies other than coins and gems still set currencyExchangeRequired but get no
 		// exchange buyer, so Buy falls through to the product purchase.
-		if (currency != "coins")
+		if (currency != COINS)
 		{
-			if (!(currency == "gems"))
+			if (!(currency == GEMS))
 			{
 				return;
 			}

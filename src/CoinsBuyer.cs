@@ -26,7 +26,7 @@ public class CoinsBuyer
 		// exchanges, priced 3 times the pack's gem price.
 		this.neededExchanges = Mathf.CeilToInt((float)this.coinsToBuy / (float)productListing.gainCount);
 		this.priceInGems = this.neededExchanges * productListing.price;
-		int vccount = store.GetVCCount("gems");
+		int vccount = store.GetVCCount(GEMS);
 		// One ProductBuyer issues all exchanges, and its gainCount is pack gain times
 		// neededExchanges, so it may exceed the shortfall.
 		this.coinsBuyer = new ProductBuyer(this.coinsSku, new PurchaseSuccess(this.OnPurchaseSuccess), new PurchaseFailed(this.OnPurchaseFailed), this.neededExchanges);
@@ -52,8 +52,8 @@ public class CoinsBuyer
 
 	private void OnBuyGemsSuccess(string sku)
 	{
-		// GemsBuyer always reports the literal "gems", so this filter passes only that value.
-		if (sku != "gems")
+		// GemsBuyer always reports "gems", so this filter passes only that value.
+		if (sku != GEMS)
 		{
 			return;
 		}
@@ -62,14 +62,14 @@ public class CoinsBuyer
 
 	private void OnBuyGemsFailed(string sku)
 	{
-		if (sku != "gems")
+		if (sku != GEMS)
 		{
 			return;
 		}
 		if (this.failedCallback != null)
 		{
 			// Failures are reported as "coins" whatever sku failed.
-			this.failedCallback("coins");
+			this.failedCallback(COINS);
 		}
 	}
 
@@ -87,7 +87,7 @@ public class CoinsBuyer
 		}
 		else if (this.successCallback != null)
 		{
-			this.successCallback("coins");
+			this.successCallback(COINS);
 		}
 	}
 
@@ -109,7 +109,7 @@ public class CoinsBuyer
 		{
 			return;
 		}
-		EventDispatcher.PurchasedCurrency("coins", this.coinsBuyer.gainCount);
+		EventDispatcher.PurchasedCurrency(COINS, this.coinsBuyer.gainCount);
 		EventDispatcher.SaveCurrency();
 		CoinBag.CurrentCoinBag.ShowCoinsMinusQuantity(this.coinsBuyer.gainCount);
 		if (this.showCurrencyExchangeAnimation)
@@ -121,7 +121,7 @@ public class CoinsBuyer
 		}
 		else if (this.successCallback != null)
 		{
-			this.successCallback("coins");
+			this.successCallback(COINS);
 		}
 	}
 
@@ -133,7 +133,7 @@ public class CoinsBuyer
 		UIWidgetMaker.GetInstance().LockScreen(false, UIWidgetMaker.Order.UiFx);
 		if (this.successCallback != null)
 		{
-			this.successCallback("coins");
+			this.successCallback(COINS);
 		}
 		yield break;
 	}
@@ -146,7 +146,7 @@ public class CoinsBuyer
 		}
 		if (this.failedCallback != null)
 		{
-			this.failedCallback("coins");
+			this.failedCallback(COINS);
 		}
 	}
 

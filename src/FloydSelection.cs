@@ -147,8 +147,8 @@ public class FloydSelection : MonoBehaviour
     {
         get
         {
-            // One entry per id. The literal matches SAVE_KEY.
-            return "UNLOCKSTATUS" + "_" + id;
+            // One entry per id.
+            return SAVE_KEY + "_" + id;
         }
     }
 

@@ -137,7 +137,7 @@ public class FreePacksCounter : MonoBehaviour
 				Functions.AddTimeToStringBuilder (ref sBuilder, remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
 				countDownLabel.text = sBuilder.ToString ();
 
-				openPacksLabel.text = Services.GetInstance().GetI18NSupport().LocalizeString("NEXT_IN");
+				openPacksLabel.text = Services.GetInstance().GetI18NSupport().LocalizeString(NEXT_IN_FREE_PACKS_ID);
 			}
 			else
 			{

@@ -60,7 +60,7 @@ public class GemsBuyer
 		}
 		else if (this.successCallback != null)
 		{
-			this.successCallback("gems");
+			this.successCallback(GEMS);
 		}
 	}
 
@@ -77,7 +77,7 @@ public class GemsBuyer
 	private void OnPurchaseSuccess(string sku)
 	{
 		int gainCount = this.gemsBuyer.gainCount;
-		EventDispatcher.PurchasedCurrency("gems", gainCount);
+		EventDispatcher.PurchasedCurrency(GEMS, gainCount);
 		EventDispatcher.SaveCurrency();
 		GemBag.CurrentGemBag.ShowGemsMinusQuantity(gainCount);
 		if (this.showCurrencyExchangeAnimation)
@@ -88,7 +88,7 @@ public class GemsBuyer
 		}
 		else if (this.successCallback != null)
 		{
-			this.successCallback("gems");
+			this.successCallback(GEMS);
 		}
 	}
 
@@ -99,7 +99,7 @@ public class GemsBuyer
 		UIWidgetMaker.GetInstance().LockScreen(false, UIWidgetMaker.Order.UiFx);
 		if (this.successCallback != null)
 		{
-			this.successCallback("gems");
+			this.successCallback(GEMS);
 		}
 		yield break;
 	}
@@ -108,7 +108,7 @@ public class GemsBuyer
 	{
 		if (this.failedCallback != null)
 		{
-			this.failedCallback("gems");
+			this.failedCallback(GEMS);
 		}
 	}
 

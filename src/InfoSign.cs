@@ -72,20 +72,20 @@ public class InfoSign : MonoBehaviour
 			if (Singleton<LevelInfo>.GetInstance().IsBossLevel())
 			{
 				zoneName.text = localization.LocalizeString(Singleton<LevelInfo>.GetInstance().GetBossName());
-				zoneLabel.text = string.Format("{0} {1}", localization.LocalizeString("BOSS"), Singleton<LevelInfo>.GetInstance().GetLevelLabelNumber());
+				zoneLabel.text = string.Format("{0} {1}", localization.LocalizeString(ZONE_TEXT_BOSS), Singleton<LevelInfo>.GetInstance().GetLevelLabelNumber());
 			}
 			else
 			{
 				// zoneNameL10nKeys is indexed by the level type, so it needs an entry for every
 				// type value.
 				zoneName.text = localization.LocalizeString(zoneNameL10nKeys[Singleton<LevelInfo>.GetInstance().GetLevelType()]);
-				zoneLabel.text = string.Format("{0} {1}", localization.LocalizeString("ZONE"), Singleton<LevelInfo>.GetInstance().GetLevelLabelNumber());
+				zoneLabel.text = string.Format("{0} {1}", localization.LocalizeString(ZONE_TEXT_ZONE), Singleton<LevelInfo>.GetInstance().GetLevelLabelNumber());
 			}
 			// The tutorial text replaces the zone or boss name set above, so this check has to
 			// stay after them.
 			if (Singleton<LevelInfo>.GetInstance().InTutorial())
 			{
-				zoneName.text = localization.LocalizeString("TUTORIAL_INFO");
+				zoneName.text = localization.LocalizeString(tut_info);
 			}
 			timesText.text = num.ToString("0");
 			Text text = maxFloydsText;

@@ -46,14 +46,14 @@ public class PauseScreen : MonoBehaviour
         everyplayManager.PauseRecording();
         timeScaleHandler.StopTime();
         // Localized once here so PressButton can open the dialog at once.
-        dialogText = services.GetI18NSupport().LocalizeString("GO_BACK_TO_MENU");
-        AkSoundEngine.SetState("pause", "true");
+        dialogText = services.GetI18NSupport().LocalizeString(GO_BACK_TO_MENU_ID);
+        AkSoundEngine.SetState(PAUSE_GROUP, TRUE);
         EventDispatcher.OpenPause();
     }
 
     private void OnDestroy()
     {
-        AkSoundEngine.SetState("pause", "false");
+        AkSoundEngine.SetState(PAUSE_GROUP, FALSE);
     }
 
     /// <summary>

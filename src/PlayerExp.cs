@@ -241,7 +241,7 @@ public class PlayerExp : Singleton<PlayerExp>
     private void OnPopUpUpgradeScreenOpen(string screenName, GameObject screen)
     {
         // Same text as UPGRADE_SCREEN_NAME.
-        if (screenName == "UpgradeScreen")
+        if (screenName == UPGRADE_SCREEN_NAME)
         {
             upgrading = true;
         }
@@ -249,7 +249,7 @@ public class PlayerExp : Singleton<PlayerExp>
 
     private void OnPopUpUpgradeScreenClose(string screenName, GameObject screen)
     {
-        if (screenName == "UpgradeScreen")
+        if (screenName == UPGRADE_SCREEN_NAME)
         {
             upgrading = false;
         }

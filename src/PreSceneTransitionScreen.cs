@@ -28,7 +28,7 @@ public class PreSceneTransitionScreen : MonoBehaviour
 	public void Init(Action callback)
 	{
 		this.callback = callback;
-		WwiseEventManager.SendMusicEvent("loading_transition");
+		WwiseEventManager.SendMusicEvent(LOADING_TRANSITION_EVENT);
 	}
 
 	/// <summary>

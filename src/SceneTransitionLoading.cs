@@ -19,6 +19,6 @@ public class SceneTransitionLoading : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		WwiseEventManager.SendMusicEvent("loading_transition");
+		WwiseEventManager.SendMusicEvent(LOADING_TRANSITION_EVENT);
 	}
 }

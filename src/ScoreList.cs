@@ -47,7 +47,7 @@ public class ScoreList : MonoBehaviour
 	{
 		PlayerScore score = default(PlayerScore);
 		score.rank = 1;
-		score.name = Services.GetInstance().GetI18NSupport().LocalizeString("YOU");
+		score.name = Services.GetInstance().GetI18NSupport().LocalizeString(YOU);
 		score.score = Singleton<GamePlayStats>.GetInstance().AllTimeBestScore;
 		score.self = true;
 		score.picture = null;

@@ -189,10 +189,10 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		// pause_all is only sent when the counter shows no pause is active yet.
 		if (WwiseSetSwitch.pauseCounter < 1)
 		{
-			WwiseEventManager.SendSFXEvent("pause_all", base.gameObject);
+			WwiseEventManager.SendSFXEvent(PAUSE_ALL, base.gameObject);
 			WwiseSetSwitch.pauseCounter++;
 		}
-		WwiseEventManager.SendSFXEvent("music_pack_opening", base.gameObject);
+		WwiseEventManager.SendSFXEvent(MUSIC_PACK_OPENING, base.gameObject);
 	}
 
 	private void OnDestroy()
@@ -410,19 +410,19 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 		switch (type)
 		{
 		case StickerPack.PackType.REGULAR:
-			WwiseEventManager.SendSFXEvent("stinger_pack_regular", base.gameObject);
+			WwiseEventManager.SendSFXEvent(STINGER_PACK_REGULAR, base.gameObject);
 			break;
 		case StickerPack.PackType.SPECIAL:
-			WwiseEventManager.SendSFXEvent("stinger_pack_special", base.gameObject);
+			WwiseEventManager.SendSFXEvent(STINGER_PACK_SPECIAL, base.gameObject);
 			break;
 		case StickerPack.PackType.MAGIC:
-			WwiseEventManager.SendSFXEvent("stinger_pack_magic", base.gameObject);
+			WwiseEventManager.SendSFXEvent(STINGER_PACK_MAGIC, base.gameObject);
 			break;
 		case StickerPack.PackType.ULTRA:
-			WwiseEventManager.SendSFXEvent("stinger_pack_ultra", base.gameObject);
+			WwiseEventManager.SendSFXEvent(STINGER_PACK_ULTRA, base.gameObject);
 			break;
 		case StickerPack.PackType.FLOYD:
-			WwiseEventManager.SendSFXEvent("stinger_pack_floyd", base.gameObject);
+			WwiseEventManager.SendSFXEvent(STINGER_PACK_FLOYD, base.gameObject);
 			break;
 		}
 	}
@@ -459,8 +459,8 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 			// A lone Floyd pack exits after a 0.6 s wait and releases the screen here.
 			if (packs != null && packs.Length == 1 && packs[0] is FloydStickerPack)
 			{
-				WwiseEventManager.SendSFXEvent("music_pack_opening_stop", base.gameObject);
-				WwiseEventManager.SendSFXEvent("resume_all", base.gameObject);
+				WwiseEventManager.SendSFXEvent(MUSIC_PACK_STOP, base.gameObject);
+				WwiseEventManager.SendSFXEvent(RESUME_ALL, base.gameObject);
 				WwiseSetSwitch.pauseCounter--;
 				screenAnimator.SetTrigger(exit_triggerHash);
 				albumAnimator.SetTrigger(exit_triggerHash);
@@ -505,8 +505,8 @@ public class StickerEyeCandyOpenerScreen : MonoBehaviour, IPointerDownHandler, I
 					destroyCallback();
 				}
 				yield return new WaitForSecondsRealtime(1f);
-				WwiseEventManager.SendSFXEvent("music_pack_opening_stop", base.gameObject);
-				WwiseEventManager.SendSFXEvent("resume_all", base.gameObject);
+				WwiseEventManager.SendSFXEvent(MUSIC_PACK_STOP, base.gameObject);
+				WwiseEventManager.SendSFXEvent(RESUME_ALL, base.gameObject);
 				WwiseSetSwitch.pauseCounter--;
 				screenAnimator.SetTrigger(exit_triggerHash);
 				albumAnimator.SetTrigger(exit_triggerHash);

@@ -748,8 +748,7 @@ public class StickerManager : Singleton<StickerManager>
             return true;
         }
         int stickerCount = this.inventory.CountInventory(sticker.GetID());
-        // This literal "*" must stay equal to NOT_PASTED_TAG.
-        stickerCount += this.inventory.CountInventory("*" + sticker.GetID());
+        stickerCount += this.inventory.CountInventory(NOT_PASTED_TAG + sticker.GetID());
         return (stickerCount > 0);
     }
 
@@ -758,7 +757,7 @@ public class StickerManager : Singleton<StickerManager>
         int stickerCount = this.inventory.CountInventory(sticker.GetID());
         if (!pastedOnly)
         {
-            stickerCount += this.inventory.CountInventory("*" + sticker.GetID());
+            stickerCount += this.inventory.CountInventory(NOT_PASTED_TAG + sticker.GetID());
         }
         return stickerCount;
     }
@@ -767,7 +766,7 @@ public class StickerManager : Singleton<StickerManager>
     {
         // Gains go in as unpasted copies, and ProcessSticker later moves them to the pasted key.
         // StickerGained fires once per copy, and not at all for a count of 0.
-        this.inventory.AddInventory("*" + sticker.GetID(), count);
+        this.inventory.AddInventory(NOT_PASTED_TAG + sticker.GetID(), count);
 
         for (int i = 0; i < count; i++)
         {

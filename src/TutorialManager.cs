@@ -147,7 +147,7 @@ public class TutorialManager : Singleton<TutorialManager>
 	/// </summary>
 	public bool WasItReachedCheckpoint(string checkpoint)
 	{
-		if (memento.checkPoints.Contains("Deactivated"))
+		if (memento.checkPoints.Contains(DEACTIVATED))
 		{
 			return true;
 		}
@@ -212,7 +212,7 @@ public class TutorialManager : Singleton<TutorialManager>
 		}
 		else
 		{
-			animator.Play("WaitingForStart");
+			animator.Play(WAITING_FOR_START);
 		}
 		UnityEngine.Object.Destroy(base.gameObject);
 		Singleton<TutorialManager>.instance = null;
@@ -226,11 +226,11 @@ public class TutorialManager : Singleton<TutorialManager>
 
 	private void DeactivateTutorial()
 	{
-		if (!memento.checkPoints.Contains("Deactivated"))
+		if (!memento.checkPoints.Contains(DEACTIVATED))
 		{
-			memento.checkPoints.Add("Deactivated");
+			memento.checkPoints.Add(DEACTIVATED);
 		}
-		animator.Play("Deactivated");
+		animator.Play(DEACTIVATED);
 	}
 
 	/// <summary>

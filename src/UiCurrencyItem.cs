@@ -76,11 +76,11 @@ public class UiCurrencyItem : MonoBehaviour, IPoolable
 		}
 		if (type == UiCurrencyItemsController.CurrencyType.Coins)
 		{
-			WwiseEventManager.SendSFXEvent("ui_coin_spawn", base.gameObject, false);
+			WwiseEventManager.SendSFXEvent(UI_COIN_SPAWN, base.gameObject, false);
 		}
 		else if (type == UiCurrencyItemsController.CurrencyType.Gems)
 		{
-			WwiseEventManager.SendSFXEvent("ui_plutonium_spawn", base.gameObject, false);
+			WwiseEventManager.SendSFXEvent(UI_PLUTONIUM_SPAWN, base.gameObject, false);
 		}
 	}
 
@@ -105,11 +105,11 @@ public class UiCurrencyItem : MonoBehaviour, IPoolable
 		controller.AnimationFinished(amount, type);
 		if (type == UiCurrencyItemsController.CurrencyType.Coins)
 		{
-			WwiseEventManager.SendSFXEvent("ui_coin_sum", base.gameObject, false);
+			WwiseEventManager.SendSFXEvent(UI_COIN_SUM, base.gameObject, false);
 		}
 		else if (type == UiCurrencyItemsController.CurrencyType.Gems)
 		{
-			WwiseEventManager.SendSFXEvent("ui_plutonium_sum", base.gameObject, false);
+			WwiseEventManager.SendSFXEvent(UI_PLUTONIUM_SUM, base.gameObject, false);
 		}
 		Pool.Destroy(base.gameObject);
 	}
