@@ -60,9 +60,11 @@ namespace UnityEngine
 			return value;
 		}
 
+		// Equal within a millionth of the larger magnitude, which absorbs float rounding.
 		public static bool Approximately(float a, float b)
 		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+			float scale = Math.Max(Math.Abs(a), Math.Abs(b));
+			return Math.Abs(a - b) <= scale * 1e-6f;
 		}
 
 		public static float Clamp01(float value)
