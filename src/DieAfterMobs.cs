@@ -32,14 +32,14 @@ public class DieAfterMobs : MonoBehaviour, IPoolable {
 	public void PoolOnDestroy (bool realDestroy){}
 
 	public void SetupMobs( Mob[] mobGroup ){
+		mobs = mobGroup;
+		mobsLeft = mobs.Length;
 		foreach( Mob m in mobGroup ){
 			m.onDie += MobDie;
 			if( m.IsDead() ){
 				MobDie( m , true );
 			}
 		}
-		mobs = mobGroup;
-		mobsLeft = mobs.Length;
 	}
 
 	private void MobDie( Mob mob , bool killedByDamage ){

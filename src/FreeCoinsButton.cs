@@ -32,12 +32,14 @@ public class FreeCoinsButton : MonoBehaviour
     {
         canvasGroup = GetComponent<CanvasGroup> ();
         PlatformServices.OnGotVideoAdReward += VideoAdReward;
+        PlatformServices.OnAdEnded += AdEnded;
         UpdateButton();
     }
 
     private void OnDestroy()
     {
         PlatformServices.OnGotVideoAdReward -= VideoAdReward;
+        PlatformServices.OnAdEnded -= AdEnded;
     }
 
     private void Update ()
@@ -100,6 +102,12 @@ public class FreeCoinsButton : MonoBehaviour
         canvasGroup.alpha = canShow ? 1 : 0;
         canvasGroup.interactable = canShow;
         background.raycastTarget = canShow;
+    }
+
+    private void AdEnded()
+    {
+        // An ad closed without its reward ends the wait too, so the periodic refresh resumes.
+        working = false;
     }
 
     private void VideoAdReward(string sku)

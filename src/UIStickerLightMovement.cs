@@ -23,16 +23,16 @@ public class UIStickerLightMovement : MonoBehaviour, IPoolable {
 	private Vector3 originalUIAnchoredPosition;
 
 	/// <summary>
-	/// CollectBegin runs once per created object, while CollectEnd runs on each arrival in Update.
+	/// CollectBegin runs on each start from the pool, and CollectEnd on each arrival in Update.
 	/// </summary>
 	void Awake(){
 		transformUI = GetComponent<RectTransform>();
 		transformUI.localScale = Vector3.one;
 		targetPos = Singleton<AlbumStickerCollector>.GetInstance().GetComponent<RectTransform>();
-		Singleton<AlbumStickerCollector>.GetInstance().CollectBegin();
 	}
 
 	public void PoolAwake(bool firstTime) {
+		Singleton<AlbumStickerCollector>.GetInstance().CollectBegin();
 
 		var parentCanvas = Singleton<UIWidgetMaker>.GetInstance().GetComponent<RectTransform>();
 		Vector3 viewportVec = Camera.main.WorldToViewportPoint (transform.position);

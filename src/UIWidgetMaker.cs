@@ -291,8 +291,8 @@ public class UIWidgetMaker : Singleton<UIWidgetMaker>
             rt.anchoredPosition3D = new Vector3(rt.anchoredPosition3D.x,rt.anchoredPosition3D.y,UI_Z_POS);
             rt.localScale = new Vector3(UI_SCALE,UI_SCALE,UI_SCALE);
         }
-        go.GetComponent<DialogController>().SetOkButtonText(YES_OPTION_ID);
-        go.GetComponent<DialogController>().SetCancelButtonText(NO_OPTION_ID);
+        go.GetComponent<DialogController>().SetOkButtonText(Services.GetInstance().GetI18NSupport().LocalizeString(YES_OPTION_ID));
+        go.GetComponent<DialogController>().SetCancelButtonText(Services.GetInstance().GetI18NSupport().LocalizeString(NO_OPTION_ID));
         // The review request only fires on Ok. The caller's callback runs on every exit state.
         DialogController.Callback rateAppCallback = (DialogController.ExitState state, string inputString) => 
         {

@@ -84,21 +84,21 @@ public class WorldSelectorScreen : ScreenController
 		
 		backControl.Setup(Cancel);
 
-		// Opens on the farthest world reached, placed instantly without sliding.
-		worldSelectedIndex = Singleton<RecorderOfWorlds>.GetInstance().GetFartherWorld();
-		ForceSelectedPosition();
-		UpdateWorldInterface();
-		UpdateNextAndPrevButtons();
-
 		TaldeDex.II18NSupport support = TaldeDex.Services.GetInstance().GetI18NSupport();
-		// Names and descriptions are localized in place once, after the first UpdateWorldInterface
-		// call has already shown the raw keys.
+		// Names and descriptions are localized in place once, before the first UpdateWorldInterface
+		// call shows them.
 		for(int i = 0; i < worlds.Length; i++)
 		{
 			worlds[i].worldDescription1 = support.LocalizeString(worlds[i].worldDescription1);
 			worlds[i].worldDescription2 = support.LocalizeString(worlds[i].worldDescription2);
 			worlds[i].worldName = support.LocalizeString(worlds[i].worldName);
 		}
+
+		// Opens on the farthest world reached, placed instantly without sliding.
+		worldSelectedIndex = Singleton<RecorderOfWorlds>.GetInstance().GetFartherWorld();
+		ForceSelectedPosition();
+		UpdateWorldInterface();
+		UpdateNextAndPrevButtons();
 	}
 	
 	private void Update ()

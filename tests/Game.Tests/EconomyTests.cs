@@ -222,13 +222,21 @@ public class EconomyTests
 			Play.Native("SendVideoAdReward", "");
 			Assert.Equal(coins, store.GetVCCount("coins"));
 
-			((AdNetwork)ads).RegisterDriver(new VideoNetwork());
+			VideoNetwork video = new VideoNetwork();
+			((AdNetwork)ads).RegisterDriver(video);
 			Play.Until(() => button.GetComponent<CanvasGroup>().alpha == 1f);
 			button.GetFreeCoins();
 			Play.Native("SendVideoAdReward", "");
 			Assert.Equal(coins + 100, store.GetVCCount("coins"));
 			Assert.Equal(coins + 100, CoinBag.CurrentCoinBag.GetCoins());
 			Play.Frames(2);
+
+			// An ad closed without its reward: the button keeps refreshing, and hides once no ad is ready.
+			button.GetFreeCoins();
+			Play.Native("SendAdStarted", "");
+			Play.Native("SendAdEnded", "");
+			video.ready = false;
+			Play.Until(() => button.GetComponent<CanvasGroup>().alpha == 0f);
 		}));
 	}
 
@@ -334,7 +342,8 @@ public class EconomyTests
 		public string GetName() { return "chartboost"; }
 		public void Init() { }
 		public void InitPlacement(string placement, bool rewarded) { }
-		public bool IsAdReady(string placement, bool rewarded) { return true; }
+		public bool ready = true;
+		public bool IsAdReady(string placement, bool rewarded) { return ready; }
 		public bool ShowAd(string placement, bool rewarded) { return true; }
 	}
 }

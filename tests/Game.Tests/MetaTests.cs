@@ -112,7 +112,7 @@ public class MetaTests
 	}
 
 	// J34: after three sessions, a sticker pasted in the album (tutorial done) brings the rate
-	// dialog; Ok asks the store for a review; the session count and the next request are saved.
+	// dialog, its buttons localized; Ok asks the store for a review; the session count and the next request are saved.
 	[Fact]
 	public void J34_RateDialogAfterThreeSessionsSavesItsCounters()
 	{
@@ -135,7 +135,10 @@ public class MetaTests
 			Object.FindObjectOfType<NewStickerScreenLogic>().FirstButton();
 			Play.Until(() => Object.FindObjectOfType<DialogController>() != null);
 			Assert.True(Singleton<ReviewRequester>.GetInstance().WasShown());
-			Object.FindObjectOfType<DialogController>().OkDialog();
+			DialogController dialog = Object.FindObjectOfType<DialogController>();
+			Text okLabel = (Text)typeof(DialogController).GetField("okButtonText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+			Assert.Equal("Yes", okLabel.text);
+			dialog.OkDialog();
 			Play.Until(() => Object.FindObjectOfType<DialogController>() == null);
 			IPersistentStorage storage = Services.GetInstance().GetPersistentStorage();
 			storage.SaveAll();

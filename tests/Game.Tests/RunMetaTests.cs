@@ -191,10 +191,11 @@ public class RunMetaTests
 			Play.Frames(1);
 			WorldSelectorScreen selector = Object.FindObjectOfType<WorldSelectorScreen>();
 			Assert.True(Field<GameObject>(selector, "toBuyWorldRoot").activeSelf);
+			Assert.Equal("Metallic Lab", Field<Text[]>(selector, "worldNameLabels")[0].text);
 			selector.ChangeWorld(-1);
 			Assert.True(Field<GameObject>(selector, "availableWorldRoot").activeSelf);
 			selector.ChangeWorld(1);
-			Assert.Equal("METALLIC_LAB", Field<Text[]>(selector, "worldNameLabels")[0].text);
+			Assert.Equal("Metallic Lab", Field<Text[]>(selector, "worldNameLabels")[0].text);
 			selector.BuySelectedWorld();
 			Assert.True(store.IsFeatureActive("world_selector"));
 			Assert.Equal(0, store.GetVCCount("gems"));
