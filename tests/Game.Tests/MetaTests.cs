@@ -112,7 +112,8 @@ public class MetaTests
 	}
 
 	// J34: after three sessions, a sticker pasted in the album (tutorial done) brings the rate
-	// dialog, its buttons localized; Ok asks the store for a review; the session count and the next request are saved.
+	// dialog, its buttons localized; Ok asks the store for a review; the session count and the
+	// next request are saved.
 	[Fact]
 	public void J34_RateDialogAfterThreeSessionsSavesItsCounters()
 	{
